@@ -1,0 +1,26 @@
+using System;
+
+namespace Newtonsoft.Json.Serialization
+{
+    public interface IContractResolver
+    {
+        JsonContract ResolveContract(Type type);
+    }
+
+    internal interface IMetadataTypeAttribute
+    {
+        Type MetadataClassType { get; }
+    }
+
+    /// <summary>
+    /// Both methods take the target object, so a single provider can serve every instance of a
+    /// member.
+    /// </summary>
+    public interface IValueProvider
+    {
+        void SetValue(object target, object value);
+        object GetValue(object target);
+    }
+
+    public delegate object ObjectConstructor<T>(params object[] args);
+}
