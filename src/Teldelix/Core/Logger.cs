@@ -92,10 +92,10 @@ namespace Teldelix.Core
         {
             switch (level)
             {
-                case LogLevel.Warning: return Debug.LogWarning;
-                case LogLevel.Error: return Debug.LogError;
+                case LogLevel.Warning: return UnityEngine.Debug.LogWarning;
+                case LogLevel.Error: return UnityEngine.Debug.LogError;
                 case LogLevel.Info:
-                default: return Debug.Log;
+                default: return UnityEngine.Debug.Log;
             }
         }
     }

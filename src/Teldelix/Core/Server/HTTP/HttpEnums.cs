@@ -49,5 +49,6 @@ namespace Teldelix.Core.Server.HTTP
         Normal,
         High,
         Highest,
+        Immediate,
     }
 }

@@ -115,7 +115,7 @@ namespace Teldelix.Core.Server.HTTP
 			string contentType = null;
 			Uri uri = new Uri(baseUri, _request.Route);
 
-			StringBuilder builder = new StringBuilder(uri.AbsoluteUri);
+			StringBuilder builder = new StringBuilder(Uri.UnescapeDataString(uri.AbsoluteUri));
 
 			if (_request.QueryParameters.Count > 0)
 			{
@@ -351,7 +351,7 @@ namespace Teldelix.Core.Server.HTTP
 					MacAuthenticationData macAuth = _request.AuthenticationData as MacAuthenticationData;
 					if (macAuth != null)
 					{
-						OAuthHeaderData requestGet = OAuthUtilities.AuthenticateForMACSignature(uri, method, macAuth);
+						OAuthHeaderData requestGet = OAuthUtilities.AuthenticateForMACSignature(new Uri(Uri.EscapeUriString(builder.ToString())), method, macAuth);
 
 						headers.Remove(requestGet.Header);
 						headers.Add(requestGet.Header, requestGet.Contents);

@@ -253,9 +253,8 @@ namespace Teldelix.Core.Server.HTTP
 			string url;
 			if (_queryParameters.Count == 0)
 			{
-				// With no query parameters, file URIs use the bare path and other URIs the full
-				// absolute form.
-				url = _url.IsFile ? _url.AbsolutePath : _url.AbsoluteUri;
+				// With no query parameters the full absolute form is used, file:// included.
+				url = Uri.UnescapeDataString(_url.AbsoluteUri);
 			}
 			else
 			{

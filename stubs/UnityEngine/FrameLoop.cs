@@ -1,0 +1,71 @@
+// Stand-in for the Unity engine's player loop and Time: FrameLoop (not engine API) runs one frame for the host and the tests.
+using System;
+
+namespace UnityEngine
+{
+	public static class Time
+	{
+		internal static float _time, _deltaTime, _unscaledDeltaTime, _realtime, _levelLoadTime;
+		internal static int _frameCount;
+		public static float time { get { return _time; } }
+		public static float deltaTime { get { return _deltaTime; } }
+		public static float unscaledDeltaTime { get { return _unscaledDeltaTime; } }
+		public static float smoothDeltaTime { get { return _deltaTime; } }
+		public static float fixedDeltaTime { get; set; } = 0.02f;
+		public static float timeScale { get; set; } = 1f;
+		public static int frameCount { get { return _frameCount; } }
+		public static float realtimeSinceStartup { get { return _realtime; } }
+		public static float unscaledTime { get { return _realtime; } }
+		public static float timeSinceLevelLoad { get { return _time - _levelLoadTime; } }
+
+		internal static void Reset()
+		{
+			_time = _deltaTime = _unscaledDeltaTime = _realtime = _levelLoadTime = 0;
+			_frameCount = 0;
+			timeScale = 1f;
+		}
+	}
+
+	/// <summary>Not engine API: the host's and the tests' handle on the player loop.</summary>
+	public static class FrameLoop
+	{
+		public static int FrameCount { get { return Time._frameCount; } }
+
+		/// <summary>
+		/// Runs one frame: advances Time, runs Start as due, Update, coroutines, LateUpdate, end-of-frame coroutines,
+		/// pending destroys and pending level loads, in that order.
+		/// </summary>
+		public static void RunFrame(float deltaTime)
+		{
+			Time._frameCount++;
+			Time._unscaledDeltaTime = deltaTime;
+			Time._deltaTime = deltaTime * Time.timeScale;
+			Time._time += Time._deltaTime;
+			Time._realtime += deltaTime;
+			AudioSettings.Advance(deltaTime);
+			Engine.AdvanceComponents(Time._deltaTime);
+			Engine.RunStarts();
+			Engine.RunUpdate("Update");
+			Coroutines.Run(false);
+			Engine.RunUpdate("LateUpdate");
+			Coroutines.Run(true);
+			Engine.RunPendingDestroys();
+			Application.RunPendingLoads();
+			Input.EndFrame();
+		}
+
+		/// <summary>Destroys every object without messages and clears the engine's static state (PlayerPrefs cache, Time, input, loads).</summary>
+		public static void Reset()
+		{
+			Engine.Clear();
+			Coroutines.Clear();
+			Time.Reset();
+			Input.Reset();
+			PlayerPrefs.Reset();
+			Application.Reset();
+			Resources.Reset();
+			AudioSettings.Reset();
+			TouchScreenKeyboard.Reset();
+		}
+	}
+}

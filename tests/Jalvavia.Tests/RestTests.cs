@@ -1,0 +1,189 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Threading.Tasks;
+using Newtonsoft.Json.Linq;
+using Teldelix.Core.OutOfProcess;
+using Teldelix.Core.Server.HTTP;
+using Teldelix.Core.Server.Security;
+using Xunit;
+
+namespace Jalvavia.Tests
+{
+    /// <summary>A one-request HTTP server on 127.0.0.1 that records what it received.</summary>
+    internal sealed class OneShotServer : IDisposable
+    {
+        private readonly HttpListener _listener = new HttpListener();
+        public readonly Uri BaseUri;
+        public string Method, Path, Body;
+        public WebHeaderCollection Headers;
+        public readonly Task Served;
+
+        public OneShotServer(int status, string location, string responseBody)
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            BaseUri = new Uri("http://127.0.0.1:" + port + "/");
+            _listener.Prefixes.Add(BaseUri.AbsoluteUri);
+            _listener.Start();
+            Served = Task.Run(async () =>
+            {
+                HttpListenerContext context = await _listener.GetContextAsync();
+                Method = context.Request.HttpMethod;
+                Path = context.Request.RawUrl;
+                Headers = (WebHeaderCollection)context.Request.Headers;
+                using (StreamReader reader = new StreamReader(context.Request.InputStream))
+                {
+                    Body = reader.ReadToEnd();
+                }
+                context.Response.StatusCode = status;
+                if (location != null)
+                {
+                    context.Response.AddHeader("Location", location);
+                }
+                byte[] bytes = Encoding.UTF8.GetBytes(responseBody);
+                context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                context.Response.Close();
+            });
+        }
+
+        public void Dispose()
+        {
+            _listener.Close();
+        }
+    }
+
+    public class RestTests
+    {
+        internal static void PumpUntil(Func<bool> done)
+        {
+            DateTime end = DateTime.UtcNow.AddSeconds(10);
+            while (!done())
+            {
+                Assert.True(DateTime.UtcNow < end, "timed out");
+                OOPManager.Update();
+                Thread.Sleep(5);
+            }
+        }
+
+        private static RESTResponse Call(OneShotServer server, RESTRequest request)
+        {
+            RESTResponse? response = null;
+            using (RESTService service = new RESTService(server.BaseUri))
+            {
+                service.Call(request, r => response = r);
+                PumpUntil(() => response.HasValue);
+            }
+            return response.Value;
+        }
+
+        [Fact]
+        public void JsonBodyWithMacSignatureReachesTheServerAndTheLocationComesBack()
+        {
+            using (OneShotServer server = new OneShotServer(201, "/api/sessions/42", "{}"))
+            {
+                RESTRequest request = RESTRequest.Create("api/sessions", ContentType.ApplicationJson, AcceptType.ApplicationJson, HttpMethod.Post,
+                    new Dictionary<string, string>(), new Dictionary<string, RequestFieldValue> { { "name", new RequestFieldValue("a b") }, { "count", new RequestFieldValue(3) } }, null);
+                request.SetQueryParameter("lang", "en us");
+                request.AuthenticationData = new MacAuthenticationData("client", "secret");
+
+                RESTResponse response = Call(server, request);
+
+                Assert.False(response.HasError, response.ErrorMessage);
+                Assert.EndsWith("/api/sessions/42", response.Headers["LOCATION"]);
+                Assert.Equal("POST", server.Method);
+                Assert.Equal("/api/sessions?lang=en%20us", server.Path);
+                Assert.Equal("POST", server.Headers["X-HTTP-Method-Override"]);
+                Assert.StartsWith("application/json", server.Headers["Content-Type"]);
+                JObject body = JObject.Parse(server.Body);
+                Assert.Equal("a b", (string)body["name"]);
+                Assert.Equal(3, (int)body["count"]);
+
+                Match mac = Regex.Match(server.Headers["Authorization"], "^MAC id=\"(.*)\",ts=\"(.*)\",nonce=\"(.*)\",mac=\"(.*)\"$");
+                Assert.True(mac.Success);
+                string signed = string.Join(Environment.NewLine, new[] { "client", mac.Groups[2].Value, mac.Groups[3].Value, "POST",
+                    server.Path, "127.0.0.1", server.BaseUri.Port.ToString() }) + Environment.NewLine;
+                string expected = Convert.ToBase64String(new HMACSHA1(Encoding.UTF8.GetBytes("secret")).ComputeHash(Encoding.UTF8.GetBytes(signed)));
+                Assert.Equal(expected, mac.Groups[4].Value);
+            }
+        }
+
+        [Fact]
+        public void UrlEncodedFormIsSentAndAnHttpErrorIsReported()
+        {
+            using (OneShotServer server = new OneShotServer(404, null, "missing"))
+            {
+                RESTRequest request = RESTRequest.Create("form", ContentType.UrlEncoded, AcceptType.DontCare, HttpMethod.Put,
+                    new Dictionary<string, string>(), new Dictionary<string, RequestFieldValue> { { "n", new RequestFieldValue(3.9) }, { "ok", new RequestFieldValue(true) }, { "s", new RequestFieldValue("x&y") } }, null);
+
+                RESTResponse response = Call(server, request);
+
+                Assert.True(response.HasError);
+                Assert.Equal("POST", server.Method);
+                Assert.Equal("PUT", server.Headers["X-HTTP-Method-Override"]);
+                Assert.StartsWith("application/x-www-form-urlencoded", server.Headers["Content-Type"]);
+                Assert.Equal("n=3&ok=True&s=x%26y", server.Body);
+            }
+        }
+
+        [Fact]
+        public void OAuthHeaderCarriesTheHmacSha1SignatureOfTheRequest()
+        {
+            Dictionary<string, string> parameters = new Dictionary<string, string> { { "b", "2 3" }, { "a", "1" } };
+            OAuthHeaderData header = OAuthUtilities.AuthenticateForOAuth10("http://127.0.0.1/api/x", "GET", "key", "csecret", "tok", "tsecret", parameters);
+
+            Assert.Equal("Authorization", header.Header);
+            Dictionary<string, string> values = Regex.Matches(header.Contents, "(\\w+)=\"([^\"]*)\"").Cast<Match>()
+                .ToDictionary(m => m.Groups[1].Value, m => Uri.UnescapeDataString(m.Groups[2].Value));
+            Assert.StartsWith("OAuth ", header.Contents);
+            Assert.Equal("key", values["oauth_consumer_key"]);
+            Assert.Equal("tok", values["oauth_token"]);
+
+            SortedDictionary<string, string> all = new SortedDictionary<string, string>(parameters, StringComparer.Ordinal);
+            foreach (string name in new[] { "oauth_consumer_key", "oauth_token", "oauth_signature_method", "oauth_timestamp", "oauth_nonce", "oauth_version" })
+            {
+                all[name] = values[name];
+            }
+            string normalized = string.Join("&", all.Select(p => p.Key + "=" + Uri.EscapeDataString(p.Value)));
+            string baseString = "GET&" + Uri.EscapeDataString("http://127.0.0.1/api/x") + "&" + Uri.EscapeDataString(normalized);
+            string expected = Convert.ToBase64String(new HMACSHA1(Encoding.UTF8.GetBytes("csecret&tsecret")).ComputeHash(Encoding.UTF8.GetBytes(baseString)));
+            Assert.Equal(expected, values["oauth_signature"]);
+
+            Assert.Null(OAuthUtilities.AuthenticateForOAuth10("http://h/", "GET", "key", "s", "tok", null, null).Header);
+        }
+
+        [Fact]
+        public void LocalTextAssetDispatcherAnswersFromResources()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "jalvavia-res-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(folder, "Data"));
+            File.WriteAllText(Path.Combine(folder, "Data", "Hello.json"), "{\"hello\":1}");
+            string previous = UnityEngine.Resources.RootFolder;
+            UnityEngine.Resources.RootFolder = folder;
+            try
+            {
+                List<RESTResponse> responses = new List<RESTResponse>();
+                using (RESTService service = new RESTService(new Uri("http://127.0.0.1/")))
+                {
+                    service.Call<LocalTextAssetDispatcher>(RESTRequest.Create("Data/Hello", ContentType.ApplicationJson), r => responses.Add(r));
+                    service.Call<LocalTextAssetDispatcher>(RESTRequest.Create("Data/Missing", ContentType.ApplicationJson), r => responses.Add(r));
+                }
+                Assert.Equal("{\"hello\":1}", responses[0].Text);
+                Assert.True(responses[1].HasError);
+            }
+            finally
+            {
+                UnityEngine.Resources.RootFolder = previous;
+            }
+        }
+    }
+}
