@@ -85,7 +85,6 @@ namespace UnityEngine
 				{
 					Engine.DestroySceneObjects();
 					loadedLevelName = load.Name;
-					Time._levelLoadTime = Time._time;
 				}
 				GameObject root = new GameObject(load.Name);
 				root.AddComponent(type);
@@ -93,26 +92,29 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>A class by simple or full name in the loaded assemblies, preferring one derived from baseType.</summary>
+		/// <summary>A class derived from baseType, by full or simple name, in the loaded assemblies.</summary>
 		internal static Type FindType(string name, Type baseType)
 		{
-			if (_allTypes == null || _allTypes.Length == 0 || !AppDomain.CurrentDomain.GetAssemblies().All(a => _scanned.Contains(a)))
+			if (_found.TryGetValue((name, baseType), out Type known)) return known;
+			System.Reflection.Assembly[] assemblies = AppDomain.CurrentDomain.GetAssemblies();
+			if (assemblies.Length != _scannedCount)
 			{
 				List<Type> types = new List<Type>();
-				_scanned.Clear();
-				foreach (System.Reflection.Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+				foreach (System.Reflection.Assembly a in assemblies)
 				{
-					_scanned.Add(a);
 					try { types.AddRange(a.GetTypes()); }
 					catch (System.Reflection.ReflectionTypeLoadException e) { types.AddRange(e.Types.Where(t => t != null)); }
 				}
-				_allTypes = types.ToArray();
+				_allTypes = types.Where(t => typeof(Component).IsAssignableFrom(t)).ToArray();
+				_scannedCount = assemblies.Length;
 			}
-			Type[] matches = _allTypes.Where(t => t.FullName == name).ToArray();
-			if (matches.Length == 0) matches = _allTypes.Where(t => t.Name == name).ToArray();
-			return matches.FirstOrDefault(t => baseType.IsAssignableFrom(t)) ?? matches.FirstOrDefault();
+			Type type = _allTypes.FirstOrDefault(t => t.FullName == name && baseType.IsAssignableFrom(t))
+				?? _allTypes.FirstOrDefault(t => t.Name == name && baseType.IsAssignableFrom(t));
+			if (type != null) _found[(name, baseType)] = type;
+			return type;
 		}
-		static readonly HashSet<System.Reflection.Assembly> _scanned = new HashSet<System.Reflection.Assembly>();
+		static readonly Dictionary<(string, Type), Type> _found = new Dictionary<(string, Type), Type>();
+		static int _scannedCount;
 
 		internal static void Reset()
 		{

@@ -12,22 +12,18 @@ namespace UnityEngine
 		public float orthographicSize { get; set; } = 5f;
 		public float fieldOfView { get; set; } = 60f;
 		public float nearClipPlane { get; set; } = 0.3f;
-		public float farClipPlane { get; set; } = 1000f;
 		public float depth { get; set; }
 		public int cullingMask { get; set; } = -1;
 		public Color backgroundColor { get; set; } = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
 		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
 		/// <summary>The viewport rectangle, 0..1 of the screen.</summary>
 		public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
-		public bool useOcclusionCulling { get; set; } = true;
 
 		public Rect pixelRect
 		{
 			get { Rect r = rect; return new Rect(r.x * Screen.width, r.y * Screen.height, r.width * Screen.width, r.height * Screen.height); }
 			set { rect = new Rect(value.x / Screen.width, value.y / Screen.height, value.width / Screen.width, value.height / Screen.height); }
 		}
-		public int pixelWidth { get { return (int)pixelRect.width; } }
-		public int pixelHeight { get { return (int)pixelRect.height; } }
 		public float aspect { get { Rect p = pixelRect; return p.height > 0 ? p.width / p.height : 1f; } }
 
 		/// <summary>The first enabled camera tagged "MainCamera".</summary>
@@ -36,7 +32,7 @@ namespace UnityEngine
 			get
 			{
 				foreach (GameObject go in Engine.SceneObjects())
-					if (go.activeInHierarchy && go.CompareTag("MainCamera"))
+					if (go.activeInHierarchy && go.tag == "MainCamera")
 						foreach (Component c in go._components)
 							if (c is Camera cam && cam.isActiveAndEnabled) return cam;
 				return null;
@@ -45,7 +41,6 @@ namespace UnityEngine
 		/// <summary>The last camera to render in a frame: the enabled camera of greatest depth.</summary>
 		public static Camera current { get { return allCameras.OrderBy(c => c.depth).LastOrDefault(); } }
 		public static Camera[] allCameras { get { return FindObjectsOfType<Camera>().Where(c => c.isActiveAndEnabled).ToArray(); } }
-		public static int allCamerasCount { get { return allCameras.Length; } }
 
 		// camera space: x right, y up, z forward along the view; a camera's scale does not count
 		Vector3 CameraToWorld(Vector3 p) { return transform.position + transform.rotation * p; }
@@ -77,13 +72,5 @@ namespace UnityEngine
 			return new Ray(origin, dir);
 		}
 		public Ray ScreenPointToRay(Vector3 s) { return ViewportPointToRay(ScreenToViewportPoint(s)); }
-
-		public Matrix4x4 worldToCameraMatrix
-		{
-			get { return Matrix4x4.Scale(new Vector3(1, 1, -1)) * Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one).inverse; }
-		}
-		public Matrix4x4 cameraToWorldMatrix { get { return worldToCameraMatrix.inverse; } }
-
-		public void Render() { }
 	}
 }

@@ -73,7 +73,7 @@ namespace UnityEngine
 
 	internal static class Cloner
 	{
-		internal static Object Instantiate(Object original, Transform parent, bool setPose, Vector3 position, Quaternion rotation)
+		internal static Object Instantiate(Object original)
 		{
 			if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject source = original as GameObject ?? (original as Component)?.gameObject;
@@ -92,9 +92,6 @@ namespace UnityEngine
 			foreach (KeyValuePair<object, object> p in map.ToList())
 				if (p.Key is Component c && !(c is Transform)) CopyFields(c, (Component)p.Value, map);
 
-			Transform t = root.transform;
-			if (parent != null) t.SetParent(parent, false);
-			if (setPose) { t.position = position; t.rotation = rotation; }
 			foreach (GameObject go in made)
 			{
 				go._inScene = true;
@@ -110,7 +107,6 @@ namespace UnityEngine
 			made.Add(clone);
 			clone.tag = source.tag;
 			clone.layer = source.layer;
-			clone.isStatic = source.isStatic;
 			clone._activeSelf = source._activeSelf;
 			Transform st = source.transform, ct = clone.transform;
 			ct._localPosition = st._localPosition;

@@ -13,7 +13,6 @@ namespace UnityEngine
 		public Transform transform { get { return _gameObject != null ? _gameObject.transform : null; } }
 		public override string name { get { return _gameObject != null ? _gameObject.name : base.name; } set { if (_gameObject != null) _gameObject.name = value; else base.name = value; } }
 		public string tag { get { return _gameObject.tag; } set { _gameObject.tag = value; } }
-		public bool CompareTag(string t) { return _gameObject.CompareTag(t); }
 
 		public Component GetComponent(Type type) { return _gameObject.GetComponent(type); }
 		public T GetComponent<T>() { return _gameObject.GetComponent<T>(); }
@@ -29,8 +28,6 @@ namespace UnityEngine
 		public void GetComponentsInChildren<T>(bool includeInactive, List<T> result) { _gameObject.GetComponentsInChildren(includeInactive, result); }
 		public Component GetComponentInParent(Type type) { return _gameObject.GetComponentInParent(type); }
 		public T GetComponentInParent<T>() { return _gameObject.GetComponentInParent<T>(); }
-		public Component[] GetComponentsInParent(Type type, bool includeInactive = false) { return _gameObject.GetComponentsInParent(type, includeInactive); }
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) { return _gameObject.GetComponentsInParent<T>(includeInactive); }
 
 		public void SendMessage(string methodName) { _gameObject.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { _gameObject.SendMessage(methodName, value); }
@@ -40,17 +37,8 @@ namespace UnityEngine
 		public void BroadcastMessage(string methodName, object parameter) { _gameObject.BroadcastMessage(methodName, parameter); }
 		public void BroadcastMessage(string methodName, SendMessageOptions options) { _gameObject.BroadcastMessage(methodName, options); }
 		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { _gameObject.BroadcastMessage(methodName, parameter, options); }
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			_gameObject.SendMessageUpwards(methodName, value, options);
-		}
-
 		// Unity 4 shortcuts
 		public Collider collider { get { return GetComponent<Collider>(); } }
-		public Renderer renderer { get { return GetComponent<Renderer>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
-		public Animation animation { get { return GetComponent<Animation>(); } }
 
 		// engine-side hooks for the stand-in's own components (audio, animation...)
 		internal virtual void OnEngineEnable() { }
@@ -82,7 +70,6 @@ namespace UnityEngine
 	{
 		internal bool _awoken, _started;
 
-		public bool useGUILayout { get; set; }
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Coroutines.Start(this, routine, null); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
@@ -96,28 +83,10 @@ namespace UnityEngine
 			}
 			return Coroutines.Start(this, routine, methodName);
 		}
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
 		public void StopCoroutine(string methodName) { Coroutines.Stop(this, c => c.MethodName == methodName); }
 		public void StopCoroutine(IEnumerator routine) { Coroutines.Stop(this, c => c.Routine == routine); }
 		public void StopCoroutine(Coroutine routine) { Coroutines.Stop(this, c => c == routine); }
 		public void StopAllCoroutines() { Coroutines.Stop(this, c => true); }
 
-		public void Invoke(string methodName, float time) { Coroutines.Start(this, Invoker(methodName, time, -1), "\0" + methodName); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { Coroutines.Start(this, Invoker(methodName, time, repeatRate), "\0" + methodName); }
-		public void CancelInvoke() { Coroutines.Stop(this, c => c.MethodName != null && c.MethodName.StartsWith("\0")); }
-		public void CancelInvoke(string methodName) { Coroutines.Stop(this, c => c.MethodName == "\0" + methodName); }
-		public bool IsInvoking(string methodName) { return Coroutines.Any(this, c => c.MethodName == "\0" + methodName); }
-		IEnumerator Invoker(string methodName, float time, float repeatRate)
-		{
-			if (time > 0) yield return new WaitForSeconds(time);
-			do
-			{
-				if (enabled) Engine.Invoke(this, methodName, null, out _);
-				if (repeatRate < 0) yield break;
-				yield return new WaitForSeconds(repeatRate);
-			} while (true);
-		}
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 }

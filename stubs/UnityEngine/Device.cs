@@ -67,12 +67,6 @@ namespace UnityEngine
 			for (int i = 0; i < c.Length; i++) c[i] = Color.black;
 			return c;
 		}
-		public Color32[] GetPixels32()
-		{
-			Color32[] c = new Color32[width * height];
-			for (int i = 0; i < c.Length; i++) c[i] = new Color32(0, 0, 0, 255);
-			return c;
-		}
 	}
 
 	public class AndroidJavaException : Exception

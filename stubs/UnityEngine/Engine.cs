@@ -23,11 +23,6 @@ namespace UnityEngine
 			return new List<GameObject>(_objects);
 		}
 
-		internal static int RootIndex(Transform t)
-		{
-			return SceneObjects().Where(go => go.transform.parent == null).ToList().IndexOf(t.gameObject);
-		}
-
 		internal static void Clear()
 		{
 			foreach (GameObject go in _objects)
@@ -225,7 +220,7 @@ namespace UnityEngine
 			if (go.activeInHierarchy) RefreshTreeDisable(go);
 			DestroyTree(go);
 			Transform t = go.transform;
-			if (t._parent != null) t._parent._children.Remove(t);
+			if (t._parent != null) t._parent._children.RemoveAll(x => ReferenceEquals(x, t));
 		}
 
 		static void RefreshTreeDisable(GameObject go)
@@ -268,7 +263,7 @@ namespace UnityEngine
 				if (mb._awoken) Message(mb, "OnDestroy");
 			}
 			c._destroyed = true;
-			c.gameObject._components.Remove(c);
+			c.gameObject._components.RemoveAll(x => ReferenceEquals(x, c));
 		}
 
 		/// <summary>Destroys the roots not kept by DontDestroyOnLoad, as a level load does.</summary>

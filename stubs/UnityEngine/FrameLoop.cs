@@ -5,24 +5,17 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		internal static float _time, _deltaTime, _unscaledDeltaTime, _realtime, _levelLoadTime;
+		internal static float _time, _deltaTime, _realtime;
 		internal static int _frameCount;
 		public static float time { get { return _time; } }
 		public static float deltaTime { get { return _deltaTime; } }
-		public static float unscaledDeltaTime { get { return _unscaledDeltaTime; } }
-		public static float smoothDeltaTime { get { return _deltaTime; } }
-		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float timeScale { get; set; } = 1f;
 		public static int frameCount { get { return _frameCount; } }
 		public static float realtimeSinceStartup { get { return _realtime; } }
-		public static float unscaledTime { get { return _realtime; } }
-		public static float timeSinceLevelLoad { get { return _time - _levelLoadTime; } }
 
 		internal static void Reset()
 		{
-			_time = _deltaTime = _unscaledDeltaTime = _realtime = _levelLoadTime = 0;
+			_time = _deltaTime = _realtime = 0;
 			_frameCount = 0;
-			timeScale = 1f;
 		}
 	}
 
@@ -38,8 +31,7 @@ namespace UnityEngine
 		public static void RunFrame(float deltaTime)
 		{
 			Time._frameCount++;
-			Time._unscaledDeltaTime = deltaTime;
-			Time._deltaTime = deltaTime * Time.timeScale;
+			Time._deltaTime = deltaTime;
 			Time._time += Time._deltaTime;
 			Time._realtime += deltaTime;
 			AudioSettings.Advance(deltaTime);

@@ -33,10 +33,8 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get { return _transform; } }
-		public GameObject gameObject { get { return this; } }
 		public string tag { get { return _tag; } set { _tag = value ?? "Untagged"; } }
 		public int layer { get; set; }
-		public bool isStatic { get; set; }
 		public bool activeSelf { get { return _activeSelf; } }
 		public bool activeInHierarchy
 		{
@@ -47,7 +45,6 @@ namespace UnityEngine
 				return p == null || p.gameObject.activeInHierarchy;
 			}
 		}
-		public bool CompareTag(string t) { return _tag == t; }
 
 		public void SetActive(bool value)
 		{
@@ -104,16 +101,18 @@ namespace UnityEngine
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
 		{
 			List<Component> found = new List<Component>();
-			CollectInChildren(this, type, includeInactive, found);
+			if (includeInactive || ActiveForSearch) CollectInChildren(this, type, includeInactive, found);
 			return found.ToArray();
 		}
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray(); }
 		public void GetComponentsInChildren<T>(bool includeInactive, List<T> result) { result.Clear(); result.AddRange(GetComponentsInChildren<T>(includeInactive)); }
 
+		/// <summary>Active up to the root; prefab templates count as active, so a prefab can be searched before it is instantiated.</summary>
+		bool ActiveForSearch { get { return _activeSelf && (_transform.parent == null || _transform.parent.gameObject.ActiveForSearch); } }
+
 		static void CollectInChildren(GameObject go, Type type, bool includeInactive, List<Component> found)
 		{
-			// templates count as active here, so a prefab can be searched before it is instantiated
 			if (!includeInactive && !go._activeSelf) return;
 			foreach (Component c in go._components) if (type.IsInstanceOfType(c)) found.Add(c);
 			foreach (Transform child in go._transform._children.ToArray()) CollectInChildren(child.gameObject, type, includeInactive, found);
@@ -121,30 +120,22 @@ namespace UnityEngine
 
 		public Component GetComponentInParent(Type type)
 		{
+			if (!ActiveForSearch) return null;
 			for (Transform t = _transform; t != null; t = t.parent)
 			{
-				if (!t.gameObject._activeSelf) continue;
 				Component c = t.gameObject.GetComponent(type);
 				if (c != null) return c;
 			}
 			return null;
 		}
 		public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
-		public Component[] GetComponentsInParent(Type type, bool includeInactive = false)
-		{
-			List<Component> found = new List<Component>();
-			for (Transform t = _transform; t != null; t = t.parent)
-				if (includeInactive || t.gameObject._activeSelf) found.AddRange(t.gameObject.GetComponents(type));
-			return found.ToArray();
-		}
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) { return GetComponentsInParent(typeof(T), includeInactive).Cast<T>().ToArray(); }
-
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
-			bool received = Engine.SendToObject(this, methodName, value);
+			// inactive objects get no messages
+			bool received = activeInHierarchy && Engine.SendToObject(this, methodName, value);
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
@@ -167,20 +158,8 @@ namespace UnityEngine
 			return received;
 		}
 
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			bool received = false;
-			for (Transform t = _transform; t != null; t = t.parent) received |= Engine.SendToObject(t.gameObject, methodName, value);
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-
 		// Unity 4 shortcuts
 		public Collider collider { get { return GetComponent<Collider>(); } }
-		public Renderer renderer { get { return GetComponent<Renderer>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
-		public Animation animation { get { return GetComponent<Animation>(); } }
 
 		public static GameObject Find(string name)
 		{
@@ -206,7 +185,6 @@ namespace UnityEngine
 		}
 
 		public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-		public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
 		public static GameObject[] FindGameObjectsWithTag(string tag)
 		{
 			return Engine.SceneObjects().Where(go => go.activeInHierarchy && go._tag == tag).ToArray();

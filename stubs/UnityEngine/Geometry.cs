@@ -10,7 +10,6 @@ namespace UnityEngine
 		int[] _triangles = new int[0];
 		Vector2[] _uv = new Vector2[0];
 		Vector3[] _normals = new Vector3[0];
-		Color[] _colors = new Color[0];
 
 		public Mesh() { }
 
@@ -27,7 +26,6 @@ namespace UnityEngine
 		}
 		public Vector2[] uv { get { return (Vector2[])_uv.Clone(); } set { _uv = (Vector2[])(value ?? new Vector2[0]).Clone(); } }
 		public Vector3[] normals { get { return (Vector3[])_normals.Clone(); } set { _normals = (Vector3[])(value ?? new Vector3[0]).Clone(); } }
-		public Color[] colors { get { return (Color[])_colors.Clone(); } set { _colors = (Color[])(value ?? new Color[0]).Clone(); } }
 		public Bounds bounds { get; set; }
 
 		public void RecalculateBounds()
@@ -52,12 +50,6 @@ namespace UnityEngine
 		}
 
 		public void Optimize() { }
-
-		public void Clear()
-		{
-			_vertices = new Vector3[0]; _triangles = new int[0]; _uv = new Vector2[0]; _normals = new Vector3[0]; _colors = new Color[0];
-			bounds = new Bounds();
-		}
 
 		internal Vector3[] RawVertices { get { return _vertices; } }
 		internal int[] RawTriangles { get { return _triangles; } }
@@ -144,7 +136,6 @@ namespace UnityEngine
 	public class MeshCollider : Collider
 	{
 		public Mesh sharedMesh { get; set; }
-		public bool convex { get; set; }
 
 		internal override Bounds LocalBounds
 		{
@@ -210,18 +201,13 @@ namespace UnityEngine
 		public Shader shader { get; set; }
 		public Texture mainTexture { get; set; }
 		public Color color { get; set; } = Color.white;
-		public Vector2 mainTextureOffset { get; set; }
-		public Vector2 mainTextureScale { get; set; } = Vector2.one;
-		public int renderQueue { get; set; } = 2000;
 	}
 
 	public class Renderer : Component
 	{
 		Material[] _materials = new Material[0];
 		public bool enabled { get; set; } = true;
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 		public Material sharedMaterial { get { return _materials.Length > 0 ? _materials[0] : null; } set { _materials = new[] { value }; } }
-		public Material[] sharedMaterials { get { return (Material[])_materials.Clone(); } set { _materials = (Material[])value.Clone(); } }
 		/// <summary>The renderer's own copy of its first material, made on first use as the engine does.</summary>
 		public Material material
 		{
@@ -234,7 +220,6 @@ namespace UnityEngine
 			set { sharedMaterial = value; _ownMaterial = true; }
 		}
 		[NonSerialized] bool _ownMaterial;
-		public int sortingOrder { get; set; }
 	}
 
 	public class MeshRenderer : Renderer { }

@@ -9,7 +9,6 @@ namespace UnityEngine
 		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
 		public Vector2 deltaPosition { get; set; }
-		public float deltaTime { get; set; }
 		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
@@ -21,7 +20,6 @@ namespace UnityEngine
 		static readonly HashSet<KeyCode> _keys = new HashSet<KeyCode>(), _keysBefore = new HashSet<KeyCode>();
 
 		public static bool multiTouchEnabled { get; set; } = true;
-		public static Vector3 acceleration { get; set; } = new Vector3(0, 0, -1);
 
 		/// <summary>
 		/// Stand-in only: the touches seen from the next frame on. After each frame, Began and Moved touches become
@@ -45,8 +43,6 @@ namespace UnityEngine
 		public static bool GetKey(KeyCode key) { return _keys.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return _keys.Contains(key) && !_keysBefore.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return !_keys.Contains(key) && _keysBefore.Contains(key); }
-		public static bool anyKey { get { return _keys.Count > 0 || _buttons.Count > 0; } }
-		public static bool anyKeyDown { get { return _keys.Except(_keysBefore).Any() || _buttons.Except(_buttonsBefore).Any(); } }
 
 		/// <summary>Host-settable: the text typed during the next frame; cleared after it.</summary>
 		public static string inputString { get; set; } = "";

@@ -40,7 +40,7 @@ namespace UnityEngine
 				{
 					string typeName = (string)c["type"];
 					Type type = Application.FindType(typeName, typeof(Component));
-					if (type == null || !typeof(Component).IsAssignableFrom(type))
+					if (type == null)
 					{
 						Debug.LogError("Prefab '" + name + "': unknown component type '" + typeName + "'");
 						continue;

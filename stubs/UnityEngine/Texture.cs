@@ -13,9 +13,6 @@ namespace UnityEngine
 		public virtual int height { get { return _height; } set { _height = value; } }
 		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
 		public TextureWrapMode wrapMode { get; set; } = TextureWrapMode.Repeat;
-		public int anisoLevel { get; set; } = 1;
-		public float mipMapBias { get; set; }
-		public Vector2 texelSize { get { return new Vector2(1f / width, 1f / height); } }
 	}
 
 	public class Texture2D : Texture
@@ -30,11 +27,9 @@ namespace UnityEngine
 		{
 			_width = width; _height = height; _format = format;
 			_pixels = new Color32[width * height];
-			mipmapCount = mipmap ? 1 + (int)Math.Floor(Math.Log(Math.Max(1, Math.Max(width, height)), 2)) : 1;
 		}
 
 		public TextureFormat format { get { return _format; } }
-		public int mipmapCount { get; private set; }
 		public override int width { get { return _width; } set { throw new Exception("Texture2D size cannot be set; use Resize."); } }
 		public override int height { get { return _height; } set { throw new Exception("Texture2D size cannot be set; use Resize."); } }
 
@@ -80,16 +75,6 @@ namespace UnityEngine
 			if (x < 0 || y < 0 || x >= _width || y >= _height) return;
 			_pixels[y * _width + x] = Store(color);
 		}
-		public Color GetPixelBilinear(float u, float v)
-		{
-			float fx = u * _width - 0.5f, fy = v * _height - 0.5f;
-			int x0 = Mathf.FloorToInt(fx), y0 = Mathf.FloorToInt(fy);
-			float tx = fx - x0, ty = fy - y0;
-			Color a = Color.Lerp(GetPixel(x0, y0), GetPixel(x0 + 1, y0), tx);
-			Color b = Color.Lerp(GetPixel(x0, y0 + 1), GetPixel(x0 + 1, y0 + 1), tx);
-			return Color.Lerp(a, b, ty);
-		}
-
 		public Color[] GetPixels() { return GetPixels(0, 0, _width, _height); }
 		public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
 		{
@@ -119,7 +104,7 @@ namespace UnityEngine
 		public void Apply(bool updateMipmaps) { }
 		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
 
-		public bool Resize(int width, int height) { return Resize(width, height, _format, mipmapCount > 1); }
+		public bool Resize(int width, int height) { return Resize(width, height, _format, false); }
 		public bool Resize(int width, int height, TextureFormat format, bool hasMipMap)
 		{
 			_width = width; _height = height; _format = format;
@@ -151,7 +136,7 @@ namespace UnityEngine
 				return false;
 			}
 			bool jpeg = data.Length > 2 && data[0] == 0xFF && data[1] == 0xD8;
-			Resize(image.Width, image.Height, jpeg ? TextureFormat.RGB24 : TextureFormat.ARGB32, mipmapCount > 1);
+			Resize(image.Width, image.Height, jpeg ? TextureFormat.RGB24 : TextureFormat.ARGB32, false);
 			for (int y = 0; y < _height; y++)
 			{
 				int src = (_height - 1 - y) * _width * 4;
@@ -198,31 +183,15 @@ namespace UnityEngine
 	{
 		Texture2D _texture;
 		Rect _rect;
-		Vector2 _pivot;
-		float _pixelsPerUnit;
 
 		Sprite() { }
 
-		/// <summary>pivot is given relative to the rect (0..1); Sprite.pivot gives it in pixels.</summary>
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f); }
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
 		{
-			return new Sprite { _texture = texture, _rect = rect, _pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), _pixelsPerUnit = pixelsPerUnit, name = texture != null ? texture.name : "" };
+			return new Sprite { _texture = texture, _rect = rect, name = texture != null ? texture.name : "" };
 		}
 
 		public Texture2D texture { get { return _texture; } }
 		public Rect rect { get { return _rect; } }
-		public Rect textureRect { get { return _rect; } }
-		public Vector2 pivot { get { return _pivot; } }
-		public float pixelsPerUnit { get { return _pixelsPerUnit; } }
-		public Bounds bounds
-		{
-			get
-			{
-				Vector3 size = new Vector3(_rect.width / _pixelsPerUnit, _rect.height / _pixelsPerUnit, 0.2f);
-				Vector3 center = new Vector3((_rect.width / 2f - _pivot.x) / _pixelsPerUnit, (_rect.height / 2f - _pivot.y) / _pixelsPerUnit, 0);
-				return new Bounds(center, size);
-			}
-		}
 	}
 }

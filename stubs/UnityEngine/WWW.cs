@@ -125,15 +125,12 @@ namespace UnityEngine
 		public float uploadProgress { get { return _uploadProgress; } }
 		public string error { get { return _isDone ? _error : null; } }
 		public byte[] bytes { get { return _isDone ? _bytes : new byte[0]; } }
-		public int bytesDownloaded { get { return bytes.Length; } }
-		public int size { get { return bytes.Length; } }
 		public string text { get { return _isDone ? Assets.DecodeText(_bytes) : ""; } }
 		public Dictionary<string, string> responseHeaders { get { return _isDone ? _responseHeaders : new Dictionary<string, string>(); } }
 
 		/// <summary>A new texture from the downloaded PNG or JPEG data each time, or null when it is not an image.</summary>
 		public Texture2D texture { get { return _isDone && _error == null ? Texture2D.FromImage(_bytes, "") : null; } }
 		public Texture2D textureNonReadable { get { return texture; } }
-		public void LoadImageIntoTexture(Texture2D tex) { if (_isDone) tex.LoadImage(_bytes); }
 
 		public AssetBundle assetBundle
 		{
@@ -145,8 +142,6 @@ namespace UnityEngine
 			}
 		}
 
-		public AudioClip audioClip { get { return _isDone && _error == null ? AudioClip.FromWav(_bytes, Path.GetFileNameWithoutExtension(url)) : null; } }
-		public AudioClip GetAudioClip(bool threeD) { return audioClip; }
 
 		public void Dispose()
 		{

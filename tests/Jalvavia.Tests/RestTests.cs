@@ -10,7 +10,7 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
-using Teldelix.Core.OutOfProcess;
+using Teldelix.Core;
 using Teldelix.Core.Server.HTTP;
 using Teldelix.Core.Server.Security;
 using Xunit;
@@ -70,7 +70,8 @@ namespace Jalvavia.Tests
             while (!done())
             {
                 Assert.True(DateTime.UtcNow < end, "timed out");
-                OOPManager.Update();
+                Global.Initialize();
+                UnityEngine.FrameLoop.RunFrame(0.02f);
                 Thread.Sleep(5);
             }
         }

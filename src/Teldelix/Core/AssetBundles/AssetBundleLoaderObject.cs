@@ -296,9 +296,9 @@ namespace Teldelix.Core.AssetBundles
         private float GetProgress()
         {
             // Before Load and after a successful load the request is null, so a completed bundle
-            // reports 0, not 1.
+            // reports 1 from its state.
             if (_bundleRequest == null)
-                return 0.0f;
+                return CurrentState == AssetBundleLoadState.Complete ? 1.0f : 0.0f;
 
             return _bundleRequest.progress;
         }

@@ -106,13 +106,13 @@ namespace Teldelix.Core.Input {
 		{
 			
 #if	FY_PLATFORM_IOS
-		_activeKeyboard =  new IOSKeyboard(type, defaultText, placeholderText, autoCorrection, useMultiline, secure, alert);
+		_activeKeyboard =  new IPhoneKeyboard(type, defaultText, placeholderText, autoCorrection, useMultiline, secure, alert);
 #elif FY_PLATFORM_ANDROID
 		_activeKeyboard =  new AndroidKeyboard(type, defaultText, placeholderText, autoCorrection, useMultiline, secure, alert);
 #elif FY_PLATFORM_WINRT
 		_activeKeyboard =  new WinRTKeyboard(type, defaultText, placeholderText, autoCorrection, useMultiline, secure, alert);		
 #elif UNITY_EDITOR
-		_activeKeyboard =  new EditorKeyboard();
+		_activeKeyboard =  new DesktopKeyboard(type, defaultText, placeholderText);
 #else
 		return null;
 #endif

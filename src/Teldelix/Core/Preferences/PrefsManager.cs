@@ -511,6 +511,10 @@ namespace Teldelix.Core.Preferences
 		/// <param name="timer">The source <see cref="ITimer"/> triggering the method.</param>
 		private void OnTimerComplete(ITimer timer)
 		{
+			// The countdown runs once, so it is restarted on every tick, written or not.
+			_timer.Reset();
+			_timer.Start();
+
 			// A timer tick writes only when changes exist and Save has queued them. A dirty cache
 			// without a Save call is written only on quit or by a forced save.
 			if (_isDirty == false)
@@ -524,11 +528,6 @@ namespace Teldelix.Core.Preferences
 			}
 
 			PerformSave();
-
-			// Restarts the countdown after a write, so the next interval is measured from this
-			// save.
-			_timer.Reset();
-			_timer.Start();
 		}
 
 		/// <summary>

@@ -209,7 +209,7 @@ namespace Teldelix.Core.Scenes
 			
 			// notfiy scene is complete and now we can display
 			Resume();
-			_loadingCompleted.Call(new EventObjectParameter(this));
+			_loadingCompleted.Call(new EventObjectParameter((object)this));
 
 			OnSceneLoaded();
 		}

@@ -1,0 +1,75 @@
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Text;
+using Teldelix.Core.AssetBundles;
+using UnityEngine;
+using Xunit;
+
+namespace Jalvavia.Tests
+{
+	public class AssetBundleTests : CoreTestBase
+	{
+		/// <summary>
+		/// Writes a bundle zip holding one text asset and the entries index naming it.
+		/// </summary>
+		private string BuildBundle(string fileName, string assetName, string text)
+		{
+			string path = Path.Combine(DataFolder, fileName);
+			using (ZipArchive zip = ZipFile.Open(path, ZipArchiveMode.Create))
+			{
+				using (StreamWriter writer = new StreamWriter(zip.CreateEntry("entries.json").Open(), Encoding.UTF8))
+					writer.Write("[{\"Name\": \"" + assetName + "\"}]");
+				using (StreamWriter writer = new StreamWriter(zip.CreateEntry(assetName + ".txt").Open(), Encoding.UTF8))
+					writer.Write(text);
+			}
+			return "file://" + path;
+		}
+
+		[Fact]
+		public void BundlesAreLoadedIndexedReadAndUnloaded()
+		{
+			string first = BuildBundle("first.bundle", "greeting", "hello");
+			string second = BuildBundle("second.bundle", "farewell", "bye");
+			bool loaded = false;
+			AssetManager.OnLoadedHandler onLoaded = () => loaded = true;
+			AssetManager.Loaded += onLoaded;
+			AssetManager.LoadBundles(new[] { new AssetBundleLoaderInitObject(first, 1), new AssetBundleLoaderInitObject(second, 1) });
+			RunFramesUntil(() => loaded);
+			AssetManager.Loaded -= onLoaded;
+
+			Assert.True(loaded);
+			Assert.Equal(new[] { "greeting" }, AssetManager.GetAssetsInBundle("first.bundle"));
+			Assert.Equal(new[] { "farewell" }, AssetManager.GetAssetsInBundle("second.bundle"));
+
+			AssetManager.LoadMode = AssetManager.LoadMethod.Bundle;
+			List<string> read = new List<string>();
+			AssetManager.LoadAsset<TextAsset>("Texts/greeting", asset => read.Add(asset.text));
+			Assert.Equal(new[] { "hello" }, read);
+			AssetManager.LoadAssetAsync<TextAsset>("Texts/farewell", asset => read.Add(asset.text));
+			RunFrames(3);
+			Assert.Equal(new[] { "hello", "bye" }, read);
+
+			AssetManager.UnloadBundles();
+			AssetManager.LoadAsset<TextAsset>("Texts/greeting", asset => read.Add(asset.text));
+			Assert.Null(AssetManager.GetAssetsInBundle("first.bundle"));
+			Assert.Equal(2, read.Count);
+		}
+
+		[Fact]
+		public void ALoaderReportsFullProgressOnceItsBundlesHaveLoaded()
+		{
+			AssetBundleLoader loader = new AssetBundleLoader(new[] { new AssetBundleLoaderInitObject(BuildBundle("only.bundle", "item", "x"), 1) }, AssetBundleLoadMethod.Queued);
+			AssetBundleLoaderObject[] done = null;
+			loader.Completed += bundles => done = bundles;
+			loader.Start(AssetBundleCacheState.NotCached);
+			RunFramesUntil(() => done != null);
+
+			Assert.NotNull(done);
+			Assert.Equal(AssetBundleLoadState.Complete, loader.LoadState);
+			Assert.Equal("item", done[0].AssetEntries[0].Name);
+			Assert.Equal(1f, loader.Progress);
+			loader.Dispose();
+		}
+	}
+}

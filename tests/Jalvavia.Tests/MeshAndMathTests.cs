@@ -1,0 +1,78 @@
+using Teldelix.Core.Math;
+using Teldelix.Core.Model;
+using UnityEngine;
+using Xunit;
+
+namespace Jalvavia.Tests
+{
+	public class MeshAndMathTests : CoreTestBase
+	{
+		/// <summary>
+		/// Whether a ray sent along +z through (x, y) hits the collider.
+		/// </summary>
+		private static bool Hits(Collider collider, float x, float y)
+		{
+			RaycastHit hit;
+			return collider.Raycast(new Ray(new Vector3(x, y, -5f), Vector3.forward), out hit, 100f);
+		}
+
+		[Fact]
+		public void QuadCircleAndPolygonCollidersCoverTheirShapes()
+		{
+			Mesh quad = MeshHelper.CreateQuadMesh(new Vector3(-1f, 1f, 0f), new Vector3(1f, -1f, 0f));
+			Assert.Equal(new[] { new Vector3(-1f, 1f, 0f), new Vector3(1f, 1f, 0f), new Vector3(-1f, -1f, 0f), new Vector3(1f, -1f, 0f) }, quad.vertices);
+			Assert.Equal(new[] { 0, 1, 2, 1, 3, 2 }, quad.triangles);
+			Assert.Equal(new Vector3(2f, 2f, 0f), quad.bounds.size);
+			MeshCollider quadCollider = MeshHelper.CreateMeshCollider(new GameObject("Quad"), quad, false);
+			Assert.Same(quad, quadCollider.sharedMesh);
+			Assert.True(Hits(quadCollider, 0.5f, -0.9f));
+			Assert.False(Hits(quadCollider, 1.5f, 0f));
+
+			Mesh circle = MeshHelper.CreateCircleMesh(1f, 16);
+			Assert.Equal(16, circle.vertices.Length);
+			Assert.Equal(14 * 3, circle.triangles.Length);
+			foreach (Vector3 vertex in circle.vertices)
+				Assert.Equal(1f, vertex.magnitude, 4);
+			MeshCollider circleCollider = MeshHelper.CreateMeshCollider(new GameObject("Circle"), circle, false);
+			Assert.True(Hits(circleCollider, 0f, 0f));
+			Assert.True(Hits(circleCollider, -0.6f, 0.6f));
+			Assert.False(Hits(circleCollider, 0.8f, 0.8f));
+
+			// An L shape: the notch at its top right stays open.
+			Vector3[] outline = { new Vector3(0f, 0f), new Vector3(2f, 0f), new Vector3(2f, 1f), new Vector3(1f, 1f), new Vector3(1f, 2f), new Vector3(0f, 2f) };
+			int[] triangles = new Triangulator(outline).Triangulate();
+			Assert.Equal(4 * 3, triangles.Length);
+			MeshCollider polygon = MeshHelper.CreateMeshCollider(new GameObject("Polygon"), outline, triangles, true);
+			Assert.True(polygon.isTrigger);
+			Assert.True(Hits(polygon, 0.5f, 1.5f));
+			Assert.True(Hits(polygon, 1.5f, 0.5f));
+			Assert.False(Hits(polygon, 1.5f, 1.5f));
+		}
+
+		[Fact]
+		public void OrientationsAndAnglesInterpolate()
+		{
+			Orientation3D from = new Orientation3D(Vector3.zero, Quaternion.identity);
+			Orientation3D to = new Orientation3D(new Vector3(10f, 0f, 4f), Quaternion.Euler(0f, 90f, 0f));
+			Orientation3D half = Orientation3D.Lerp(from, to, 0.5f);
+			Assert.Equal(new Vector3(5f, 0f, 2f), half.position);
+			Assert.True(Quaternion.Angle(Quaternion.Euler(0f, 45f, 0f), half.rotation) < 0.1f);
+			Orientation3D beyond = new Orientation3D();
+			Orientation3D.Lerp(from, to, 3f, ref beyond);
+			Assert.Equal(to.position, beyond.position);
+			Assert.True(Quaternion.Angle(to.rotation, beyond.rotation) < 0.1f);
+
+			GameObject parent = new GameObject("Parent");
+			parent.transform.position = new Vector3(1f, 0f, 0f);
+			GameObject child = new GameObject("Child");
+			child.transform.parent = parent.transform;
+			child.transform.localPosition = new Vector3(0f, 2f, 0f);
+			Assert.Equal(new Vector3(1f, 2f, 0f), Orientation3D.FromTransform(child.transform).position);
+
+			Assert.Equal(45f, MathHelper.EulerWrap(0f, 90f, 0.5f), 3);
+			Assert.Equal(360f, MathHelper.EulerWrap(350f, 10f, 0.5f), 3);
+			Assert.Equal(0f, MathHelper.EulerWrap(10f, 350f, 0.5f), 3);
+			Assert.Equal(180f, MathHelper.EulerWrap(170f, -170f, 0.5f), 3);
+		}
+	}
+}
