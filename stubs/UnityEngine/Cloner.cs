@@ -28,7 +28,7 @@ namespace UnityEngine
 			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
 			if (t.IsValueType && t.Assembly == EngineAssembly) return true;
 			if (t.IsArray || t.IsInterface || t.IsAbstract || t.IsGenericType || typeof(Delegate).IsAssignableFrom(t)) return false;
-			return t.IsDefined(typeof(SerializableAttribute), false) && !t.IsPrimitive;
+			return t.IsDefined(typeof(SerializableAttribute), false);
 		}
 
 		/// <summary>Serialized fields of a script or [Serializable] type: public or [SerializeField], not static, readonly or [NonSerialized];

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Component, Behaviour and MonoBehaviour (coroutines, Invoke), with the Unity 4 shortcut properties.
+// Stand-in for the Unity engine's Component, Behaviour and MonoBehaviour (coroutines), with the Unity 4 shortcut property collider.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -37,6 +37,7 @@ namespace UnityEngine
 		public void BroadcastMessage(string methodName, object parameter) { _gameObject.BroadcastMessage(methodName, parameter); }
 		public void BroadcastMessage(string methodName, SendMessageOptions options) { _gameObject.BroadcastMessage(methodName, options); }
 		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { _gameObject.BroadcastMessage(methodName, parameter, options); }
+
 		// Unity 4 shortcuts
 		public Collider collider { get { return GetComponent<Collider>(); } }
 
@@ -70,7 +71,6 @@ namespace UnityEngine
 	{
 		internal bool _awoken, _started;
 
-
 		public Coroutine StartCoroutine(IEnumerator routine) { return Coroutines.Start(this, routine, null); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 		public Coroutine StartCoroutine(string methodName, object value)
@@ -87,6 +87,5 @@ namespace UnityEngine
 		public void StopCoroutine(IEnumerator routine) { Coroutines.Stop(this, c => c.Routine == routine); }
 		public void StopCoroutine(Coroutine routine) { Coroutines.Stop(this, c => c == routine); }
 		public void StopAllCoroutines() { Coroutines.Stop(this, c => true); }
-
 	}
 }

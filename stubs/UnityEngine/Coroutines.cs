@@ -28,8 +28,6 @@ namespace UnityEngine
 
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
 
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
-
 	/// <summary>Something that finishes later: a level load, an asset bundle request.</summary>
 	public class AsyncOperation : YieldInstruction
 	{
@@ -52,7 +50,7 @@ namespace UnityEngine
 			if (routine == null) return null;
 			if (!owner.IsAlive || !owner.gameObject.activeInHierarchy)
 			{
-				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
+				Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
 			Coroutine c = new Coroutine { Owner = owner, Routine = routine, MethodName = methodName };

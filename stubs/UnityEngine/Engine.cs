@@ -11,7 +11,7 @@ namespace UnityEngine
 	internal static class Engine
 	{
 		static readonly List<GameObject> _objects = new List<GameObject>();
-		static readonly List<KeyValuePair<Object, float>> _pendingDestroy = new List<KeyValuePair<Object, float>>();
+		static readonly List<Object> _pendingDestroy = new List<Object>();
 		static readonly Dictionary<(Type, string), MethodInfo[]> _methods = new Dictionary<(Type, string), MethodInfo[]>();
 
 		internal static void Register(GameObject go) { _objects.Add(go); }
@@ -193,18 +193,18 @@ namespace UnityEngine
 
 		// ---- destruction ----
 
-		internal static void ScheduleDestroy(Object obj, float time)
-		{
-			_pendingDestroy.Add(new KeyValuePair<Object, float>(obj, time));
-		}
+		internal static void ScheduleDestroy(Object obj) { _pendingDestroy.Add(obj); }
 
 		internal static void RunPendingDestroys()
 		{
-			float now = Time.time;
-			List<KeyValuePair<Object, float>> due = _pendingDestroy.Where(p => p.Value <= now).ToList();
-			_pendingDestroy.RemoveAll(p => p.Value <= now);
-			foreach (KeyValuePair<Object, float> p in due)
-				if (p.Key.IsAlive) DestroyNow(p.Key);
+			// objects destroyed from OnDestroy go in the same frame
+			while (_pendingDestroy.Count > 0)
+			{
+				Object[] due = _pendingDestroy.ToArray();
+				_pendingDestroy.Clear();
+				foreach (Object o in due)
+					if (o.IsAlive) DestroyNow(o);
+			}
 		}
 
 		internal static void DestroyNow(Object obj)

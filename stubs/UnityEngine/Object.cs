@@ -38,14 +38,12 @@ namespace UnityEngine
 			return Cloner.Instantiate(original);
 		}
 
-		public static void Destroy(Object obj) { Destroy(obj, 0f); }
-		public static void Destroy(Object obj, float t)
+		/// <summary>Destroyed at the end of the frame.</summary>
+		public static void Destroy(Object obj)
 		{
-			if (!Alive(obj)) return;
-			Engine.ScheduleDestroy(obj, Time.time + t);
+			if (Alive(obj)) Engine.ScheduleDestroy(obj);
 		}
-		public static void DestroyImmediate(Object obj) { DestroyImmediate(obj, false); }
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
+		public static void DestroyImmediate(Object obj)
 		{
 			if (!Alive(obj)) return;
 			Engine.DestroyNow(obj);

@@ -28,9 +28,6 @@ namespace UnityEngine
 
 		public WWW(string url) : this(url, (byte[])null, (Dictionary<string, string>)null) { }
 		public WWW(string url, WWWForm form) : this(url, form.data, form.headers.Cast<DictionaryEntry>().ToDictionary(e => e.Key.ToString(), e => e.Value.ToString())) { }
-		public WWW(string url, byte[] postData) : this(url, postData, (Dictionary<string, string>)null) { }
-		public WWW(string url, byte[] postData, Hashtable headers)
-			: this(url, postData, headers?.Cast<DictionaryEntry>().ToDictionary(e => e.Key.ToString(), e => e.Value.ToString())) { }
 		/// <summary>GET without post data, POST with it (as the engine does); the request runs at once in the background.</summary>
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
