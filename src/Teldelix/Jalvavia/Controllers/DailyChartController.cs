@@ -1,13 +1,10 @@
 using Teldelix.Core;
 using Teldelix.Core.IO;
-using Teldelix.Core.UI;
 using Teldelix.Jalvavia.Audio;
 using Teldelix.Jalvavia.Data;
 using Teldelix.Jalvavia.Defines;
 using Teldelix.Jalvavia.Managers;
-using Teldelix.Jalvavia.Preferences;
 using Teldelix.Jalvavia.UI;
-using Teldelix.Jalvavia.Utils;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -28,24 +25,24 @@ namespace Teldelix.Jalvavia.Controllers
 			CLOSE
 		}
 
-		private ChartManager _chartManager = new ChartManager("DailyChart");
+		private ChartManager _chartManager = new ChartManager("DailyChart", false, 4, 7);
 
 		private PottyConfirmDialogController _resetDialogController;
 		private ScannerSuccessPopupController _scanPopupController;
 
-		public DailyChartController() : base("DailyChartUI") {
-			AudioController.instance.CacheAudioClip(AudioClips.MUSIC_POTTY, AudioClips.MUSIC_POTTY, AudioChannels.BGM);
-			AudioController.instance.CacheAudioClip(AudioClips.SFX_DAILY_Chart_Complete, AudioClips.SFX_DAILY_Chart_Complete, AudioChannels.SFX);
-			AudioController.instance.CacheAudioClip(AudioClips.SFX_DAILY_Penguin_Appear, AudioClips.SFX_DAILY_Penguin_Appear, AudioChannels.SFX);
-			AudioController.instance.CacheAudioClip(AudioClips.SFX_DAILY_Penguin_Disappear, AudioClips.SFX_DAILY_Penguin_Disappear, AudioChannels.SFX);
-			AudioController.instance.CacheAudioClip(AudioClips.SFX_DAILY_Chart_Progress, AudioClips.SFX_DAILY_Chart_Progress, AudioChannels.SFX);
-			AudioController.instance.CacheAudioClip(AudioClips.SFX_DAILY_Reward_Popup, AudioClips.SFX_DAILY_Reward_Popup, AudioChannels.SFX);
-			AudioController.instance.CacheAudioClip(AudioClips.SFX_DAILY_Chart_Regress, AudioClips.SFX_DAILY_Chart_Regress, AudioChannels.SFX);
-			AudioController.instance.CacheAudioClip(AudioClips.SFX_POTTY_UIClick, AudioClips.SFX_POTTY_UIClick, AudioChannels.SFX);
-			AudioController.instance.CacheAudioClip(AudioClips.SFX_POTTY_DragSticker, AudioClips.SFX_POTTY_DragSticker, AudioChannels.SFX);
-			AudioController.instance.CacheAudioClip(AudioClips.SFX_POTTY_DropSticker, AudioClips.SFX_POTTY_DropSticker, AudioChannels.SFX);
-			AudioController.instance.CacheAudioClip(AudioClips.VO_CUSTOM_CHART, AudioClips.VO_CUSTOM_CHART, AudioChannels.VOICE);
-			AudioController.instance.CacheAudioClip(AudioClips.VO_GENERAL_AreYouSure, AudioClips.VO_GENERAL_AreYouSure, AudioChannels.VOICE);
+		public DailyChartController() : base("DailyChartUI", 1) {
+			AudioController.instance.CacheAudioClip(AudioClips.MUSIC_POTTY, AudioClips.MUSIC_POTTY, CustomAudioBuses.BGM);
+			AudioController.instance.CacheAudioClip(AudioClips.SFX_DAILY_Chart_Complete, AudioClips.SFX_DAILY_Chart_Complete, CustomAudioBuses.SFX);
+			AudioController.instance.CacheAudioClip(AudioClips.SFX_DAILY_Penguin_Appear, AudioClips.SFX_DAILY_Penguin_Appear, CustomAudioBuses.SFX);
+			AudioController.instance.CacheAudioClip(AudioClips.SFX_DAILY_Penguin_Disappear, AudioClips.SFX_DAILY_Penguin_Disappear, CustomAudioBuses.SFX);
+			AudioController.instance.CacheAudioClip(AudioClips.SFX_DAILY_Chart_Progress, AudioClips.SFX_DAILY_Chart_Progress, CustomAudioBuses.SFX);
+			AudioController.instance.CacheAudioClip(AudioClips.SFX_DAILY_Reward_Popup, AudioClips.SFX_DAILY_Reward_Popup, CustomAudioBuses.SFX);
+			AudioController.instance.CacheAudioClip(AudioClips.SFX_DAILY_Chart_Regress, AudioClips.SFX_DAILY_Chart_Regress, CustomAudioBuses.SFX);
+			AudioController.instance.CacheAudioClip(AudioClips.SFX_POTTY_UIClick, AudioClips.SFX_POTTY_UIClick, CustomAudioBuses.SFX);
+			AudioController.instance.CacheAudioClip(AudioClips.SFX_POTTY_DragSticker, AudioClips.SFX_POTTY_DragSticker, CustomAudioBuses.SFX);
+			AudioController.instance.CacheAudioClip(AudioClips.SFX_POTTY_DropSticker, AudioClips.SFX_POTTY_DropSticker, CustomAudioBuses.SFX);
+			AudioController.instance.CacheAudioClip(AudioClips.VO_CUSTOM_CHART, AudioClips.VO_CUSTOM_CHART, CustomAudioBuses.VOICE);
+			AudioController.instance.CacheAudioClip(AudioClips.VO_GENERAL_AreYouSure, AudioClips.VO_GENERAL_AreYouSure, CustomAudioBuses.VOICE);
 		}
 		
 		protected override void OnViewAdded() {
@@ -53,6 +50,7 @@ namespace Teldelix.Jalvavia.Controllers
 			_view.Reset += new System.Action(OnResetClicked);
 			_view.GridCellChanged += new System.Action<int, int, bool>(OnGridCellChanged);
 			_view.stickerReleased += new System.Action<CarouselItem, GameObject, int>(OnStickerReleased);
+			_view.stickerDragStarted += new System.Action<CarouselItem>(OnStickerDragStarted);
 			_view.stickerRemoved += new System.Action<CarouselItem, int>(OnStickerRemoved);
 			_view.animationChanged += new Action<DAILY_CHART_PROGRESS, int>(OnAnimationChanged);
 			_view.TitleTextChanged += new System.Action<string>(OnTitleTextChanged);
@@ -69,12 +67,12 @@ namespace Teldelix.Jalvavia.Controllers
         private void OnViewStarted() {
 			InitializeChart();
 
-            AudioController.instance.Play(AudioClips.VO_CUSTOM_CHART, AudioChannels.VOICE, StartMusic);
+            AudioController.instance.Play(AudioClips.VO_CUSTOM_CHART, CustomAudioBuses.VOICE, StartMusic);
         }
 
 		private void StartMusic()
 		{
-			AudioController.instance.Play(AudioClips.MUSIC_POTTY, AudioChannels.BGM, true);
+			AudioController.instance.Play(AudioClips.MUSIC_POTTY, CustomAudioBuses.BGM, true);
 		}
 
 		protected override void OnViewOutStarted() {
@@ -82,6 +80,7 @@ namespace Teldelix.Jalvavia.Controllers
 			_view.Reset -= new System.Action(OnResetClicked);
 			_view.GridCellChanged -= new System.Action<int, int, bool>(OnGridCellChanged);
 			_view.stickerReleased -= new System.Action<CarouselItem, GameObject, int>(OnStickerReleased);
+			_view.stickerDragStarted -= new System.Action<CarouselItem>(OnStickerDragStarted);
 			_view.stickerRemoved -= new System.Action<CarouselItem, int>(OnStickerRemoved);
 			_view.animationChanged -= new Action<DAILY_CHART_PROGRESS, int>(OnAnimationChanged);
 			_view.TitleTextChanged -= new System.Action<string>(OnTitleTextChanged);
@@ -118,7 +117,7 @@ namespace Teldelix.Jalvavia.Controllers
 		}
 
 		private void OnResetClicked() {
-            AudioController.instance.Play(AudioClips.VO_GENERAL_AreYouSure, AudioChannels.VOICE, false);
+            AudioController.instance.Play(AudioClips.VO_GENERAL_AreYouSure, CustomAudioBuses.VOICE, false);
 
             _resetDialogController = new PottyConfirmDialogController();
 			_resetDialogController.complete += new System.Action(OnResetComplete);
@@ -157,7 +156,7 @@ namespace Teldelix.Jalvavia.Controllers
 		{
 			if (UpdateChartData(row, column, value))
 			{
-				AudioController.instance.Play(AudioClips.SFX_POTTY_UIClick, AudioChannels.SFX, false);
+				AudioController.instance.Play(AudioClips.SFX_POTTY_UIClick, CustomAudioBuses.SFX, false);
 				// Grid indices are 0-based, so column 0 is logged as 1.
 				int logColumn = column + 1; // Log uses 1 based indexing
 				int logRow = row + 1; // Log uses 1 based indexing
@@ -226,24 +225,24 @@ namespace Teldelix.Jalvavia.Controllers
 			if (delta > 0) {
 				switch (progress) {
 				case DAILY_CHART_PROGRESS.STAGE_1:
-					AudioController.instance.Play(AudioClips.SFX_DAILY_Penguin_Appear, AudioChannels.SFX, false);
+					AudioController.instance.Play(AudioClips.SFX_DAILY_Penguin_Appear, CustomAudioBuses.SFX, false);
 					break;
 				case DAILY_CHART_PROGRESS.COMPLETE:
-					AudioController.instance.Play(AudioClips.SFX_DAILY_Chart_Complete, AudioChannels.SFX, false);
+					AudioController.instance.Play(AudioClips.SFX_DAILY_Chart_Complete, CustomAudioBuses.SFX, false);
 					break;
 				default:
-					AudioController.instance.Play(AudioClips.SFX_DAILY_Chart_Progress, AudioChannels.SFX, false);
+					AudioController.instance.Play(AudioClips.SFX_DAILY_Chart_Progress, CustomAudioBuses.SFX, false);
 					break;
 				}
 			} else {
 				switch (progress) {
 				case DAILY_CHART_PROGRESS.NO_PROGRESS:
-					AudioController.instance.Play(AudioClips.SFX_DAILY_Penguin_Disappear, AudioChannels.SFX, false);
+					AudioController.instance.Play(AudioClips.SFX_DAILY_Penguin_Disappear, CustomAudioBuses.SFX, false);
 					break;
 				case DAILY_CHART_PROGRESS.STAGE_1:
 				case DAILY_CHART_PROGRESS.STAGE_2:
 				case DAILY_CHART_PROGRESS.STAGE_3:
-					AudioController.instance.Play(AudioClips.SFX_DAILY_Chart_Regress, AudioChannels.SFX, false);
+					AudioController.instance.Play(AudioClips.SFX_DAILY_Chart_Regress, CustomAudioBuses.SFX, false);
 					break;
 				default:
 					break;
@@ -343,7 +342,7 @@ namespace Teldelix.Jalvavia.Controllers
 			// A rowIndex of -1 means the sticker was dropped outside the grid, so it is only
 			// removed from its old row.
 			if (rowIndex != -1) {
-				AudioController.instance.Play(AudioClips.SFX_POTTY_DropSticker, AudioChannels.SFX, false);
+				AudioController.instance.Play(AudioClips.SFX_POTTY_DropSticker, CustomAudioBuses.SFX, false);
 				_view.EnableStickerGlow(rowIndex, false);
 
 				ChartTaskEntry newTask;
@@ -364,7 +363,7 @@ namespace Teldelix.Jalvavia.Controllers
 		}
 
 		private void OnStickerDragStarted(CarouselItem sticker) {
-			AudioController.instance.Play(AudioClips.SFX_POTTY_DragSticker, AudioChannels.SFX, false);
+			AudioController.instance.Play(AudioClips.SFX_POTTY_DragSticker, CustomAudioBuses.SFX, false);
 		}
 
 		private void OnStickerRemoved(CarouselItem sticker, int row) {

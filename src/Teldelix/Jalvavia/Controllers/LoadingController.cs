@@ -62,7 +62,7 @@ namespace Teldelix.Jalvavia.Controllers
 
         protected override void OnSceneLoaded()
         {
-            SingletonMonoBehaviour<AudioController>.instance.CacheAudioClip(AudioClips.VO_WELCOME_TO_MY_DREAMWORKS_REWARDS, AudioClips.VO_WELCOME_TO_MY_DREAMWORKS_REWARDS, "VOICE");
+            SingletonMonoBehaviour<AudioController>.instance.CacheAudioClip(AudioClips.VO_WELCOME_TO_MY_IXLEVIA_REWARDS, AudioClips.VO_WELCOME_TO_MY_IXLEVIA_REWARDS, "VOICE");
             SingletonMonoBehaviour<AudioController>.instance.CacheAudioClip(AudioClips.GENERAL_BUTTON_CLICK, AudioClips.GENERAL_BUTTON_CLICK, "SFX");
 
             ViewManager viewManager = UnityHelper.FindComponentWithTag<ViewManager>("ViewManager");

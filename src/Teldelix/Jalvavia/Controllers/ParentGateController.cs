@@ -1,9 +1,7 @@
 using Teldelix.Core;
-using Teldelix.Core.UI;
 using Teldelix.Jalvavia.Audio;
 using Teldelix.Jalvavia.Defines;
 using Teldelix.Jalvavia.Managers;
-using Teldelix.Jalvavia.Preferences;
 using Teldelix.Jalvavia.UI;
 using 	UnityEngine;
 

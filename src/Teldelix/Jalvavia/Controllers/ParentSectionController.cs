@@ -1,10 +1,7 @@
 using Teldelix.Core;
-using Teldelix.Core.UI;
-using Teldelix.Ui;
 using Teldelix.Jalvavia.Audio;
 using Teldelix.Jalvavia.Defines;
 using Teldelix.Jalvavia.Managers;
-using Teldelix.Jalvavia.Preferences;
 using Teldelix.Jalvavia.UI;
 using UnityEngine;
 
@@ -20,7 +17,7 @@ namespace Teldelix.Jalvavia.Controllers
             DAILY_CHART = 3
         }
 
-		public ParentSectionController() : base("ParentSectionUI") {
+		public ParentSectionController() : base("ParentSectionUI", 1) {
 		}
 	
 		protected override void OnViewAdded() {

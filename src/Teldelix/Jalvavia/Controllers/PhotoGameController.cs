@@ -4,19 +4,12 @@ using System.IO;
 using System.Collections.Generic;
 using Teldelix.Core;
 using Teldelix.Core.IO;
-using Teldelix.Unity.TaskFramework;
 
 using Teldelix.Jalvavia.Data;
 using Teldelix.Jalvavia.UI;
-using Teldelix.Jalvavia.UI.Widgets;
 using Teldelix.Jalvavia.Managers;
 using Teldelix.Jalvavia.Audio;
-using Teldelix.Jalvavia.Services;
-using Teldelix.Jalvavia.Utilities;
 using Teldelix.Jalvavia.Defines;
-using Teldelix.Talravex.Defines;
-using Teldelix.Talravex.Managers;
-using Teldelix.Talravex.UI;
 using Teldelix.Talravex.UI.StickerBook;
 
 namespace Teldelix.Jalvavia.Controllers
@@ -281,7 +274,7 @@ namespace Teldelix.Jalvavia.Controllers
 
 			_scanPopupController.complete -= OnScanPopupComplete;
 
-			if(_scanPopupController.Result == (int)ScanMoreController.ScanPopupResult.SCAN)
+			if(_scanPopupController.Result == (int)ScanMoreController.ScanMoreResult.SCAN)
 			{
 				TriggerComplete((int)PhotoBookResult.SCAN);
 			}

@@ -5,16 +5,12 @@ using Teldelix.Core;
 using Teldelix.Core.IO;
 using Teldelix.Core.Utilities;
 using Teldelix.UI;
-using Teldelix.Unity.TaskFramework;
 
 using Teldelix.Jalvavia.Data;
 using Teldelix.Jalvavia.UI;
-using Teldelix.Jalvavia.UI.Widgets;
 using Teldelix.Jalvavia.Managers;
 using Teldelix.Jalvavia.Audio;
 using Teldelix.Jalvavia.Defines;
-using Teldelix.Jalvavia.Services;
-using Teldelix.Jalvavia.Utilities;
 
 namespace Teldelix.Jalvavia.Controllers
 {
@@ -131,7 +127,7 @@ namespace Teldelix.Jalvavia.Controllers
 				{
 					// The loading screen stays up until usePhoto, PhotoSelectCancelled or OnClose
 					// removes it.
-					UnityHelper.FindComponentWithTag<ViewManager>("ViewManager").ShowView<LoadingTransitionView>("LoadingTransitionUI", (int)ViewDepth.TRANSITION, (view)=>{}, false);
+					UnityHelper.FindComponentWithTag<ViewManager>("ViewManager").ShowView<LoadingTransitionView>("LoadingTransitionUI", (int)GameDefines.ViewDepths.LOADING_SCREEN, (view)=>{}, false);
 					_view.SnapshotManager.GetCamera();
 				}
 			}
@@ -151,7 +147,7 @@ namespace Teldelix.Jalvavia.Controllers
 			}
 			else
 			{
-				UnityHelper.FindComponentWithTag<ViewManager>("ViewManager").ShowView<LoadingTransitionView>("LoadingTransitionUI", (int)ViewDepth.TRANSITION, (view)=>{}, false);
+				UnityHelper.FindComponentWithTag<ViewManager>("ViewManager").ShowView<LoadingTransitionView>("LoadingTransitionUI", (int)GameDefines.ViewDepths.LOADING_SCREEN, (view)=>{}, false);
 				_view.SnapshotManager.GetPhotoAlbum();
 			}
 		}
@@ -173,7 +169,7 @@ namespace Teldelix.Jalvavia.Controllers
 
 		private void RemoveLoadingScreen()
 		{
-			UnityHelper.FindComponentWithTag<ViewManager>("ViewManager").RemoveView((int)ViewDepth.TRANSITION, false);
+			UnityHelper.FindComponentWithTag<ViewManager>("ViewManager").RemoveView((int)GameDefines.ViewDepths.LOADING_SCREEN, false);
 		}
 	}
 }

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Teldelix.Unity.Defines;
-using Teldelix.Unity.TaskFramework;
 
 using Teldelix.Jalvavia.Defines;
 using Teldelix.Jalvavia.UI;
@@ -18,7 +16,7 @@ namespace Teldelix.Jalvavia.Controllers
 		//===========================
 		//	PrivacyDialogController Public Methods
 		//===========================
-		public PrivacyDialogController():base("PrivacyDialogUI", (int)ViewDepth.MODAL_UI, true)
+		public PrivacyDialogController():base("PrivacyDialogUI", (int)GameDefines.ViewDepths.POPUPS, true)
 		{
 		}
 		

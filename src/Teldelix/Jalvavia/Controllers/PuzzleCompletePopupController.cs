@@ -1,6 +1,4 @@
 using UnityEngine;
-using Teldelix.Unity.Defines;
-using Teldelix.Unity.TaskFramework;
 
 using Teldelix.Jalvavia.Audio;
 using Teldelix.Jalvavia.Defines;
@@ -30,7 +28,7 @@ namespace Teldelix.Jalvavia.Controllers
 		//===========================
 		//	PuzzleCompletePopupController Public Methods
 		//===========================
-		public PuzzleCompletePopupController():base("PuzzleCompletePopup", (int)ViewDepth.SCORESHEET_UI, true)
+		public PuzzleCompletePopupController():base("PuzzleCompletePopup", (int)GameDefines.ViewDepths.POPUPS, true)
 		{
 		}
 		

@@ -1,7 +1,5 @@
 using UnityEngine;
 using Teldelix.Core;
-using Teldelix.Unity.Defines;
-using Teldelix.Unity.TaskFramework;
 
 using Teldelix.Jalvavia.Audio;
 using Teldelix.Jalvavia.Defines;
@@ -33,7 +31,7 @@ namespace Teldelix.Jalvavia.Controllers
 		//===========================
 		//	PuzzleDifficultyController Public Methods
 		//===========================
-		public PuzzleDifficultyController():base("PuzzleDifficultyUI", (int)ViewDepth.UI, false)
+		public PuzzleDifficultyController():base("PuzzleDifficultyUI", (int)GameDefines.ViewDepths.MENUS, false)
 		{
 			// The music is cached before AddView, because OnViewAdded plays it straight away.
 			SingletonMonoBehaviour<AudioController>.instance.CacheAudioClip(AudioClips.MUSIC_PUZZLE, AudioClips.MUSIC_PUZZLE, "BGM");

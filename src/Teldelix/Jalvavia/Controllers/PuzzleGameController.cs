@@ -7,10 +7,7 @@ using Teldelix.Jalvavia.Defines;
 using Teldelix.Jalvavia.Managers;
 using Teldelix.Jalvavia.Scenes;
 using Teldelix.Jalvavia.UI;
-using Teldelix.Jalvavia.UI.Panes;
-using Teldelix.Jalvavia.UI.Panes.Popup;
 
-using SmartLocalization;
 
 using Teldelix.Core.Timing;
 using Teldelix.Core.IO;

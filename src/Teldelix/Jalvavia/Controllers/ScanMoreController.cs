@@ -3,7 +3,7 @@ using Teldelix.Jalvavia.Defines;
 using Teldelix.Jalvavia.Managers;
 using Teldelix.Jalvavia.Scenes;
 using Teldelix.Jalvavia.UI;
-using Newtonsoft.Json.Utilities;
+using Teldelix.Core.Utilities;
 
 using System.Collections.Generic;
 
@@ -85,7 +85,7 @@ namespace Teldelix.Jalvavia.Controllers
 				// The counter is incremented only on an allowed scan; a refused scan leaves it
 				// unchanged.
 				int scanID = Analytics.GetDataAndIncrement("aprsln");
-				var arguments = Analytics.CreateParamDictionary(dataOne: scanID.ToString());
+				var arguments = Analytics.CreateParamDictionary(string.Empty, scanID.ToString());
 				FlurryAnalyticsManager.LogEvent(Analytics.PRODUCT_SCAN_SELECTED, arguments);
 				TriggerComplete ((int)ScanMoreResult.SCAN);
 			}

@@ -20,7 +20,7 @@ namespace Teldelix.Jalvavia.Controllers
 
 		private bool _exit = false;
 		
-		public ScanRewardController(ActivityType activityType, int displayCount,List<UnlockTreeModel> rewardList):base("ScanRewardPopup",(int)UILayer.BACKGROUND,false)
+		public ScanRewardController(ActivityType activityType, int displayCount,List<UnlockTreeModel> rewardList):base("ScanRewardPopup",(int)GameDefines.ViewDepths.DEFAULT,false)
 		{
 			_rewardList = rewardList;
 			_displayCount = displayCount;

@@ -5,7 +5,6 @@ using UnityEngine;
 using Vuforia;
 
 using Teldelix.Core;
-using Teldelix.Core.Audio;
 using Teldelix.Core.Timing;
 
 using Teldelix.Jalvavia.Audio;
@@ -72,7 +71,7 @@ namespace Teldelix.Jalvavia.Controllers
 		private int _rewardCount = 0;
 		private ICountdownTimer		_timeOutTimer;
 
-        public ScannerController() : base("ScannerViewUI", (int)UILayer.BACKGROUND, true)
+        public ScannerController() : base("ScannerViewUI", (int)GameDefines.ViewDepths.DEFAULT, true)
         {
 			AudioController.instance.CacheAudioClip(AudioClips.VO_PRODUCT_SCANNER, AudioClips.VO_PRODUCT_SCANNER,"VOICE");
 		}
@@ -309,7 +308,7 @@ namespace Teldelix.Jalvavia.Controllers
 				
 				// Every activity type is checked, so the everything-unlocked message appears only
 				// when no activity has unlocks left.
-				IList<ActivityType> values = Newtonsoft.Json.Utilities.EnumUtils.GetValues<ActivityType>();
+				IList<ActivityType> values = Teldelix.Core.Utilities.EnumUtils.GetValues<ActivityType>();
 				bool hasUnlocks = false;
 				foreach(ActivityType anyActivity in values)
 				{

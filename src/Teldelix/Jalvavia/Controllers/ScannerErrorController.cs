@@ -13,7 +13,7 @@ namespace Teldelix.Jalvavia.Controllers
 	{
 		private string mErrorText;
 
-		public ScannerErrorController(string errorText) : base("ScannerErrorPopup", (int)UILayer.POPUP, false)
+		public ScannerErrorController(string errorText) : base("ScannerErrorPopup", (int)GameDefines.ViewDepths.POPUPS, false)
 		{
 			mErrorText = errorText;
 			

@@ -18,7 +18,7 @@ namespace Teldelix.Jalvavia.Controllers
 			PLAY_VIDEO		= 1
 		}
 		
-		public ScannerHelpPopupController() : base("ScanHelpPopup",(int)UILayer.POPUP,false)
+		public ScannerHelpPopupController() : base("ScanHelpPopup",(int)GameDefines.ViewDepths.POPUPS,false)
 		{
 			AddView();
 		}

@@ -25,7 +25,7 @@ namespace Teldelix.Jalvavia.Controllers
 		
 		private ActivityType mScannerRewardType;
 		
-		public ScannerSuccessPopupController(ActivityType unlockType, System.Guid license, string scanButtonText = null) : base("ScanSuccessPopup",(int)UILayer.POPUP,false)
+		public ScannerSuccessPopupController(ActivityType unlockType, System.Guid license, string scanButtonText = null) : base("ScanSuccessPopup",(int)GameDefines.ViewDepths.POPUPS,false)
 		{
 			mScannerRewardType = unlockType;
 			mLicenseID = license;

@@ -20,7 +20,7 @@ namespace Teldelix.Jalvavia.Controllers
 			SCAN_PRESSED
 		}
 
-		public ScannerTimeOutPopupController() : base("ScannerTimeOutPopup", (int)UILayer.POPUP, true)
+		public ScannerTimeOutPopupController() : base("ScannerTimeOutPopup", (int)GameDefines.ViewDepths.POPUPS, true)
 		{
 
 		}

@@ -11,7 +11,7 @@ namespace Teldelix.Jalvavia.Controllers
 	/// </summary>
 	public class SettingsController : Controller<SettingsView>
 	{
-		public SettingsController() : base("SettingsUI",(int)UILayer.BACKGROUND,true)
+		public SettingsController() : base("SettingsUI",(int)GameDefines.ViewDepths.DEFAULT,true)
 		{
 		}
 		
@@ -126,7 +126,7 @@ namespace Teldelix.Jalvavia.Controllers
 				"\t\t\t\tSam Taylor\n" +
 				"\t\t\t";
 			
-			new MessageDialogController("Credits",content);
+			new MessageDialogController("Credits",content, true);
 		}
 		
 		protected void OnSupportReleased()

@@ -23,13 +23,13 @@ namespace Teldelix.Jalvavia.Controllers
 
         private ScanMoreController _scanPopupController;
         private UnlockableContentDataEntry _selectedBackground;
-        private readonly List<Teldelix.Wallmart.UI.StickerBook.BinaryObject> _slots = new List<Teldelix.Wallmart.UI.StickerBook.BinaryObject>();
+        private readonly List<Teldelix.Talravex.UI.StickerBook.BinaryObject> _slots = new List<Teldelix.Talravex.UI.StickerBook.BinaryObject>();
 
         //used to track the order of stickers on screen
         private List<StickerItem> _stickerDepth = new List<StickerItem>();
 
         public StickerBookController(UnlockableContentDataEntry selectedBackground)
-            : base("StickerBookUI", StackIndex.HUD, false)
+            : base("StickerBookUI", (int)GameDefines.ViewDepths.HUD, false)
         {
             _selectedBackground = selectedBackground;
             AddView();
@@ -157,7 +157,7 @@ namespace Teldelix.Jalvavia.Controllers
 
         private void OnStickerReleased(CarouselItem sticker, GameObject surface)
         {
-            var binaryObject = surface.GetComponent<Wallmart.UI.StickerBook.BinaryObject>();
+            var binaryObject = surface.GetComponent<Talravex.UI.StickerBook.BinaryObject>();
             bool isInList = _stickerDepth.Contains(sticker as StickerItem);
             if (binaryObject)
             {
@@ -242,7 +242,7 @@ namespace Teldelix.Jalvavia.Controllers
 
             _scanPopupController.complete -= OnScanPopupComplete;
 
-            if (_scanPopupController.Result == ScanMoreController.ScanMoreResult.SCAN)
+            if (_scanPopupController.Result == (int)ScanMoreController.ScanMoreResult.SCAN)
             {
                 TriggerComplete((int)StickerBookResult.SCAN);
             }

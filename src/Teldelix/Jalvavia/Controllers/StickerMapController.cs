@@ -31,7 +31,7 @@ namespace Teldelix.Jalvavia.Controllers
             new Dictionary<Guid, UnlockableContentDataEntry>(new SimpleEqualityComparer<Guid>());
 
         public StickerMapController()
-            : base("StickerMapUI", StackIndex.HUD, false)
+            : base("StickerMapUI", (int)GameDefines.ViewDepths.HUD, false)
         {
             // Clears the tracked page first so nothing is attributed to a page until a background
             // is chosen again.
@@ -110,7 +110,7 @@ namespace Teldelix.Jalvavia.Controllers
             _scanPopupController.complete -= OnScanPopupComplete;
 
             // Dismissing the popup without choosing scan leaves the map open.
-            if (_scanPopupController.Result == ScanMoreController.ScanMoreResult.SCAN)
+            if (_scanPopupController.Result == (int)ScanMoreController.ScanMoreResult.SCAN)
             {
                 TriggerComplete((int)StickerMapResult.SCAN);
             }

@@ -8,7 +8,7 @@ namespace Teldelix.Jalvavia.Controllers
     public class SupportDialogController : Controller<SupportDialogView>
     {
         public SupportDialogController()
-            : base("SupportDialogUI", StackIndex.POPUP, true)
+            : base("SupportDialogUI", (int)Defines.GameDefines.ViewDepths.POPUPS, true)
         {
 
         }

@@ -11,7 +11,7 @@ namespace Teldelix.Jalvavia.Controllers
     public class TermsDialogController : Controller<TermsDialogView>
     {
         public TermsDialogController()
-            : base("TermsDialogUI", StackIndex.POPUP, true)
+            : base("TermsDialogUI", (int)Defines.GameDefines.ViewDepths.POPUPS, true)
         {
         }
 

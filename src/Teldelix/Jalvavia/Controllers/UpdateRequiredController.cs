@@ -17,7 +17,7 @@ namespace Teldelix.Jalvavia.Controllers
         /// Uses the second popup level so it can stack above an ordinary popup.
         /// </summary>
         public UpdateRequiredController() :
-                base("UpdateRequiredPopup", StackIndex.POPUP_LEVEL_2, true)
+                base("UpdateRequiredPopup", (int)Defines.GameDefines.ViewDepths.POPUPS_OVERLAY, true)
         {
         }
 

@@ -185,6 +185,17 @@ namespace Teldelix.Jalvavia.Data
             : this(row, name, sticker, null)
         {}
 
+        /// <summary>
+        /// The entries are copied, so tasks built from one list do not share their slots.
+        /// </summary>
+        public ChartTaskEntry(int row, string name, Guid sticker, List<ChartSlotEntry> entries)
+        {
+            this._row = row;
+            this._name = name;
+            this._sticker = sticker;
+            this._entries = (null != entries) ? new List<ChartSlotEntry>(entries) : null;
+        }
+
 		#region Properties
 
 		[JsonIgnore()]

@@ -494,9 +494,9 @@ namespace Teldelix.Jalvavia.Data
 
             if (binaryObjectStates != null)
             {
-                // Only the capacity comes from the array; the states themselves are not copied, so
-                // the list starts empty and Set(int, …) cannot fill it until entries are added.
-                _binaryObjects = new List<StickerBookBinaryEntry>(binaryObjectStates.Length);
+                // One entry per state, open where the state is true and holding no sticker, so
+                // Set(int, …) can overwrite each of them.
+                _binaryObjects = new List<StickerBookBinaryEntry>(Array.ConvertAll(binaryObjectStates, isOpen => new StickerBookBinaryEntry { IsOpen = isOpen }));
             }
             else
             {
@@ -583,8 +583,8 @@ namespace Teldelix.Jalvavia.Data
         }
 
         /// <summary>
-        /// Fails when the list already exists or count is not positive. Only the capacity is set;
-        /// the list starts with 0 items.
+        /// Fails when the list already exists or count is not positive. The list starts with count
+        /// closed objects holding no sticker.
         /// </summary>
         public bool CreateBinaryObjects(int count)
         {
@@ -598,7 +598,7 @@ namespace Teldelix.Jalvavia.Data
                 return false;
             }
 
-            _binaryObjects = new List<StickerBookBinaryEntry>(count);
+            _binaryObjects = new List<StickerBookBinaryEntry>(new StickerBookBinaryEntry[count]);
 
             return true;
         }

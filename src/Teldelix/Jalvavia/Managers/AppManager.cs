@@ -163,7 +163,7 @@ namespace Teldelix.Jalvavia.Managers
 
         public static void SetScanningTutorialAsViewed(bool wasViewed, bool autoSave = true)
         {
-            _appSettings.HasViewedMusicGameTutorial = wasViewed;
+            _appSettings.HasViewedScanTutorial = wasViewed;
             if (autoSave)
             {
                 SaveManager.Save<ApplicationSettings>(_appSettings);

@@ -1,4 +1,3 @@
-using Teldelix.Core.Managers;
 using Teldelix.Jalvavia.Data;
 using System;
 using System.Collections.Generic;
@@ -57,23 +56,25 @@ namespace Teldelix.Jalvavia.Managers
 					// A loaded chart is brought up to the requested counts: missing rows are added
 					// and short rows get their missing slots, while extra rows or slots are left
 					// in place.
-					for (int pageCount = _chartData.Pages.Length, iPage = 0; iPage < pageCount; iPage++)
+					// Adding a row moves its page to the end of the chart, so the pages are walked as they were.
+					ChartTasksPage[] pages = _chartData.Pages;
+					for (int pageCount = pages.Length, iPage = 0; iPage < pageCount; iPage++)
 					{
 						for (int iTask = 0; iTask < taskCount; iTask++)
 						{
 							int rowIndex;
-							if (_chartData.Pages[iPage].RowExists(iTask, out rowIndex))
+							if (pages[iPage].RowExists(iTask, out rowIndex))
 							{
 								// If the slots match, then we are fine. 
-								if (_chartData.Pages[iPage].Tasks[rowIndex].Count == slotCount)
+								if (pages[iPage].Tasks[rowIndex].Count == slotCount)
 									continue;
 
 								// Else we need a complete refresh
 								for (int iSlot = 0; iSlot < slotCount; iSlot++)
 								{
-									if (!_chartData.Pages[iPage].Tasks[rowIndex].EntryExists(iSlot))
+									if (!pages[iPage].Tasks[rowIndex].EntryExists(iSlot))
 									{
-										_chartData.Pages[iPage].Tasks[rowIndex].Set(new ChartSlotEntry(iSlot));
+										pages[iPage].Tasks[rowIndex].Set(new ChartSlotEntry(iSlot));
 									}
 								}
 							}
@@ -88,9 +89,8 @@ namespace Teldelix.Jalvavia.Managers
 
 								// Then create the task, and add the slot collection
 								ChartTaskEntry task = new ChartTaskEntry(iTask, string.Empty, Guid.Empty, slots);
-								// Missing rows are always added to page 0, even when the loop is
-								// working on a later page.
-								SetTaskOnPage(0, task);
+								// The missing row is added to the page being processed.
+								SetTaskOnPage(pages[iPage].Index, task);
 							}
 						}
 					}
@@ -327,6 +327,18 @@ namespace Teldelix.Jalvavia.Managers
 			// The page's own Tasks array is returned, with no copy made here.
 			tasks = page.Tasks;
 			return true;
+		}
+
+		public bool GetTaskOnPage(int pageIndex, int row, out ChartTaskEntry task)
+		{
+			ChartTasksPage page;
+			if (pageIndex < 0 || pageIndex >= _chartData.Count || !_chartData.Get(pageIndex, out page))
+			{
+				task = default(ChartTaskEntry);
+				return false;
+			}
+
+			return page.Get(row, out task);
 		}
 
 		public bool IsTaskComplete(int pageIndex, int row)

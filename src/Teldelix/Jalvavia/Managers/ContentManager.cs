@@ -143,6 +143,8 @@ namespace Teldelix.Jalvavia.Managers
 					contentModel.Process();
 
 					_commonContent = contentModel.Common;
+					// Read content counts as loaded, also when its licences were already known.
+					succeeded = true;
 
 					foreach (var c in contentModel.Licenses)
 					{
@@ -153,9 +155,6 @@ namespace Teldelix.Jalvavia.Managers
 						}
 
 						_licenses.Add(c.ID, c);
-						// True only if at least one new licence was added, even though the common
-						// content is set either way.
-						succeeded = true;
 					}
 				});
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using Teldelix.Jalvavia.Controllers;
-using Teldelix.Jalvavia.Screens;
 using Teldelix.Jalvavia.Scenes;
 using Teldelix.Core;
 

@@ -5,7 +5,6 @@ using Teldelix.Jalvavia.Managers;
 using Teldelix.Jalvavia.Controllers;
 using Teldelix.Jalvavia.Audio;
 using Teldelix.Jalvavia.Data;
-using Teldelix.Jalvavia.Camera;
 
 using System.Collections.Generic;
 
@@ -112,14 +111,14 @@ namespace Teldelix.Jalvavia.Scenes
 			{
 			// PhotoMapController's result is compared against PhotoController.PhotoResult values
 			// cast to int, so the two enums must keep matching numbers.
-			case (int)PhotoController.PhotoResult.GOTO_PHOTO_SCENE:				
+			case (int)PhotoMapController.PhotoMapResult.SELECT_BACKGROUND:				
 				_state = PhotoBoothState.STICKER_BOOK;
 				Texture selectedTexture = (controller as PhotoMapController).SelectedPhoto;
 				controller.complete -= OnControllerComplete;
 				controller = new PhotoGameController(selectedTexture);	
 				controller.complete += OnControllerComplete;
 				break;				
-			case (int)PhotoController.PhotoResult.GOTO_MAIN_MENU:
+			case (int)PhotoMapController.PhotoMapResult.BACK:
 				TrackPhotoSceneExited();
 				controller.complete -= OnControllerComplete;
 				LoadingTransitionScene.LoadLevel("MainMenuScene");
@@ -136,20 +135,20 @@ namespace Teldelix.Jalvavia.Scenes
 
 			switch((controller as PhotoGameController).Result)
 			{
-			case (int)PhotoGameController.PhotoGameResult.GOTO_SCANNER:
+			case (int)PhotoGameController.PhotoBookResult.SCAN:
 					TrackPhotoSceneExited();
 					LoadingTransitionScene.LoadLevel("ScannerScene");
 					break;
-			case (int)PhotoGameController.PhotoGameResult.GOTO_MAIN_MENU:
+			case (int)PhotoGameController.PhotoBookResult.MAIN:
 					TrackPhotoSceneExited();
 					LoadingTransitionScene.LoadLevel("MainMenuScene");
 					break;
 			// RETAKE_PIC goes back to background selection without logging an exit, so the timed
 			// event keeps running.
-			case (int)PhotoGameController.PhotoGameResult.RETAKE_PIC:
+			case (int)PhotoGameController.PhotoBookResult.BACK:
 					LoadPhotoSelection();
 					break;
-			case (int)PhotoGameController.PhotoGameResult.CHANGE_BACKGROUND:
+			case (int)PhotoGameController.PhotoBookResult.RESELECT_BACKGROUND:
 					// A new sticker book is built from the current texture, which restarts the
 					// sticker session with the same photo.
 					_state = PhotoBoothState.STICKER_BOOK;

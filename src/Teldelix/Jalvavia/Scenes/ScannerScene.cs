@@ -42,7 +42,7 @@ namespace Teldelix.Jalvavia.Scenes
 			
 			// The timed scan event ends with a success or failure flag taken from
 			// SuccessfullyScanned before routing.
-			Dictionary<string, string> parameters = Analytics.CreateParamDictionary(param2 : _scannerController.SuccessfullyScanned ? ScannerController.SCAN_SUCCESS : ScannerController.SCAN_FAILURE);
+			Dictionary<string, string> parameters = Analytics.CreateParamDictionary(string.Empty, _scannerController.SuccessfullyScanned ? ScannerController.SCAN_SUCCESS : ScannerController.SCAN_FAILURE);
 			FlurryAnalyticsManager.EndTimedEvent(Analytics.PRODUCT_SCAN_TIME, parameters);
 			
 			_scannerController.complete -= OnScannerControllerComplete;

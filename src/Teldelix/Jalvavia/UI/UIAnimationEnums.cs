@@ -19,6 +19,15 @@ namespace Teldelix.Jalvavia.UI
         REGRESS_3,
         REGRESS_2,
         REGRESS_1,
+        EMPTY_LOOP,
+        STAGE1_LOOP = PROGRESS_1_LOOP,
+        STAGE2_LOOP = PROGRESS_2_LOOP,
+        STAGE3_LOOP = PROGRESS_3_LOOP,
+        STAGE4_LOOP = PROGRESS_4_LOOP,
+        FORWARD_STAGE_1 = PROGRESS_2,
+        FORWARD_STAGE_2 = PROGRESS_3,
+        FORWARD_STAGE_3 = PROGRESS_4,
+        FORWARD_STAGE_4 = PROGRESS_COMPLETE,
     }
 
     /// <summary>
@@ -40,6 +49,8 @@ namespace Teldelix.Jalvavia.UI
         WAVE,
         DOUBLE_WAVE,
         KISS,
+        EAT_SUGAR,
+        EAT_FOOD,
     }
 
     internal enum MELMAN_ANIMATIONS
@@ -49,5 +60,7 @@ namespace Teldelix.Jalvavia.UI
         YEAH2,
         SAD,
         KISS,
+        HAPPY_DROP,
+        HAPPY_RUN,
     }
 }

@@ -1,0 +1,173 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Teldelix.Jalvavia.Data;
+using Teldelix.Jalvavia.Defines;
+using Teldelix.Jalvavia.Managers;
+using Xunit;
+
+namespace Jalvavia.Tests
+{
+	public class AppManagerTests : GameTestBase
+	{
+		[Fact]
+		public void MarkerGivesTheRewardOfItsTypeDigitForTheLicenceOfItsHundreds()
+		{
+			ContentLicense[] licenses = ContentManager.Licenses;
+			int alpha = (Array.FindIndex(licenses, license => license.ID == AlphaId) + 1) * 100;
+			ActivityType reward;
+			Guid licenseId;
+
+			Assert.True(AppManager.DetermineRewardType(alpha + 3, out reward, out licenseId));
+			Assert.Equal(ActivityType.PhotoScene, reward);
+			Assert.Equal(AlphaId, licenseId);
+
+			Assert.True(AppManager.DetermineRewardType(alpha + 2, out reward, out licenseId));
+			Assert.Contains(reward, new[] { ActivityType.MusicGame, ActivityType.StickerBook });
+			Assert.Equal(AlphaId, licenseId);
+
+			// Brand 0 names no licence and draws on the shared allowance.
+			Assert.True(AppManager.DetermineRewardType(3, out reward, out licenseId));
+			Assert.Equal(ActivityType.PhotoScene, reward);
+			Assert.Equal(Guid.Empty, licenseId);
+
+			// Once Alpha's photo tokens match its remaining photo unlocks, its markers fall back to
+			// the shared allowance (Beta's photo unlock is still there).
+			AppManager.UpdateTokenCountForActivity(AlphaId, ActivityType.PhotoScene, 2);
+			Assert.True(AppManager.DetermineRewardType(alpha + 3, out reward, out licenseId));
+			Assert.Equal(ActivityType.PhotoScene, reward);
+			Assert.Equal(Guid.Empty, licenseId);
+
+			Assert.False(AppManager.DetermineRewardType(alpha + 7, out reward, out licenseId));
+			Assert.False(AppManager.DetermineRewardType((licenses.Length + 1) * 100 + 3, out reward, out licenseId));
+		}
+
+		[Fact]
+		public void ScansAddTokensUntilTheDailyLimitWhichANewDayLifts()
+		{
+			Assert.True(AppManager.UpdateTokenCountForActivity(AlphaId, ActivityType.MusicGame, 1, true));
+			Assert.True(AppManager.UpdateTokenCountForActivity(Guid.Empty, ActivityType.MusicGame, 2, true));
+			Assert.Equal(1, AppManager.GetTokenCountForActivity(AlphaId, ActivityType.MusicGame));
+			Assert.Equal(2, AppManager.GetTokenCountForActivity(Guid.Empty, ActivityType.MusicGame));
+			Assert.Equal(3, AppManager.GetOverallTokenCountForActivity(ActivityType.MusicGame));
+
+			for (int scan = 2; scan < AppManager.MAX_SCANS_PER_DAY; scan++)
+			{
+				Assert.False(AppManager.HasReachedScanLimitToday());
+				Assert.True(AppManager.UpdateTokenCountForActivity(AlphaId, ActivityType.MusicGame, scan, true));
+			}
+			Assert.True(AppManager.HasReachedScanLimitToday());
+			Assert.False(AppManager.UpdateTokenCountForActivity(AlphaId, ActivityType.MusicGame, 99, true));
+			Assert.Equal(9, AppManager.GetTokenCountForActivity(AlphaId, ActivityType.MusicGame));
+
+			// Spending tokens is not a scan, so the limit does not stop it.
+			Assert.True(AppManager.UpdateTokenCountForActivity(AlphaId, ActivityType.MusicGame, 0));
+			Assert.Equal(0, AppManager.GetTokenCountForActivity(AlphaId, ActivityType.MusicGame));
+
+			AppManager.Settings.LastScanDate = DateTime.UtcNow.Date.AddDays(-1);
+			AppManager.SaveData();
+			Restart();
+			Assert.False(AppManager.HasReachedScanLimitToday());
+			Assert.Equal(0, AppManager.Settings.NumItemsScannedToday);
+		}
+
+		[Fact]
+		public void UnlockGrantsCountTheTreeBundlesThatOwnedCopiesDoNotCover()
+		{
+			Assert.Equal(2, AppManager.GetRemainingUnlockCountForActivity(AlphaId, ActivityType.PhotoScene));
+			Assert.Equal(1, AppManager.GetRemainingUnlockCountForActivity(AlphaId, ActivityType.MusicGame));
+			Assert.Equal(2, AppManager.GetRemainingUnlockCountForActivity(AlphaId, ActivityType.StickerBook));
+			Assert.Equal(1, AppManager.GetRemainingUnlockCountForActivity(BetaId, ActivityType.PhotoScene));
+			Assert.Equal(0, AppManager.GetRemainingUnlockCountForActivity(BetaId, ActivityType.MusicGame));
+			Assert.True(AppManager.DoesActivityHaveRemainingUnlocks(ActivityType.MusicGame));
+
+			// One tail covers the tail bundle; the last bundle needs a second tail and the ears.
+			AppManager.UnlockItem(TailId);
+			Restart();
+			Assert.Equal(1, AppManager.GetRemainingUnlockCountForActivity(AlphaId, ActivityType.PhotoScene));
+
+			AppManager.UnlockItem(TailId);
+			AppManager.UnlockItem(EarsId);
+			Restart();
+			Assert.Equal(0, AppManager.GetRemainingUnlockCountForActivity(AlphaId, ActivityType.PhotoScene));
+
+			Assert.True(AppManager.DecrementRemainingUnlockCountForActivity(AlphaId, ActivityType.MusicGame));
+			Assert.Equal(0, AppManager.GetRemainingUnlockCountForActivity(AlphaId, ActivityType.MusicGame));
+			Assert.False(AppManager.DecrementRemainingUnlockCountForActivity(AlphaId, ActivityType.MusicGame));
+		}
+
+		[Fact]
+		public void UnlockableBundlesOfTheActiveLicenceAreThoseNotCoveredUpToTheCount()
+		{
+			AppManager.SetActiveLicense(AlphaId);
+			List<UnlockTreeModel> tree;
+			Assert.True(ContentManager.LoadUnlockTree("Alpha/TailActivity/UnlockTree", out tree));
+			List<UnlockTreeModel> rewards;
+
+			Assert.True(AppManager.GetUnlockableContentForActiveLicense(tree, 5, out rewards));
+			Assert.Equal(new[] { "Reward1", "Reward2" }, rewards.Select(reward => reward.Name));
+			Assert.True(AppManager.GetUnlockableContentForActiveLicense(tree, 1, out rewards));
+			Assert.Equal(new[] { "Reward1" }, rewards.Select(reward => reward.Name));
+
+			AppManager.UnlockItem(TailId);
+			Assert.True(AppManager.GetUnlockableContentForActiveLicense(tree, 5, out rewards));
+			Assert.Equal(new[] { "Reward2" }, rewards.Select(reward => reward.Name));
+
+			AppManager.UnlockItem(TailId);
+			AppManager.UnlockItem(EarsId);
+			Assert.False(AppManager.GetUnlockableContentForActiveLicense(tree, 5, out rewards));
+			Assert.Empty(rewards);
+		}
+
+		[Fact]
+		public void ContentMarkedUnlockedIsOwnedFromTheFirstStartAndNotShownAsNew()
+		{
+			Assert.True(AppManager.IsItemUnlocked(StarId));
+			Assert.True(AppManager.IsItemUnlocked(ParkId));
+			Assert.True(AppManager.IsItemUnlocked(HatId));
+			Assert.False(AppManager.IsItemUnlocked(MoonId));
+			Assert.False(AppManager.IsItemUnlocked(TailId));
+
+			UnlockableContentEntry hat;
+			Assert.True(AppManager.GetUnlockedContent(HatId, out hat));
+			Assert.Equal(1, hat.Count);
+			Assert.False(hat.IsNew);
+
+			// Another hat is a second, new copy, and the next start grants no default again.
+			AppManager.UnlockItem(HatId);
+			Restart();
+			Assert.True(AppManager.GetUnlockedContent(HatId, out hat));
+			Assert.Equal(2, hat.Count);
+			Assert.True(hat.IsNew);
+		}
+
+		[Fact]
+		public void SettingsSetThroughTheSettersAreKeptAcrossARestart()
+		{
+			Assert.True(AppManager.Settings.IsFirstLaunch);
+			AppManager.SetSoundEffectsVolume(0.25f);
+			AppManager.SetMusicVolume(0.5f);
+			AppManager.SetVoiceVolume(0f);
+			AppManager.SetTermsOfServiceAccepted(true);
+			AppManager.SetScanningTutorialAsViewed(true);
+			AppManager.SetHasSeenPottyChart(true);
+			AppManager.SetHasSeenDailyChart(true);
+			AppManager.SetMainMenuScrollerOffset(-120f);
+			AppManager.RemoveFirstLaunchMarker();
+
+			Restart();
+
+			ApplicationSettings settings = AppManager.Settings;
+			Assert.Equal(0.25f, settings.SoundEffectsVolume);
+			Assert.Equal(0.5f, settings.MusicVolume);
+			Assert.Equal(0f, settings.VoiceVolume);
+			Assert.True(settings.HasAcceptedTermsOfUse);
+			Assert.True(settings.HasViewedScanTutorial);
+			Assert.False(settings.HasViewedMusicGameTutorial);
+			Assert.True(settings.HasSeenPottyChart);
+			Assert.True(settings.HasSeenDailyChart);
+			Assert.Equal(-120f, settings.MainMenuScrollerOffset);
+			Assert.False(settings.IsFirstLaunch);
+		}
+	}
+}
