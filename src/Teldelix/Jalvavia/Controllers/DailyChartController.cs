@@ -8,6 +8,7 @@ using Teldelix.Jalvavia.UI;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using AudioChannels = Teldelix.Jalvavia.Defines.CustomAudioBuses;
 
 
 
@@ -31,18 +32,18 @@ namespace Teldelix.Jalvavia.Controllers
 		private ScannerSuccessPopupController _scanPopupController;
 
 		public DailyChartController() : base("DailyChartUI", 1) {
-			AudioController.instance.CacheAudioClip(AudioClips.MUSIC_POTTY, AudioClips.MUSIC_POTTY, CustomAudioBuses.BGM);
-			AudioController.instance.CacheAudioClip(AudioClips.SFX_DAILY_Chart_Complete, AudioClips.SFX_DAILY_Chart_Complete, CustomAudioBuses.SFX);
-			AudioController.instance.CacheAudioClip(AudioClips.SFX_DAILY_Penguin_Appear, AudioClips.SFX_DAILY_Penguin_Appear, CustomAudioBuses.SFX);
-			AudioController.instance.CacheAudioClip(AudioClips.SFX_DAILY_Penguin_Disappear, AudioClips.SFX_DAILY_Penguin_Disappear, CustomAudioBuses.SFX);
-			AudioController.instance.CacheAudioClip(AudioClips.SFX_DAILY_Chart_Progress, AudioClips.SFX_DAILY_Chart_Progress, CustomAudioBuses.SFX);
-			AudioController.instance.CacheAudioClip(AudioClips.SFX_DAILY_Reward_Popup, AudioClips.SFX_DAILY_Reward_Popup, CustomAudioBuses.SFX);
-			AudioController.instance.CacheAudioClip(AudioClips.SFX_DAILY_Chart_Regress, AudioClips.SFX_DAILY_Chart_Regress, CustomAudioBuses.SFX);
-			AudioController.instance.CacheAudioClip(AudioClips.SFX_POTTY_UIClick, AudioClips.SFX_POTTY_UIClick, CustomAudioBuses.SFX);
-			AudioController.instance.CacheAudioClip(AudioClips.SFX_POTTY_DragSticker, AudioClips.SFX_POTTY_DragSticker, CustomAudioBuses.SFX);
-			AudioController.instance.CacheAudioClip(AudioClips.SFX_POTTY_DropSticker, AudioClips.SFX_POTTY_DropSticker, CustomAudioBuses.SFX);
-			AudioController.instance.CacheAudioClip(AudioClips.VO_CUSTOM_CHART, AudioClips.VO_CUSTOM_CHART, CustomAudioBuses.VOICE);
-			AudioController.instance.CacheAudioClip(AudioClips.VO_GENERAL_AreYouSure, AudioClips.VO_GENERAL_AreYouSure, CustomAudioBuses.VOICE);
+			AudioController.instance.CacheAudioClip(AudioClips.MUSIC_POTTY, AudioClips.MUSIC_POTTY, AudioChannels.BGM);
+			AudioController.instance.CacheAudioClip(AudioClips.SFX_DAILY_Chart_Complete, AudioClips.SFX_DAILY_Chart_Complete, AudioChannels.SFX);
+			AudioController.instance.CacheAudioClip(AudioClips.SFX_DAILY_Penguin_Appear, AudioClips.SFX_DAILY_Penguin_Appear, AudioChannels.SFX);
+			AudioController.instance.CacheAudioClip(AudioClips.SFX_DAILY_Penguin_Disappear, AudioClips.SFX_DAILY_Penguin_Disappear, AudioChannels.SFX);
+			AudioController.instance.CacheAudioClip(AudioClips.SFX_DAILY_Chart_Progress, AudioClips.SFX_DAILY_Chart_Progress, AudioChannels.SFX);
+			AudioController.instance.CacheAudioClip(AudioClips.SFX_DAILY_Reward_Popup, AudioClips.SFX_DAILY_Reward_Popup, AudioChannels.SFX);
+			AudioController.instance.CacheAudioClip(AudioClips.SFX_DAILY_Chart_Regress, AudioClips.SFX_DAILY_Chart_Regress, AudioChannels.SFX);
+			AudioController.instance.CacheAudioClip(AudioClips.SFX_POTTY_UIClick, AudioClips.SFX_POTTY_UIClick, AudioChannels.SFX);
+			AudioController.instance.CacheAudioClip(AudioClips.SFX_POTTY_DragSticker, AudioClips.SFX_POTTY_DragSticker, AudioChannels.SFX);
+			AudioController.instance.CacheAudioClip(AudioClips.SFX_POTTY_DropSticker, AudioClips.SFX_POTTY_DropSticker, AudioChannels.SFX);
+			AudioController.instance.CacheAudioClip(AudioClips.VO_CUSTOM_CHART, AudioClips.VO_CUSTOM_CHART, AudioChannels.VOICE);
+			AudioController.instance.CacheAudioClip(AudioClips.VO_GENERAL_AreYouSure, AudioClips.VO_GENERAL_AreYouSure, AudioChannels.VOICE);
 		}
 		
 		protected override void OnViewAdded() {
@@ -67,12 +68,12 @@ namespace Teldelix.Jalvavia.Controllers
         private void OnViewStarted() {
 			InitializeChart();
 
-            AudioController.instance.Play(AudioClips.VO_CUSTOM_CHART, CustomAudioBuses.VOICE, StartMusic);
+            AudioController.instance.Play(AudioClips.VO_CUSTOM_CHART, AudioChannels.VOICE, StartMusic);
         }
 
 		private void StartMusic()
 		{
-			AudioController.instance.Play(AudioClips.MUSIC_POTTY, CustomAudioBuses.BGM, true);
+			AudioController.instance.Play(AudioClips.MUSIC_POTTY, AudioChannels.BGM, true);
 		}
 
 		protected override void OnViewOutStarted() {
@@ -117,7 +118,7 @@ namespace Teldelix.Jalvavia.Controllers
 		}
 
 		private void OnResetClicked() {
-            AudioController.instance.Play(AudioClips.VO_GENERAL_AreYouSure, CustomAudioBuses.VOICE, false);
+            AudioController.instance.Play(AudioClips.VO_GENERAL_AreYouSure, AudioChannels.VOICE, false);
 
             _resetDialogController = new PottyConfirmDialogController();
 			_resetDialogController.complete += new System.Action(OnResetComplete);
@@ -156,7 +157,7 @@ namespace Teldelix.Jalvavia.Controllers
 		{
 			if (UpdateChartData(row, column, value))
 			{
-				AudioController.instance.Play(AudioClips.SFX_POTTY_UIClick, CustomAudioBuses.SFX, false);
+				AudioController.instance.Play(AudioClips.SFX_POTTY_UIClick, AudioChannels.SFX, false);
 				// Grid indices are 0-based, so column 0 is logged as 1.
 				int logColumn = column + 1; // Log uses 1 based indexing
 				int logRow = row + 1; // Log uses 1 based indexing
@@ -225,24 +226,24 @@ namespace Teldelix.Jalvavia.Controllers
 			if (delta > 0) {
 				switch (progress) {
 				case DAILY_CHART_PROGRESS.STAGE_1:
-					AudioController.instance.Play(AudioClips.SFX_DAILY_Penguin_Appear, CustomAudioBuses.SFX, false);
+					AudioController.instance.Play(AudioClips.SFX_DAILY_Penguin_Appear, AudioChannels.SFX, false);
 					break;
 				case DAILY_CHART_PROGRESS.COMPLETE:
-					AudioController.instance.Play(AudioClips.SFX_DAILY_Chart_Complete, CustomAudioBuses.SFX, false);
+					AudioController.instance.Play(AudioClips.SFX_DAILY_Chart_Complete, AudioChannels.SFX, false);
 					break;
 				default:
-					AudioController.instance.Play(AudioClips.SFX_DAILY_Chart_Progress, CustomAudioBuses.SFX, false);
+					AudioController.instance.Play(AudioClips.SFX_DAILY_Chart_Progress, AudioChannels.SFX, false);
 					break;
 				}
 			} else {
 				switch (progress) {
 				case DAILY_CHART_PROGRESS.NO_PROGRESS:
-					AudioController.instance.Play(AudioClips.SFX_DAILY_Penguin_Disappear, CustomAudioBuses.SFX, false);
+					AudioController.instance.Play(AudioClips.SFX_DAILY_Penguin_Disappear, AudioChannels.SFX, false);
 					break;
 				case DAILY_CHART_PROGRESS.STAGE_1:
 				case DAILY_CHART_PROGRESS.STAGE_2:
 				case DAILY_CHART_PROGRESS.STAGE_3:
-					AudioController.instance.Play(AudioClips.SFX_DAILY_Chart_Regress, CustomAudioBuses.SFX, false);
+					AudioController.instance.Play(AudioClips.SFX_DAILY_Chart_Regress, AudioChannels.SFX, false);
 					break;
 				default:
 					break;
@@ -342,7 +343,7 @@ namespace Teldelix.Jalvavia.Controllers
 			// A rowIndex of -1 means the sticker was dropped outside the grid, so it is only
 			// removed from its old row.
 			if (rowIndex != -1) {
-				AudioController.instance.Play(AudioClips.SFX_POTTY_DropSticker, CustomAudioBuses.SFX, false);
+				AudioController.instance.Play(AudioClips.SFX_POTTY_DropSticker, AudioChannels.SFX, false);
 				_view.EnableStickerGlow(rowIndex, false);
 
 				ChartTaskEntry newTask;
@@ -363,7 +364,7 @@ namespace Teldelix.Jalvavia.Controllers
 		}
 
 		private void OnStickerDragStarted(CarouselItem sticker) {
-			AudioController.instance.Play(AudioClips.SFX_POTTY_DragSticker, CustomAudioBuses.SFX, false);
+			AudioController.instance.Play(AudioClips.SFX_POTTY_DragSticker, AudioChannels.SFX, false);
 		}
 
 		private void OnStickerRemoved(CarouselItem sticker, int row) {

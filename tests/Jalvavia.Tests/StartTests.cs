@@ -1,0 +1,89 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Newtonsoft.Json.Linq;
+using Teldelix.Core;
+using Teldelix.Jalvavia.Controllers;
+using Teldelix.Jalvavia.Data;
+using Teldelix.Jalvavia.Managers;
+using Teldelix.Jalvavia.Scenes;
+using Teldelix.Jalvavia.UI;
+using Teldelix.Jalvavia.UI.License;
+using UnityEngine;
+using Xunit;
+
+namespace Jalvavia.Tests
+{
+	public class StartTests : CoreTestBase
+	{
+		private static readonly string ShippedResources = Path.Combine(AppContext.BaseDirectory, "Resources");
+
+		[Fact]
+		public void TheFirstSceneBootsToTheMainMenuWithASignedSessionAndTheDefaultUnlocksSaved()
+		{
+			Resources.RootFolder = ShippedResources;
+			// A fresh process: licences that earlier tests loaded into ContentManager are forgotten.
+			((System.Collections.IDictionary)typeof(ContentManager).GetField("_licenses", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+			JObject content = JObject.Parse(File.ReadAllText(Path.Combine(ShippedResources, "Data", "Content.json")));
+			string[] licenceNames = content["licenses"].Select(licence => (string)licence["name"]).ToArray();
+			// Every content array, common and per licence, splits into default unlocks and locked items.
+			JToken[] entries = content["common"].Children<JProperty>().Concat(content["licenses"].SelectMany(licence => licence.Children<JProperty>()))
+				.Where(property => property.Value is JArray).SelectMany(property => property.Value).ToArray();
+			Guid[] unlockedByDefault = entries.Where(entry => (bool)entry["unlocked"]).Select(entry => (Guid)entry["id"]).ToArray();
+			Guid[] locked = entries.Where(entry => !(bool)entry["unlocked"]).Select(entry => (Guid)entry["id"]).ToArray();
+			Assert.NotEmpty(unlockedByDefault);
+			Assert.NotEmpty(locked);
+
+			using (DspServer server = DspServer.FromSettings(File.ReadAllText(Path.Combine(ShippedResources, "Data", "DSP.json"))))
+			{
+				server.Start();
+				new GameObject("LoadingController").AddComponent<LoadingController>();
+
+				// Until the menu is up and AppManager holds the id of the session the server made.
+				RunFramesUntil(() => Application.loadedLevelName == "MainMenuScene" && server.SessionsMade.Length > 0 && SessionId() == server.SessionsMade[0]);
+
+				Assert.Equal("MainMenuScene", Application.loadedLevelName);
+				Assert.NotNull(UnityEngine.Object.FindObjectOfType<MainMenuScene>());
+				MainMenuView menu = UnityEngine.Object.FindObjectOfType<MainMenuView>();
+				Assert.NotNull(menu);
+				LicenseWidget[] tiles = menu.GetComponentsInChildren<LicenseWidget>();
+				Assert.Equal(licenceNames.Length, tiles.Length);
+				foreach (string name in licenceNames)
+				{
+					Assert.Single(tiles, tile => tile.name.StartsWith(name));
+				}
+
+				// One session was made, by a request whose MAC verified, and AppManager kept the id
+				// that ends the Location header.
+				Assert.Single(server.SessionsMade);
+				Assert.True(server.LastVerified);
+				Assert.Equal(server.SessionsMade[0], SessionId());
+			}
+
+			// The host's quit writes the preferences; a fresh engine on the same data folder reads them back.
+			Application.Quit();
+			FrameLoop.Reset();
+			UseDataFolder();
+			Global.Initialize();
+			UnlockedContentData saved;
+			Assert.True(SaveManager.Load(UnlockedContentData.NAME, out saved));
+			UnlockableContentEntry unlock;
+			foreach (Guid id in unlockedByDefault)
+			{
+				Assert.True(saved.GetContentById(id, out unlock), "default unlock " + id + " not saved");
+				Assert.Equal(1, unlock.Count);
+				Assert.False(unlock.IsNew);
+			}
+			foreach (Guid id in locked)
+			{
+				Assert.False(saved.ContainsContentWithId(id));
+			}
+		}
+
+		private static string SessionId()
+		{
+			return (string)typeof(AppManager).GetField("_sessionId", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+		}
+	}
+}
