@@ -15,16 +15,11 @@ using Xunit;
 
 namespace Jalvavia.Tests
 {
-	public class StartTests : CoreTestBase
+	public class StartTests : BootTestBase
 	{
-		private static readonly string ShippedResources = Path.Combine(AppContext.BaseDirectory, "Resources");
-
 		[Fact]
 		public void TheFirstSceneBootsToTheMainMenuWithASignedSessionAndTheDefaultUnlocksSaved()
 		{
-			Resources.RootFolder = ShippedResources;
-			// A fresh process: licences that earlier tests loaded into ContentManager are forgotten.
-			((System.Collections.IDictionary)typeof(ContentManager).GetField("_licenses", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 			JObject content = JObject.Parse(File.ReadAllText(Path.Combine(ShippedResources, "Data", "Content.json")));
 			string[] licenceNames = content["licenses"].Select(licence => (string)licence["name"]).ToArray();
 			// Every content array, common and per licence, splits into default unlocks and locked items.
@@ -35,13 +30,11 @@ namespace Jalvavia.Tests
 			Assert.NotEmpty(unlockedByDefault);
 			Assert.NotEmpty(locked);
 
-			using (DspServer server = DspServer.FromSettings(File.ReadAllText(Path.Combine(ShippedResources, "Data", "DSP.json"))))
+			Boot();
+			DspServer server = Server;
 			{
-				server.Start();
-				new GameObject("LoadingController").AddComponent<LoadingController>();
-
-				// Until the menu is up and AppManager holds the id of the session the server made.
-				RunFramesUntil(() => Application.loadedLevelName == "MainMenuScene" && server.SessionsMade.Length > 0 && SessionId() == server.SessionsMade[0]);
+				// Until AppManager holds the id of the session the server made.
+				RunFramesUntil(() => server.SessionsMade.Length > 0 && SessionId() == server.SessionsMade[0]);
 
 				Assert.Equal("MainMenuScene", Application.loadedLevelName);
 				Assert.NotNull(UnityEngine.Object.FindObjectOfType<MainMenuScene>());
