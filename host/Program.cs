@@ -30,6 +30,7 @@ public static class Program
 				case "--platform": platform = args[i + 1]; break;
 				case "--data": data = args[i + 1]; break;
 				case "--resources": resources = args[i + 1]; break;
+				case "--camera": Teldelix.Jalvavia.Native.CameraAccessDenied = args[i + 1] == "denied"; break;
 			}
 		}
 
@@ -62,6 +63,8 @@ public static class Program
 				string command;
 				if (Time.time >= busyUntil && commands.TryTake(out command))
 				{
+					// The product the last scan showed is taken away from the camera.
+					Vuforia.VuforiaBehaviour.HideMarker();
 					float wait;
 					if (!Run(command.Trim(), out wait))
 					{
@@ -152,8 +155,11 @@ public static class Program
 			Transform found = view.transform;
 			for (int i = 1; i < parts.Length && found != null; i++)
 			{
+				// "Name#N" is the N-th shown child of that name, as look numbers them.
+				int nth = 1, hash = parts[i].LastIndexOf('#');
+				string name = hash > 0 && int.TryParse(parts[i].Substring(hash + 1), out nth) ? parts[i].Substring(0, hash) : parts[i];
 				found = Enumerable.Range(0, found.childCount).Select(found.GetChild)
-					.FirstOrDefault(child => child.gameObject.activeSelf && child.name == parts[i]);
+					.Where(child => child.gameObject.activeSelf && child.name == name).Skip(nth - 1).FirstOrDefault();
 			}
 			if (found != null)
 			{
@@ -171,6 +177,12 @@ public static class Program
 			Console.WriteLine("[" + view.InternalSortOrder + "] " + view.name);
 			Print(view.transform, 1);
 		}
+		// What sounds: the clips of the audio sources that are playing or scheduled.
+		string[] playing = UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(s => s.isPlaying && s.clip != null).Select(s => s.clip.name).ToArray();
+		if (playing.Length > 0)
+		{
+			Console.WriteLine("playing: " + string.Join(", ", playing));
+		}
 	}
 
 	private static void Print(Transform parent, int depth)
@@ -182,7 +194,8 @@ public static class Program
 			{
 				continue;
 			}
-			string line = new string(' ', depth * 2) + child.name;
+			int same = Enumerable.Range(0, i).Select(parent.GetChild).Count(c => c.gameObject.activeSelf && c.name == child.name);
+			string line = new string(' ', depth * 2) + child.name + (same > 0 ? "#" + (same + 1) : "");
 			UILabel label = child.GetComponent<UILabel>();
 			UIButton button = child.GetComponent<UIButton>();
 			UIToggle toggle = child.GetComponent<UIToggle>();
@@ -191,7 +204,11 @@ public static class Program
 			if (button != null) line += button.isEnabled ? " [button]" : " [button, disabled]";
 			if (toggle != null) line += toggle.value ? " [on]" : " [off]";
 			if (input != null) line += " [input \"" + input.value + "\"]";
+			UITexture texture = child.GetComponent<UITexture>();
+			if (texture != null && texture.mainTexture != null) line += " [picture " + texture.mainTexture.width + "x" + texture.mainTexture.height + "]";
 			if (child.GetComponent<InputColliderTouchButton>() != null) line += " [touch]";
+			UIWidget widget = child.GetComponent<UIWidget>();
+			if (widget != null && !widget.enabled) line += " [hidden]";
 			Console.WriteLine(line);
 			Print(child, depth + 1);
 		}

@@ -66,6 +66,8 @@ namespace Jalvavia.Tests
 			AssetManager.UnloadBundles();
 			AssetManager.LoadMode = AssetManager.LoadMethod.Resource;
 			OOPManager.Flush();
+			// Timers left running by the test's screens end with it, as they would with the process.
+			((System.Collections.IList)typeof(Teldelix.Core.Timing.TimerManager).GetField("_timers", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
 			Input.SetTouches();
 			FrameLoop.Reset();
 			try

@@ -33,6 +33,8 @@ namespace Teldelix.UI
 			Camera camera = cameraObject.AddComponent<Camera>();
 			camera.orthographic = !use3D;
 			camera.orthographicSize = 1f;
+			// As NGUI sets up its UI camera: the near plane behind the UI, so rays from it hit the widgets' colliders.
+			camera.nearClipPlane = -10f;
 			camera.depth = cameraDepth;
 			camera.cullingMask = 1 << layer;
 			cameraObject.AddComponent<UICamera>();

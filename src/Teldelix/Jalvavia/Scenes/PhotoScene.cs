@@ -154,6 +154,7 @@ namespace Teldelix.Jalvavia.Scenes
 					_state = PhotoBoothState.STICKER_BOOK;
 					Texture selectedTexture = (controller as PhotoGameController).SelectedTexture;
 					controller.complete -= OnControllerComplete;
+					controller.Dispose();
 					controller = new PhotoGameController(selectedTexture);	
 					controller.complete += OnControllerComplete;
 					break;

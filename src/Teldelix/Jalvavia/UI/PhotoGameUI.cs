@@ -474,6 +474,7 @@ namespace Teldelix.Jalvavia.UI
 		private StickerItem CreateBasicStickerItem( StickerItem prefab, KeyValuePair<UnlockableContentDataEntry, GameObject> stickerContent, int index)
 		{
 			StickerItem stickerItem = Instantiate(prefab) as StickerItem;
+			stickerItem.name = stickerContent.Value.name;
 			
 			// Create the item wiget to attach to the stickerItem as the content that "dresses" the sticker item
 			GameObject item = Instantiate(stickerContent.Value) as GameObject;

@@ -308,6 +308,7 @@ namespace Teldelix.Jalvavia.UI
 		{
 			StickerItem stickerItem = Instantiate(prefab) as StickerItem;
 			UI2DSprite item = Instantiate(sprite) as UI2DSprite;
+			stickerItem.name = sprite.name;
 
 			stickerItem.ContentId = contentId;
 			stickerItem.Item = item;

@@ -1,0 +1,92 @@
+using System;
+using System.IO;
+using Teldelix.Jalvavia;
+using Teldelix.Jalvavia.Managers;
+using UnityEngine;
+using Xunit;
+
+namespace Jalvavia.Tests
+{
+	public class PhotoBoothTests : BookTestBase
+	{
+		private static readonly Guid FoxMask = new Guid("c0150001-0000-4000-8000-000000000000");
+
+		private const string Carousel = "PhotoGameUI/Carousel/Panel/Grid/";
+
+		[Fact]
+		public void APhotoFromTheCameraOrAlbumTakesStickersAndASnapshotAndCanBeChanged()
+		{
+			StartGame();
+			AppManager.UnlockItem(FoxMask);
+			Tap("MainMenuUI/ScrollView/Grid/Meadow(Clone)/PhotoScene");
+
+			// A denied camera explains how to allow it and leaves the choice open.
+			Native.CameraAccessDenied = true;
+			Tap("PhotoMapUI/TakePhoto");
+			Native.CameraAccessDenied = false;
+			Assert.Equal("Camera Access", Label("MessageDialogUI/Title"));
+			Tap("MessageDialogUI/Close");
+
+			EtceteraAndroid.ChosenImagePath = Picture("camera.png", 4, 2);
+			Tap("PhotoMapUI/TakePhoto");
+			Assert.Equal(4, Find("PhotoGameUI/Photo").GetComponent<UITexture>().mainTexture.width);
+
+			// Two masks make a stack: a copy is placed and one stays in the carousel.
+			Drag(Carousel + "FoxMask", "PhotoGameUI/Photo");
+			Assert.NotNull(Find("PhotoGameUI/Stickers/FoxMask(Clone)"));
+			Assert.NotNull(Find(Carousel + "FoxMask"));
+
+			Tap("PhotoGameUI/UI/Snapshot");
+			Assert.True(File.Exists(Path.Combine(Application.temporaryCachePath, "PhotoSnapshot.png")));
+			Assert.True(File.Exists(Gallery("JalvaviaPhoto.png")));
+
+			// Change photo: the album's picture starts the booth again with it.
+			Tap("PhotoGameUI/UI/ChoosePhoto");
+			EtceteraAndroid.ChosenImagePath = Picture("album.png", 2, 3);
+			Tap("PhotoMapUI/ChoosePhoto");
+			Assert.Null(Find("PhotoMapUI"));
+			Assert.Equal(2, Find("PhotoGameUI/Photo").GetComponent<UITexture>().mainTexture.width);
+
+			Tap("PhotoGameUI/UI/ScanMore");
+			Tap("ScanMorePopup/Close");
+			Assert.True(Find("PhotoGameUI/UI/Close").GetComponent<UIButton>().isEnabled);
+			Tap("PhotoGameUI/UI/Close");
+			RunFramesUntil(() => Application.loadedLevelName == "MainMenuScene");
+			Assert.NotNull(Find("MainMenuUI"));
+		}
+
+		[Fact]
+		public void OnIOSARecordingStartsCountsDownStopsAndIsSavedAlsoAfterThePhotoChanged()
+		{
+			StartGame(RuntimePlatform.IPhonePlayer);
+			Tap("MainMenuUI/ScrollView/Grid/Meadow(Clone)/PhotoScene");
+			EtceteraAndroid.ChosenImagePath = Picture("album.png", 4, 3);
+			Tap("PhotoMapUI/ChoosePhoto");
+			// A changed photo starts the booth again, with one recorder.
+			Tap("PhotoGameUI/UI/ChoosePhoto");
+			Tap("PhotoMapUI/ChoosePhoto");
+
+			// What the program prints while it records, as the host shows it.
+			TextWriter console = Console.Out;
+			StringWriter printed = new StringWriter();
+			Console.SetOut(printed);
+			try
+			{
+				Tap("PhotoGameUI/UI/Record");
+				Assert.Equal("0:14", Label("PhotoGameUI/UI/Timer/Time"));
+				RunFrames(40);
+				Tap("PhotoGameUI/UI/Record");
+			}
+			finally
+			{
+				Console.SetOut(console);
+			}
+
+			Assert.DoesNotContain("Exception", printed.ToString());
+
+			Assert.True(File.Exists(Gallery("JalvaviaDTR_Music.mov")));
+			Assert.Equal("Video recorded!", Label("MessageDialogUI/Title"));
+			Assert.Equal("0:00", Label("PhotoGameUI/UI/Timer/Time"));
+		}
+	}
+}

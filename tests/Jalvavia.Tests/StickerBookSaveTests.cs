@@ -1,0 +1,74 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Teldelix.Jalvavia.Data;
+using Teldelix.Jalvavia.Managers;
+using UnityEngine;
+using Xunit;
+
+namespace Jalvavia.Tests
+{
+	public class StickerBookSaveTests : GameTestBase
+	{
+		[Fact]
+		public void SavedStickersComeBackBottomMostFirstAndAMovedStickerKeepsItsDepth()
+		{
+			AppManager.SetActiveLicense(AlphaId);
+			StickerBookManager.TrackActivePage(95, ParkId);
+			StickerItem bottom = Placed(BallId, 10f);
+			StickerItem top = Placed(HeroId, 20f);
+			StickerItem removed = Placed(BallId, 30f);
+
+			// The book lists its stickers topmost first when it closes.
+			Assert.True(StickerBookManager.ApplyDepthsForStickersInActivePage(new List<StickerItem> { top, bottom }));
+			Assert.True(StickerBookManager.RemoveStickerFromActivePage(removed));
+			Assert.False(StickerBookManager.RemoveStickerFromActivePage(removed));
+			bottom.transform.localPosition = new Vector3(-70f, 5f, 0f);
+			Assert.True(StickerBookManager.PlaceStickerOnActivePage(bottom));
+
+			StickerBookBinaryEntry[] objects;
+			StickerBookEntry[] stickers;
+			Assert.True(StickerBookManager.GetSavedEntryDataForActivePage(out objects, out stickers));
+			Assert.Equal(new[] { bottom.InstanceId, top.InstanceId }, stickers.Select(sticker => sticker.InstanceID));
+			Assert.Equal(1, stickers[0].Depth);
+			Assert.Equal(new Vector2(-70f, 5f), stickers[0].Position);
+			StickerBookManager.UntrackActivePage();
+		}
+
+		[Fact]
+		public void ANewBackgroundDropsThePagesBinaryObjectsAndAnUntrackedPageTakesNoChanges()
+		{
+			AppManager.SetActiveLicense(AlphaId);
+			StickerBookManager.TrackActivePage(94, ParkId);
+			Assert.True(StickerBookManager.SetBinaryObjectCountForActivePage(2));
+			Assert.False(StickerBookManager.SetBinaryObjectCountForActivePage(3));
+			StickerItem sticker = Placed(HeroId, 0f);
+
+			Guid otherBackground = Guid.NewGuid();
+			StickerBookManager.TrackActivePage(94, otherBackground);
+			StickerBookEntry background;
+			Assert.True(StickerBookManager.GetBackgroundForActivePage(out background));
+			Assert.Equal(otherBackground, background.ContentID);
+			StickerBookBinaryEntry[] objects;
+			StickerBookEntry[] stickers;
+			Assert.True(StickerBookManager.GetSavedEntryDataForActivePage(out objects, out stickers));
+			Assert.Empty(objects);
+			Assert.Single(stickers);
+
+			StickerBookManager.UntrackActivePage();
+			Assert.False(StickerBookManager.PlaceStickerOnActivePage(sticker));
+			Assert.False(StickerBookManager.SetBinaryObjectCountForActivePage(1));
+			Assert.False(StickerBookManager.GetSavedEntryDataForActivePage(out objects, out stickers));
+		}
+
+		private static StickerItem Placed(Guid contentId, float x)
+		{
+			StickerItem sticker = new GameObject("Sticker").AddComponent<StickerItem>();
+			sticker.InstanceId = Guid.NewGuid();
+			sticker.ContentId = contentId;
+			sticker.transform.localPosition = new Vector3(x, 0f, 0f);
+			Assert.True(StickerBookManager.PlaceStickerOnActivePage(sticker));
+			return sticker;
+		}
+	}
+}

@@ -1,0 +1,123 @@
+using System;
+using System.IO;
+using Teldelix.Jalvavia.Data;
+using Teldelix.Jalvavia.Managers;
+using UnityEngine;
+using Xunit;
+
+namespace Jalvavia.Tests
+{
+	public class StickerBookTests : BookTestBase
+	{
+		private static readonly Guid Fox = new Guid("c0110001-0000-4000-8000-000000000000");
+
+		private const string Page = "StickerBookUI/Background/Field(Clone)/";
+		private const string Carousel = "StickerBookUI/Carousel/Panel/Grid/";
+
+		[Fact]
+		public void StickersArePlacedStackedMovedAndPutIntoAndOutOfBinaryObjectsAndTheSnapshotIsSaved()
+		{
+			StartGame();
+			AppManager.UnlockItem(Fox);
+			Tap("MainMenuUI/ScrollView/Grid/Meadow(Clone)/StickerBook");
+
+			// The map lists the licence's three backgrounds; the locked one offers scanning instead.
+			Assert.Equal(3, Find("StickerMapUI/Pages").transform.childCount);
+			Assert.Null(Find("StickerMapUI/Pages/Page1/Lock"));
+			Assert.NotNull(Find("StickerMapUI/Pages/Page3/Lock"));
+			Tap("StickerMapUI/Pages/Page3");
+			Tap("ScanMorePopup/Close");
+			Assert.Null(Find("ScanMorePopup"));
+			Tap("StickerMapUI/Pages/Page1");
+
+			// Two foxes make a stack: dragging it places a copy and leaves one in the carousel.
+			Assert.NotNull(Find(Carousel + "Fox/Multiple"));
+			Drag(Carousel + "Fox", "StickerBookUI/Background");
+			Assert.NotNull(Find("StickerBookUI/Stickers/Fox(Clone)"));
+			Assert.Null(Find(Carousel + "Fox/Multiple"));
+
+			// The last fox goes into the closed barn and shows only while it is open.
+			Drag(Carousel + "Fox", Page + "Barn");
+			Assert.Null(Find(Carousel + "Fox"));
+			Assert.Null(Find(Page + "Barn/Fox"));
+			Tap(Page + "Barn");
+			Assert.NotNull(Find(Page + "Barn/Open"));
+			Assert.NotNull(Find(Page + "Barn/Fox"));
+
+			Drag("StickerBookUI/Stickers/Fox(Clone)", Page + "Left");
+			Drag(Page + "Barn/Fox", Page + "Right");
+			AssertAt("StickerBookUI/Stickers/Fox(Clone)", -600f, -200f);
+			AssertAt("StickerBookUI/Stickers/Fox", 600f, -200f);
+
+			StickerBookPage page = SavedPage();
+			Assert.Equal(Guid.Empty, page.BinaryObjects[0].Sticker);
+			Assert.True(page.BinaryObjects[0].IsOpen);
+			Assert.Equal(3, page.EntryCount);
+
+			Tap("StickerBookUI/UI/Snapshot");
+			Assert.True(File.Exists(Path.Combine(Application.temporaryCachePath, "StickerSnapshot.png")));
+			Assert.True(File.Exists(Gallery("JalvaviaSticker.png")));
+
+			Tap("StickerBookUI/UI/Close");
+			Tap("StickerMapUI/Close");
+			RunFramesUntil(() => Application.loadedLevelName == "MainMenuScene");
+			Assert.NotNull(Find("MainMenuUI"));
+		}
+
+		[Fact]
+		public void StickersStayWhereTheyWereAfterLeavingTheBookAndAfterARestartAndScanMoreOpensTheScanner()
+		{
+			StartGame();
+			Tap("MainMenuUI/ScrollView/Grid/Meadow(Clone)/StickerBook");
+			Tap("StickerMapUI/Pages/Page1");
+			Drag(Carousel + "Rabbit", Page + "Left");
+			Drag(Carousel + "Fox", Page + "Barn");
+			// Back on the carousel a sticker leaves the page.
+			Drag(Carousel + "Flower", "StickerBookUI/Background");
+			Drag("StickerBookUI/Stickers/Flower", "StickerBookUI/Carousel/Panel");
+
+			for (int visit = 0; visit < 2; visit++)
+			{
+				if (visit == 0)
+				{
+					Tap("StickerBookUI/UI/Close");
+				}
+				else
+				{
+					Restart();
+					Tap("MainMenuUI/ScrollView/Grid/Meadow(Clone)/StickerBook");
+				}
+				Tap("StickerMapUI/Pages/Page1");
+				AssertAt("StickerBookUI/Stickers/Rabbit", -600f, -200f);
+				Assert.Null(Find("StickerBookUI/Stickers/Flower"));
+				Assert.NotNull(Find(Carousel + "Flower"));
+				Assert.Null(Find(Carousel + "Fox"));
+				Assert.Null(Find(Page + "Barn/Fox"));
+				Tap(Page + "Barn");
+				Assert.NotNull(Find(Page + "Barn/Fox"));
+				Tap(Page + "Barn");
+			}
+
+			Tap("StickerBookUI/UI/ScanMore");
+			Tap("ScanMorePopup/Scan");
+			RunFramesUntil(() => Application.loadedLevelName == "ScannerScene");
+			Assert.Equal("ScannerScene", Application.loadedLevelName);
+		}
+
+		private static void AssertAt(string path, float x, float y)
+		{
+			Vector3 position = Find(path).transform.localPosition;
+			Assert.Equal(x, position.x, 2);
+			Assert.Equal(y, position.y, 2);
+		}
+
+		private static StickerBookPage SavedPage()
+		{
+			StickerBookData data;
+			Assert.True(SaveManager.Load(StickerBookData.NAME, out data));
+			StickerBookPage page;
+			Assert.True(data.Get(0, out page));
+			return page;
+		}
+	}
+}
