@@ -8,12 +8,14 @@ namespace Jalvavia.Tests
 	/// <summary>PLAN job 13: the music stage.</summary>
 	public class MusicStageTests : ActivityTestBase
 	{
+		private const string Stage = "MusicStageView/";
+
 		private MusicStageView _stage;
 
-		private MusicStageView OpenStage(RuntimePlatform platform)
+		private void OpenStage(RuntimePlatform platform)
 		{
 			StartActivity("Meadow", "MusicGame", platform);
-			return _stage = View<MusicStageView>("MusicStageView");
+			_stage = View<MusicStageView>();
 		}
 
 		/// <summary>The carousel item of the character, wherever it is.</summary>
@@ -39,44 +41,44 @@ namespace Jalvavia.Tests
 			OpenStage(RuntimePlatform.IPhonePlayer);
 			Assert.Equal(new[] { "Bee", "Cricket", "Frog" }, _stage.GetComponentsInChildren<MusicCharacterItem>().Select(i => i.MusicCharacter.AudioName).OrderBy(n => n));
 
-			Drag(Character("Cricket"), Child(_stage, "Stage/Top1"));
-			Drag(Character("Frog"), Child(_stage, "Stage/Bottom2"));
+			Drag(Character("Cricket"), Find(Stage + "Stage/Top1"));
+			Drag(Character("Frog"), Find(Stage + "Stage/Bottom2"));
 			Assert.Equal("Top1", Character("Cricket").transform.parent.name);
 			Assert.Equal(new[] { "Cricket_top", "Frog_bottom" }, Playing());
 
-			Drag(Character("Cricket"), Child(_stage, "Carousel"));
+			Drag(Character("Cricket"), Find(Stage + "Carousel"));
 			Assert.Equal("Grid", Character("Cricket").transform.parent.name);
 			Assert.Equal(new[] { "Frog_bottom" }, Playing());
 
-			Tap(Child(_stage, "RecordButton"));
-			Assert.Equal("0:16", Child(_stage, "RecordTimer/Time").GetComponent<UILabel>().text);
+			Tap(Stage + "RecordButton");
+			Assert.Equal("0:16", Label(Stage + "RecordTimer/Time"));
 			RunFrames(80);
-			Tap(Child(_stage, "RecordButton"));
+			Tap(Stage + "RecordButton");
 			RunFrames(10);
 			Assert.Single(Directory.GetFiles(Path.Combine(Application.persistentDataPath, "Gallery"), "*.mov"));
-			Assert.NotNull(View<Teldelix.Jalvavia.UI.MessageDialogView>("MessageDialogUI"));
+			Assert.NotNull(Find("MessageDialogUI"));
 
-			Tap(Child(_stage, "ScanMoreButton"));
-			Tap(Child(View<Teldelix.Jalvavia.UI.ScanMorePopup>("ScanMorePopup"), "Close"));
-			Assert.Null(View<Teldelix.Jalvavia.UI.ScanMorePopup>("ScanMorePopup"));
-			Tap(Child(_stage, "CloseButton"));
-			Assert.NotNull(View<Teldelix.UI.View>("MainMenuUI"));
+			Tap(Stage + "ScanMoreButton");
+			Tap("ScanMorePopup/Close");
+			Assert.Null(Find("ScanMorePopup"));
+			Tap(Stage + "CloseButton");
+			Assert.NotNull(Find("MainMenuUI"));
 		}
 
 		[Fact]
 		public void ALaterCharacterStartsOnTheNextBeatAtTheSamePointOfTheLoop()
 		{
 			OpenStage(RuntimePlatform.Android);
-			Assert.False(Child(_stage, "RecordButton").activeSelf);
+			Assert.Null(Find(Stage + "RecordButton"));
 			const double beat = 60.0 / 123;
 
-			UICamera.Drag(Character("Cricket"), Child(_stage, "Stage/Top1"));
+			UICamera.Drag(Character("Cricket"), Find(Stage + "Stage/Top1"));
 			double start = AudioSettings.dspTime;
 			Assert.Equal(0, Source("Cricket_top").timeSamples);
 			RunFrames(20);
 
 			// One second later the next beat is the third (1.463 s), 3/16 into the 16-beat loop.
-			UICamera.Drag(Character("Bee"), Child(_stage, "Stage/Middle1"));
+			UICamera.Drag(Character("Bee"), Find(Stage + "Stage/Middle1"));
 			double wait = 3 * beat - (AudioSettings.dspTime - start);
 			AudioSource bee = Source("Bee_middle");
 			Assert.True(bee.isPlaying);
@@ -91,7 +93,7 @@ namespace Jalvavia.Tests
 		public void TheVocalReturnsEveryFourLoopsAndTheBeatRestartsOnAnEmptyStage()
 		{
 			OpenStage(RuntimePlatform.Android);
-			UICamera.Drag(Character("Cricket"), Child(_stage, "Stage/Top1"));
+			UICamera.Drag(Character("Cricket"), Find(Stage + "Stage/Top1"));
 			AudioSource vocal = Source("Cricket_top_vocal");
 			Assert.True(vocal.isPlaying);
 			// The vocal clip is short; it comes back after four 16-beat loops at 123 BPM: 31.22 s.
@@ -101,12 +103,12 @@ namespace Jalvavia.Tests
 			Assert.True(vocal.isPlaying);
 
 			// A newcomer on an occupied slot sends the first back to the carousel.
-			Drag(Character("Frog"), Child(_stage, "Stage/Top1"));
+			Drag(Character("Frog"), Find(Stage + "Stage/Top1"));
 			Assert.Equal("Grid", Character("Cricket").transform.parent.name);
 			Assert.Equal(new[] { "Frog_top" }, Playing());
 
-			Drag(Character("Frog"), Child(_stage, "Carousel"));
-			UICamera.Drag(Character("Bee"), Child(_stage, "Stage/Bottom1"));
+			Drag(Character("Frog"), Find(Stage + "Carousel"));
+			UICamera.Drag(Character("Bee"), Find(Stage + "Stage/Bottom1"));
 			Assert.Equal(new[] { "Bee_bottom" }, Playing());
 			Assert.Equal(0, Source("Bee_bottom").timeSamples);
 		}

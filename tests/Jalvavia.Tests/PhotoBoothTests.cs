@@ -16,7 +16,7 @@ namespace Jalvavia.Tests
 		[Fact]
 		public void APhotoFromTheCameraOrAlbumTakesStickersAndASnapshotAndCanBeChanged()
 		{
-			StartGame();
+			Boot();
 			AppManager.UnlockItem(FoxMask);
 			Tap("MainMenuUI/ScrollView/Grid/Meadow(Clone)/PhotoScene");
 
@@ -51,14 +51,14 @@ namespace Jalvavia.Tests
 			Tap("ScanMorePopup/Close");
 			Assert.True(Find("PhotoGameUI/UI/Close").GetComponent<UIButton>().isEnabled);
 			Tap("PhotoGameUI/UI/Close");
-			RunFramesUntil(() => Application.loadedLevelName == "MainMenuScene");
+			Until("MainMenuScene");
 			Assert.NotNull(Find("MainMenuUI"));
 		}
 
 		[Fact]
 		public void OnIOSARecordingStartsCountsDownStopsAndIsSavedAlsoAfterThePhotoChanged()
 		{
-			StartGame(RuntimePlatform.IPhonePlayer);
+			Boot(RuntimePlatform.IPhonePlayer);
 			Tap("MainMenuUI/ScrollView/Grid/Meadow(Clone)/PhotoScene");
 			EtceteraAndroid.ChosenImagePath = Picture("album.png", 4, 3);
 			Tap("PhotoMapUI/ChoosePhoto");
@@ -67,22 +67,13 @@ namespace Jalvavia.Tests
 			Tap("PhotoMapUI/ChoosePhoto");
 
 			// What the program prints while it records, as the host shows it.
-			TextWriter console = Console.Out;
-			StringWriter printed = new StringWriter();
-			Console.SetOut(printed);
-			try
+			Assert.DoesNotContain("Exception", Printed(() =>
 			{
 				Tap("PhotoGameUI/UI/Record");
 				Assert.Equal("0:14", Label("PhotoGameUI/UI/Timer/Time"));
 				RunFrames(40);
 				Tap("PhotoGameUI/UI/Record");
-			}
-			finally
-			{
-				Console.SetOut(console);
-			}
-
-			Assert.DoesNotContain("Exception", printed.ToString());
+			}));
 
 			Assert.True(File.Exists(Gallery("JalvaviaDTR_Music.mov")));
 			Assert.Equal("Video recorded!", Label("MessageDialogUI/Title"));

@@ -11,14 +11,13 @@ namespace Jalvavia.Tests
 	{
 		private PuzzleGameView StartPuzzle(string difficulty)
 		{
-			PuzzleDifficultyView view = View<PuzzleDifficultyView>("PuzzleDifficultyUI");
-			Tap(Child(view, "Difficulty/" + difficulty));
-			Tap(Child(view, "StartButton"));
-			return View<PuzzleGameView>("PuzzleGameUI");
+			Tap("PuzzleDifficultyUI/Difficulty/" + difficulty);
+			Tap("PuzzleDifficultyUI/StartButton");
+			return View<PuzzleGameView>();
 		}
 
 		/// <summary>Drops pieces from the carousel on their own slots, the slot whose faint image is the piece's.</summary>
-		private static void PlacePieces(PuzzleGameView game, int count)
+		private void PlacePieces(PuzzleGameView game, int count)
 		{
 			List<Transform> slots = game.PuzzleGrid.GetChildList();
 			foreach (Transform piece in game.CarouselGrid.GetChildList().Take(count))
@@ -43,15 +42,14 @@ namespace Jalvavia.Tests
 
 			PlacePieces(game, 9);
 			RunFrames(10);
-			PuzzleCompletePopup popup = View<PuzzleCompletePopup>("PuzzleCompletePopup");
-			Tap(Child(popup, "ReplayButton"));
-			Assert.NotNull(View<PuzzleDifficultyView>("PuzzleDifficultyUI"));
+			Tap("PuzzleCompletePopup/ReplayButton");
+			Assert.NotNull(Find("PuzzleDifficultyUI"));
 
 			game = StartPuzzle("Easy");
 			PlacePieces(game, 9);
 			RunFrames(10);
-			Tap(Child(View<PuzzleCompletePopup>("PuzzleCompletePopup"), "HomeButton"));
-			Assert.NotNull(View<Teldelix.UI.View>("MainMenuUI"));
+			Tap("PuzzleCompletePopup/HomeButton");
+			Assert.NotNull(Find("MainMenuUI"));
 		}
 
 		[Theory]
@@ -90,7 +88,7 @@ namespace Jalvavia.Tests
 			RunFrames(30);
 			Assert.Equal(0f, empty.alpha, 3);
 
-			Tap(Child(game, "HintButton"));
+			Tap("PuzzleGameUI/HintButton");
 			Assert.Equal(0.5f, empty.alpha, 3);
 		}
 	}

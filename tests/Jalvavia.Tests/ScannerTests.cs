@@ -19,7 +19,7 @@ namespace Jalvavia.Tests
 		[Fact]
 		public void TheTopBarOpensTheScannerWhoseScanAddsATokenAndOffersPlayNowOrScanMore()
 		{
-			Start();
+			Boot();
 			Assert.Contains(Movie, Printed(() => { Tap("MenuHUD/Scanner"); Until("ScannerScene"); }));
 			Assert.NotNull(Find("ScannerViewUI"));
 
@@ -50,7 +50,7 @@ namespace Jalvavia.Tests
 		[Fact]
 		public void ScanningStopsAtTheDailyLimitAndWhenNothingIsLeftToUnlockWithTheirMessages()
 		{
-			Start();
+			Boot();
 			Tap("MenuHUD/Scanner");
 			Until("ScannerScene");
 			for (int scan = 0; scan < AppManager.MAX_SCANS_PER_DAY; scan++)
@@ -89,7 +89,7 @@ namespace Jalvavia.Tests
 		[Fact]
 		public void HelpReplaysTheMovieAndTwoMinutesWithoutAScanOfferHomeOrScanAgain()
 		{
-			Start();
+			Boot();
 			Tap("MenuHUD/Scanner");
 			Until("ScannerScene");
 			Tap("ScannerViewUI/Help");
@@ -117,7 +117,7 @@ namespace Jalvavia.Tests
 		[Fact]
 		public void AnUnknownMarkerAsksForAnUpdateWhichGoesThroughTheMathsGateToTheStore()
 		{
-			Start();
+			Boot();
 			Tap("MenuHUD/Scanner");
 			Until("ScannerScene");
 			Scan(Marker("Meadow", 7));
@@ -127,11 +127,7 @@ namespace Jalvavia.Tests
 			// A licence this version does not know.
 			Scan((ContentManager.Licenses.Length + 1) * 100 + 3);
 			Tap("UpdateRequiredPopup/Update");
-			string[] question = Label("ParentGateUI/Question").Split(' ');
-			int left = int.Parse(question[0]), right = int.Parse(question[2]);
-			string answer = (question[1] == "+" ? left + right : left * right).ToString();
-			string button = new[] { "Answer1", "Answer2", "Answer3" }.First(b => Label("ParentGateUI/" + b + "/Label") == answer);
-			Assert.Contains("OpenURL: market://details?id=com.example.rewardsapp", Printed(() => Tap("ParentGateUI/" + button)));
+			Assert.Contains("OpenURL: market://details?id=com.example.rewardsapp", Printed(() => AnswerGate(true)));
 			Assert.Null(Find("ParentGateUI"));
 			Assert.NotNull(Find("ScannerViewUI"));
 			Assert.Equal(0, AppManager.Settings.NumItemsScannedToday);
@@ -140,7 +136,7 @@ namespace Jalvavia.Tests
 		[Fact]
 		public void EnteringAnActivityWithTokensOffersItsRewardsUntilTheTokensRunOutAndTheUnlocksAreSaved()
 		{
-			Start();
+			Boot();
 			Guid meadow = LicenceId("Meadow");
 			Tap("MenuHUD/Scanner");
 			Until("ScannerScene");
@@ -176,7 +172,7 @@ namespace Jalvavia.Tests
 		[Fact]
 		public void ThePickerShowsAtMostItsDisplayCountAndRevealsTheNextAsOneIsChosen()
 		{
-			Start();
+			Boot();
 			AppManager.UpdateTokenCountForActivity(LicenceId("Meadow"), ActivityType.StickerBook, 2, true);
 			Tap("MainMenuUI/ScrollView/Grid/Meadow(Clone)/StickerBook");
 			Until("StickerBookScene");
@@ -192,7 +188,7 @@ namespace Jalvavia.Tests
 		[Fact]
 		public void ScanMoreAllowsAScanOnlyBelowTheDailyLimit()
 		{
-			Start();
+			Boot();
 			AppManager.SetActiveLicense(LicenceId("Meadow"));
 			ScanMoreController below = new ScanMoreController();
 			RunFrames(20);

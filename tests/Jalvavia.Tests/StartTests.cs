@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Newtonsoft.Json.Linq;
-using Teldelix.Core;
 using Teldelix.Jalvavia.Controllers;
 using Teldelix.Jalvavia.Data;
 using Teldelix.Jalvavia.Managers;
@@ -55,10 +54,7 @@ namespace Jalvavia.Tests
 			}
 
 			// The host's quit writes the preferences; a fresh engine on the same data folder reads them back.
-			Application.Quit();
-			FrameLoop.Reset();
-			UseDataFolder();
-			Global.Initialize();
+			Quit();
 			UnlockedContentData saved;
 			Assert.True(SaveManager.Load(UnlockedContentData.NAME, out saved));
 			UnlockableContentEntry unlock;

@@ -17,7 +17,7 @@ namespace Jalvavia.Tests
 		[Fact]
 		public void StickersArePlacedStackedMovedAndPutIntoAndOutOfBinaryObjectsAndTheSnapshotIsSaved()
 		{
-			StartGame();
+			Boot();
 			AppManager.UnlockItem(Fox);
 			Tap("MainMenuUI/ScrollView/Grid/Meadow(Clone)/StickerBook");
 
@@ -60,14 +60,14 @@ namespace Jalvavia.Tests
 
 			Tap("StickerBookUI/UI/Close");
 			Tap("StickerMapUI/Close");
-			RunFramesUntil(() => Application.loadedLevelName == "MainMenuScene");
+			Until("MainMenuScene");
 			Assert.NotNull(Find("MainMenuUI"));
 		}
 
 		[Fact]
 		public void StickersStayWhereTheyWereAfterLeavingTheBookAndAfterARestartAndScanMoreOpensTheScanner()
 		{
-			StartGame();
+			Boot();
 			Tap("MainMenuUI/ScrollView/Grid/Meadow(Clone)/StickerBook");
 			Tap("StickerMapUI/Pages/Page1");
 			Drag(Carousel + "Rabbit", Page + "Left");
@@ -100,7 +100,7 @@ namespace Jalvavia.Tests
 
 			Tap("StickerBookUI/UI/ScanMore");
 			Tap("ScanMorePopup/Scan");
-			RunFramesUntil(() => Application.loadedLevelName == "ScannerScene");
+			Until("ScannerScene");
 			Assert.Equal("ScannerScene", Application.loadedLevelName);
 		}
 
