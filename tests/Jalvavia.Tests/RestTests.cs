@@ -23,6 +23,7 @@ namespace Jalvavia.Tests
         private readonly HttpListener _listener = new HttpListener();
         public readonly Uri BaseUri;
         public string Method, Path, Body;
+        public byte[] BodyBytes;
         public WebHeaderCollection Headers;
         public readonly Task Served;
 
@@ -41,9 +42,11 @@ namespace Jalvavia.Tests
                 Method = context.Request.HttpMethod;
                 Path = context.Request.RawUrl;
                 Headers = (WebHeaderCollection)context.Request.Headers;
-                using (StreamReader reader = new StreamReader(context.Request.InputStream))
+                using (MemoryStream body = new MemoryStream())
                 {
-                    Body = reader.ReadToEnd();
+                    context.Request.InputStream.CopyTo(body);
+                    BodyBytes = body.ToArray();
+                    Body = Encoding.UTF8.GetString(BodyBytes);
                 }
                 context.Response.StatusCode = status;
                 if (location != null)
@@ -134,6 +137,68 @@ namespace Jalvavia.Tests
                 Assert.StartsWith("application/x-www-form-urlencoded", server.Headers["Content-Type"]);
                 Assert.Equal("n=3&ok=True&s=x%26y", server.Body);
             }
+        }
+
+        [Fact]
+        public void MultipartFormCarriesFieldsAndAJpegEncodedImage()
+        {
+            using (OneShotServer server = new OneShotServer(200, null, "ok"))
+            {
+                UnityEngine.Texture2D texture = new UnityEngine.Texture2D(8, 8);
+                RESTRequest request = RESTRequest.Create("upload", ContentType.MultipartFormData, AcceptType.DontCare, HttpMethod.Post,
+                    new Dictionary<string, string>(), new Dictionary<string, RequestFieldValue> { { "title", new RequestFieldValue("pic") } },
+                    new Dictionary<string, IRequestBinaryData> { { "image", new RequestImageData(texture, RequestImageData.RequestImageDataType.JPEG, 90f) } });
+
+                RESTResponse response = Call(server, request);
+
+                Assert.Equal("ok", response.Text);
+                Match boundary = Regex.Match(server.Headers["Content-Type"], "^multipart/form-data; boundary=\"?([^\"]+)");
+                Assert.True(boundary.Success, server.Headers["Content-Type"]);
+                Assert.Contains("--" + boundary.Groups[1].Value, server.Body);
+                Assert.Contains("name=\"title\"", server.Body);
+                Assert.Contains("\r\n\r\npic\r\n", server.Body);
+                Assert.Contains("filename=\"Image.jpeg\"", server.Body);
+                Assert.Contains("image/jpeg", server.Body);
+                // The image part is a JPEG: it starts with the SOI marker.
+                byte[] soi = { 0xFF, 0xD8, 0xFF };
+                Assert.Contains(Enumerable.Range(0, server.BodyBytes.Length - 2), i => server.BodyBytes.Skip(i).Take(3).SequenceEqual(soi));
+            }
+        }
+
+        [Fact]
+        public void XmlBodyComesFromItsFieldAndAMissingFieldFailsBeforeSending()
+        {
+            using (OneShotServer server = new OneShotServer(200, null, "<ok/>"))
+            {
+                RESTRequest request = RESTRequest.Create("xml", ContentType.ApplicationXml, AcceptType.ApplicationXml, HttpMethod.Post,
+                    new Dictionary<string, string>(), new Dictionary<string, RequestFieldValue> { { "xml", new RequestFieldValue("<a>1</a>") } }, null);
+                RESTResponse missing = Call(server, RESTRequest.Create("xml", ContentType.ApplicationXml, HttpMethod.Post));
+                Assert.Contains("'xml'", missing.ErrorMessage);
+
+                Assert.Equal("<ok/>", Call(server, request).Text);
+                Assert.Equal("<a>1</a>", server.Body);
+                Assert.StartsWith("application/xml", server.Headers["Content-Type"]);
+                Assert.Equal("application/xml", server.Headers["Accept"]);
+            }
+        }
+
+        [Fact]
+        public void TheLegacyQueueSendsRequestsByPriorityAndReadsFileUrls()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "jalvavia-queue-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            List<string> read = new List<string>();
+            foreach (KeyValuePair<string, RequestPriority> item in new Dictionary<string, RequestPriority> { { "low", RequestPriority.Low }, { "high", RequestPriority.High }, { "normal", RequestPriority.Normal } })
+            {
+                File.WriteAllText(Path.Combine(folder, item.Key + " file.txt"), item.Key);
+                Request request = new Request(new Uri(new Uri(Path.Combine(folder, item.Key + " file.txt")).AbsoluteUri), item.Value);
+                request.Completed += www => read.Add(www.text);
+                RequestManager.Add(request);
+            }
+
+            PumpUntil(() => read.Count == 3);
+
+            Assert.Equal(new[] { "high", "normal", "low" }, read);
         }
 
         [Fact]
