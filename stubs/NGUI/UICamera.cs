@@ -311,10 +311,7 @@ public class UICamera : MonoBehaviour
 	{
 		Camera c = cam != null ? cam.cachedCamera : null;
 		if (c == null) return new Ray(new Vector3(pos.x, pos.y, -10000f), Vector3.forward);
-		Ray ray = c.ScreenPointToRay(new Vector3(pos.x, pos.y, 0f));
-		// UI objects sit level with the camera, so an orthographic ray starts well behind it.
-		if (c.orthographic) ray.origin -= ray.direction * 1000f;
-		return ray;
+		return c.ScreenPointToRay(new Vector3(pos.x, pos.y, 0f));
 	}
 
 	/// <summary>The object whose collider under the camera's root is hit at the screen position, topmost first.</summary>
