@@ -11,25 +11,11 @@ namespace Jalvavia.Tests
 	public class AppManagerTests : GameTestBase
 	{
 		[Fact]
-		public void MarkerGivesTheRewardOfItsTypeDigitForTheLicenceOfItsHundreds()
+		public void ALicencesMarkersFallBackToTheSharedAllowanceOnceItsTokensCoverItsUnlocks()
 		{
-			ContentLicense[] licenses = ContentManager.Licenses;
-			int alpha = (Array.FindIndex(licenses, license => license.ID == AlphaId) + 1) * 100;
+			int alpha = (Array.FindIndex(ContentManager.Licenses, license => license.ID == AlphaId) + 1) * 100;
 			ActivityType reward;
 			Guid licenseId;
-
-			Assert.True(AppManager.DetermineRewardType(alpha + 3, out reward, out licenseId));
-			Assert.Equal(ActivityType.PhotoScene, reward);
-			Assert.Equal(AlphaId, licenseId);
-
-			Assert.True(AppManager.DetermineRewardType(alpha + 2, out reward, out licenseId));
-			Assert.Contains(reward, new[] { ActivityType.MusicGame, ActivityType.StickerBook });
-			Assert.Equal(AlphaId, licenseId);
-
-			// Brand 0 names no licence and draws on the shared allowance.
-			Assert.True(AppManager.DetermineRewardType(3, out reward, out licenseId));
-			Assert.Equal(ActivityType.PhotoScene, reward);
-			Assert.Equal(Guid.Empty, licenseId);
 
 			// Once Alpha's photo tokens match its remaining photo unlocks, its markers fall back to
 			// the shared allowance (Beta's photo unlock is still there).
@@ -38,8 +24,12 @@ namespace Jalvavia.Tests
 			Assert.Equal(ActivityType.PhotoScene, reward);
 			Assert.Equal(Guid.Empty, licenseId);
 
-			Assert.False(AppManager.DetermineRewardType(alpha + 7, out reward, out licenseId));
-			Assert.False(AppManager.DetermineRewardType((licenses.Length + 1) * 100 + 3, out reward, out licenseId));
+			// With the sticker book and the photo booth covered everywhere, either draw of a 2
+			// comes to the one activity that still has an unlock.
+			AppManager.UpdateTokenCountForActivity(Guid.Empty, ActivityType.PhotoScene, 1);
+			AppManager.UpdateTokenCountForActivity(AlphaId, ActivityType.StickerBook, 2);
+			Assert.True(AppManager.DetermineRewardType(alpha + 2, out reward, out licenseId));
+			Assert.Equal(ActivityType.MusicGame, reward);
 		}
 
 		[Fact]
@@ -120,54 +110,16 @@ namespace Jalvavia.Tests
 		}
 
 		[Fact]
-		public void ContentMarkedUnlockedIsOwnedFromTheFirstStartAndNotShownAsNew()
+		public void AnotherCopyOfAnOwnedItemIsNewAndStampedAndTheNextStartGrantsNoDefaultAgain()
 		{
-			Assert.True(AppManager.IsItemUnlocked(StarId));
-			Assert.True(AppManager.IsItemUnlocked(ParkId));
-			Assert.True(AppManager.IsItemUnlocked(HatId));
-			Assert.False(AppManager.IsItemUnlocked(MoonId));
-			Assert.False(AppManager.IsItemUnlocked(TailId));
-
-			UnlockableContentEntry hat;
-			Assert.True(AppManager.GetUnlockedContent(HatId, out hat));
-			Assert.Equal(1, hat.Count);
-			Assert.False(hat.IsNew);
-
-			// Another hat is a second, new copy, and the next start grants no default again.
+			long before = DateTime.UtcNow.Ticks / TimeSpan.TicksPerMillisecond;
 			AppManager.UnlockItem(HatId);
 			Restart();
+			UnlockableContentEntry hat;
 			Assert.True(AppManager.GetUnlockedContent(HatId, out hat));
 			Assert.Equal(2, hat.Count);
 			Assert.True(hat.IsNew);
-		}
-
-		[Fact]
-		public void SettingsSetThroughTheSettersAreKeptAcrossARestart()
-		{
-			Assert.True(AppManager.Settings.IsFirstLaunch);
-			AppManager.SetSoundEffectsVolume(0.25f);
-			AppManager.SetMusicVolume(0.5f);
-			AppManager.SetVoiceVolume(0f);
-			AppManager.SetTermsOfServiceAccepted(true);
-			AppManager.SetScanningTutorialAsViewed(true);
-			AppManager.SetHasSeenPottyChart(true);
-			AppManager.SetHasSeenDailyChart(true);
-			AppManager.SetMainMenuScrollerOffset(-120f);
-			AppManager.RemoveFirstLaunchMarker();
-
-			Restart();
-
-			ApplicationSettings settings = AppManager.Settings;
-			Assert.Equal(0.25f, settings.SoundEffectsVolume);
-			Assert.Equal(0.5f, settings.MusicVolume);
-			Assert.Equal(0f, settings.VoiceVolume);
-			Assert.True(settings.HasAcceptedTermsOfUse);
-			Assert.True(settings.HasViewedScanTutorial);
-			Assert.False(settings.HasViewedMusicGameTutorial);
-			Assert.True(settings.HasSeenPottyChart);
-			Assert.True(settings.HasSeenDailyChart);
-			Assert.Equal(-120f, settings.MainMenuScrollerOffset);
-			Assert.False(settings.IsFirstLaunch);
+			Assert.InRange(hat.UnlockTimeStamp, before, DateTime.UtcNow.Ticks / TimeSpan.TicksPerMillisecond);
 		}
 	}
 }

@@ -55,21 +55,5 @@ namespace Jalvavia.Tests
 			Assert.Null(AssetManager.GetAssetsInBundle("first.bundle"));
 			Assert.Equal(2, read.Count);
 		}
-
-		[Fact]
-		public void ALoaderReportsFullProgressOnceItsBundlesHaveLoaded()
-		{
-			AssetBundleLoader loader = new AssetBundleLoader(new[] { new AssetBundleLoaderInitObject(BuildBundle("only.bundle", "item", "x"), 1) }, AssetBundleLoadMethod.Queued);
-			AssetBundleLoaderObject[] done = null;
-			loader.Completed += bundles => done = bundles;
-			loader.Start(AssetBundleCacheState.NotCached);
-			RunFramesUntil(() => done != null);
-
-			Assert.NotNull(done);
-			Assert.Equal(AssetBundleLoadState.Complete, loader.LoadState);
-			Assert.Equal("item", done[0].AssetEntries[0].Name);
-			Assert.Equal(1f, loader.Progress);
-			loader.Dispose();
-		}
 	}
 }

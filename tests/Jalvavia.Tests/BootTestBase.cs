@@ -70,13 +70,6 @@ namespace Jalvavia.Tests
 			new GameObject("LoadingController").AddComponent<LoadingController>();
 			RunFramesUntil(() => Application.loadedLevelName == "MainMenuScene" && View<MainMenuView>() != null && View<MenuHUD>() != null);
 			RunFrames(40);
-			// A new process reads the sticker book save afresh; the manager keeps it in a static field.
-			StickerBookData book;
-			if (!SaveManager.Load(StickerBookData.NAME, out book))
-			{
-				book = new StickerBookData();
-			}
-			typeof(StickerBookManager).GetField("_data", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, book);
 		}
 
 		/// <summary>Quits as the host does and starts again on the same data folder and platform.</summary>
@@ -227,6 +220,8 @@ namespace Jalvavia.Tests
 			// The charts stay in SaveManager's memory for the process; the next test starts without them.
 			SaveManager.Remove("PottyChart");
 			SaveManager.Remove("DailyChart");
+			// The sticker book stays in StickerBookManager's memory for the process; the next test starts with an empty one.
+			typeof(StickerBookManager).GetField("_data", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new StickerBookData());
 			Application.platform = RuntimePlatform.Android;
 			if (Server != null)
 			{

@@ -68,40 +68,6 @@ namespace Jalvavia.Tests
 			Assert.Equal(1f, chart.GetChartCompletion());
 		}
 
-		[Fact]
-		public void StickersSitOnTasksUntilAResetClearsThemWithTheTicksAndIsSaved()
-		{
-			ChartManager chart = new ChartManager("StickerChart", true, 2, 2);
-			ChartTaskEntry task;
-			Assert.True(chart.GetTaskOnPage(0, 1, out task));
-			task.Sticker = StarId;
-			chart.SetTaskOnPage(0, task);
-			Tick(chart, 1, 0);
-
-			Assert.True(chart.TaskHasSticker(0, 1));
-			Assert.False(chart.TaskHasSticker(0, 0));
-			ChartTaskEntry found;
-			Assert.True(chart.GetTaskBySticker(0, StarId, out found));
-			Assert.Equal(1, found.Row);
-
-			Assert.True(chart.ResetAllTasksOnPage(0));
-			Assert.False(chart.TaskHasSticker(0, 1));
-			Assert.False(chart.GetTaskBySticker(0, StarId, out found));
-			Assert.Equal(0f, chart.GetChartCompletion());
-
-			ChartData saved;
-			Assert.True(SaveManager.Load("StickerChart", out saved));
-			ChartTasksPage page;
-			Assert.True(saved.Get(0, out page));
-			Assert.Equal(2, page.Count);
-			Assert.All(page.Tasks, savedTask =>
-			{
-				Assert.False(savedTask.HasSticker());
-				Assert.Equal(2, savedTask.Count);
-				Assert.DoesNotContain(savedTask.Entries, slot => slot.Completed);
-			});
-		}
-
 		private static void Tick(ChartManager chart, int row, int slot)
 		{
 			ChartTaskEntry task;

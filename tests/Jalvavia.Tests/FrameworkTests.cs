@@ -1,10 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using Teldelix.Core;
 using Teldelix.Core.Internationalization;
 using Teldelix.Core.Events;
 using Teldelix.Core.Flow;
 using Teldelix.Core.Serialization;
-using Teldelix.Core.Timing;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -120,23 +121,23 @@ namespace Jalvavia.Tests
         }
 
         [Fact]
-        public void CountdownTimerCompletesAfterItsDuration()
+        public void ALoggerLevelThatIsDisabledIsNotWritten()
         {
-            ICountdownTimer timer = TimerManager.CreateCountdownTimer(1d, true);
-            int completed = 0;
-            timer.Completed += t => completed++;
-            TimerManager.Update(0.6);
-            Assert.Equal(0, completed);
-            TimerManager.Update(0.6);
-            Assert.Equal(1, completed);
-            Assert.False(timer.IsRunning);
-            TimerManager.Update(5);
-            Assert.Equal(1, completed);
-            timer.Reset();
-            timer.Start();
-            TimerManager.Update(1);
-            Assert.Equal(2, completed);
-            TimerManager.RemoveTimer(timer);
+            TextWriter console = Console.Out;
+            StringWriter printed = new StringWriter();
+            Console.SetOut(printed);
+            try
+            {
+                Logger.SetLevelEnabled(LogLevel.Warning, false);
+                Logger.Log(LogLevel.Warning, "hidden {0}", 1);
+                Logger.Log(LogLevel.Error, "shown {0}", 2);
+            }
+            finally
+            {
+                Logger.SetLevelEnabled(LogLevel.Warning, true);
+                Console.SetOut(console);
+            }
+            Assert.Equal("Error: [Error] - shown 2" + Environment.NewLine, printed.ToString());
         }
     }
 }

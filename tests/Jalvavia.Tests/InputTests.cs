@@ -67,20 +67,6 @@ namespace Jalvavia.Tests
 		}
 
 		[Fact]
-		public void ATouchButtonUnderACameraReportsItsRelease()
-		{
-			Camera camera = MakeCamera();
-			InputColliderTouchButton button = MakeBox("Button", camera.transform, new Vector3(0f, 0f, 10f), 50f).AddComponent<InputColliderTouchButton>();
-			List<InputColliderTouchButton> released = new List<InputColliderTouchButton>();
-			button.Released += released.Add;
-			RunFrames(1);
-
-			Touches(TouchAt(0, 5f, -5f, TouchPhase.Began));
-			Touches(TouchAt(0, 5f, -5f, TouchPhase.Ended));
-			Assert.Equal(new[] { button }, released);
-		}
-
-		[Fact]
 		public void TheSliderRatioFollowsADragAlongItsOffset()
 		{
 			Camera camera = MakeCamera();

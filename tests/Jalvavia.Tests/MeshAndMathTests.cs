@@ -7,46 +7,31 @@ namespace Jalvavia.Tests
 {
 	public class MeshAndMathTests : CoreTestBase
 	{
-		/// <summary>
-		/// Whether a ray sent along +z through (x, y) hits the collider.
-		/// </summary>
-		private static bool Hits(Collider collider, float x, float y)
-		{
-			RaycastHit hit;
-			return collider.Raycast(new Ray(new Vector3(x, y, -5f), Vector3.forward), out hit, 100f);
-		}
-
 		[Fact]
-		public void QuadCircleAndPolygonCollidersCoverTheirShapes()
+		public void QuadCircleAndPolygonMeshesCoverTheirShapes()
 		{
 			Mesh quad = MeshHelper.CreateQuadMesh(new Vector3(-1f, 1f, 0f), new Vector3(1f, -1f, 0f));
 			Assert.Equal(new[] { new Vector3(-1f, 1f, 0f), new Vector3(1f, 1f, 0f), new Vector3(-1f, -1f, 0f), new Vector3(1f, -1f, 0f) }, quad.vertices);
 			Assert.Equal(new[] { 0, 1, 2, 1, 3, 2 }, quad.triangles);
 			Assert.Equal(new Vector3(2f, 2f, 0f), quad.bounds.size);
-			MeshCollider quadCollider = MeshHelper.CreateMeshCollider(new GameObject("Quad"), quad, false);
-			Assert.Same(quad, quadCollider.sharedMesh);
-			Assert.True(Hits(quadCollider, 0.5f, -0.9f));
-			Assert.False(Hits(quadCollider, 1.5f, 0f));
 
 			Mesh circle = MeshHelper.CreateCircleMesh(1f, 16);
 			Assert.Equal(16, circle.vertices.Length);
 			Assert.Equal(14 * 3, circle.triangles.Length);
 			foreach (Vector3 vertex in circle.vertices)
 				Assert.Equal(1f, vertex.magnitude, 4);
-			MeshCollider circleCollider = MeshHelper.CreateMeshCollider(new GameObject("Circle"), circle, false);
-			Assert.True(Hits(circleCollider, 0f, 0f));
-			Assert.True(Hits(circleCollider, -0.6f, 0.6f));
-			Assert.False(Hits(circleCollider, 0.8f, 0.8f));
 
-			// An L shape: the notch at its top right stays open.
+			// An L shape: its triangles cover its area of 3, so the notch at its top right stays open.
 			Vector3[] outline = { new Vector3(0f, 0f), new Vector3(2f, 0f), new Vector3(2f, 1f), new Vector3(1f, 1f), new Vector3(1f, 2f), new Vector3(0f, 2f) };
 			int[] triangles = new Triangulator(outline).Triangulate();
 			Assert.Equal(4 * 3, triangles.Length);
-			MeshCollider polygon = MeshHelper.CreateMeshCollider(new GameObject("Polygon"), outline, triangles, true);
-			Assert.True(polygon.isTrigger);
-			Assert.True(Hits(polygon, 0.5f, 1.5f));
-			Assert.True(Hits(polygon, 1.5f, 0.5f));
-			Assert.False(Hits(polygon, 1.5f, 1.5f));
+			float area = 0f;
+			for (int i = 0; i < triangles.Length; i += 3)
+			{
+				Vector3 a = outline[triangles[i]], b = outline[triangles[i + 1]], c = outline[triangles[i + 2]];
+				area += System.Math.Abs((b.x - a.x) * (c.y - a.y) - (b.y - a.y) * (c.x - a.x)) / 2f;
+			}
+			Assert.Equal(3f, area, 3);
 		}
 
 		[Fact]

@@ -244,6 +244,14 @@ namespace Jalvavia.Tests
 			RunFrames(40);
 			Assert.Null(View<ScannerSuccessPopup>());
 			Assert.Equal("Maximum Reached", Label("MessageDialogUI/Title"));
+
+			// So is the daily chart's.
+			Tap("MessageDialogUI/Close");
+			Tap(Potty + "Close");
+			OpenChart("DailyChart");
+			TickRow(1);
+			Assert.Null(View<ScannerSuccessPopup>());
+			Assert.Equal("Maximum Reached", Label("MessageDialogUI/Title"));
 		}
 
 		private const string Potty = "PottyChartUI/";

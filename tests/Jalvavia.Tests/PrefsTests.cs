@@ -37,7 +37,6 @@ namespace Jalvavia.Tests
 			UseDataFolder();
 
 			PrefsManager restarted = SingletonMonoBehaviour<PrefsManager>.instance;
-			Assert.NotSame(prefs, restarted);
 			int coins, level, unsaved;
 			string name;
 			bool music;

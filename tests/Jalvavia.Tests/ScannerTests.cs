@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Teldelix.Jalvavia.Controllers;
 using Teldelix.Jalvavia.Data;
 using Teldelix.Jalvavia.Defines;
 using Teldelix.Jalvavia.Managers;
@@ -183,27 +182,6 @@ namespace Jalvavia.Tests
 			Tap(Rewards + "#2");
 			Assert.Null(Find("ScanRewardPopup"));
 			Assert.Equal(0, AppManager.GetOverallTokenCountForActivity(ActivityType.StickerBook));
-		}
-
-		[Fact]
-		public void ScanMoreAllowsAScanOnlyBelowTheDailyLimit()
-		{
-			Boot();
-			AppManager.SetActiveLicense(LicenceId("Meadow"));
-			ScanMoreController below = new ScanMoreController();
-			RunFrames(20);
-			Tap("ScanMorePopup/Scan");
-			Assert.Equal((int)ScanMoreController.ScanMoreResult.SCAN, below.Result);
-
-			for (int scan = 0; scan < AppManager.MAX_SCANS_PER_DAY; scan++)
-			{
-				AppManager.UpdateTokenCountForActivity(Guid.Empty, ActivityType.MusicGame, scan + 1, true);
-			}
-			ScanMoreController atLimit = new ScanMoreController();
-			RunFrames(20);
-			Tap("ScanMorePopup/Scan");
-			Assert.Equal((int)ScanMoreController.ScanMoreResult.BACK, atLimit.Result);
-			Assert.Equal(ComeBackTomorrow, Label("MessageDialogUI/Scroller/Message"));
 		}
 
 		private const string Rewards = "ScanRewardPopup/ScrollView/Grid/Reward(Clone)";

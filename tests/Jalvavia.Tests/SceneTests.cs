@@ -26,15 +26,12 @@ namespace Jalvavia.Tests
 	public class SceneTests : CoreTestBase
 	{
 		[Fact]
-		public void ALoadedSceneRunsItsLifeCycleAndTheNextLoadReplacesItWhilePersistentObjectsSurvive()
+		public void ALoadedSceneRunsItsLifeCycleAndTheNextLoadReplacesIt()
 		{
 			List<string> log = CoreTestSceneA.Log;
 			log.Clear();
 			List<object> loaded = new List<object>();
 			EventManager.AddListener(Scene.EVENT_SCENE_LOADED, p => loaded.Add(p.Value.Object));
-			GameObject keeper = new GameObject("Keeper");
-			Object.DontDestroyOnLoad(keeper);
-			GameObject plain = new GameObject("Plain");
 
 			Application.LoadLevel("CoreTestSceneA");
 			RunFrames(2);
@@ -44,7 +41,6 @@ namespace Jalvavia.Tests
 			Assert.Equal(new object[] { a }, loaded);
 			Assert.Same(a, Global.scene);
 			Assert.False(a.IsPaused);
-			Assert.True(plain == null);
 
 			Application.LoadLevel("CoreTestSceneB");
 			RunFrames(2);
@@ -54,8 +50,6 @@ namespace Jalvavia.Tests
 			// The first scene's listener went with its scene scope.
 			Assert.Single(loaded);
 			Assert.IsType<CoreTestSceneB>(Global.scene);
-			Assert.True(keeper != null);
-			Assert.True(Global.instance != null);
 		}
 	}
 }

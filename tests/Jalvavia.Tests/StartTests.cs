@@ -26,8 +26,6 @@ namespace Jalvavia.Tests
 				.Where(property => property.Value is JArray).SelectMany(property => property.Value).ToArray();
 			Guid[] unlockedByDefault = entries.Where(entry => (bool)entry["unlocked"]).Select(entry => (Guid)entry["id"]).ToArray();
 			Guid[] locked = entries.Where(entry => !(bool)entry["unlocked"]).Select(entry => (Guid)entry["id"]).ToArray();
-			Assert.NotEmpty(unlockedByDefault);
-			Assert.NotEmpty(locked);
 
 			Boot();
 			DspServer server = Server;

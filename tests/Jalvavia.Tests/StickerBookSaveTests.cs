@@ -24,15 +24,25 @@ namespace Jalvavia.Tests
 			Assert.True(StickerBookManager.RemoveStickerFromActivePage(removed));
 			Assert.False(StickerBookManager.RemoveStickerFromActivePage(removed));
 			bottom.transform.localPosition = new Vector3(-70f, 5f, 0f);
+			bottom.transform.localScale = new Vector3(1.5f, 1.5f, 1.5f);
 			Assert.True(StickerBookManager.PlaceStickerOnActivePage(bottom));
 
 			StickerBookBinaryEntry[] objects;
 			StickerBookEntry[] stickers;
 			Assert.True(StickerBookManager.GetSavedEntryDataForActivePage(out objects, out stickers));
 			Assert.Equal(new[] { bottom.InstanceId, top.InstanceId }, stickers.Select(sticker => sticker.InstanceID));
-			Assert.Equal(1, stickers[0].Depth);
-			Assert.Equal(new Vector2(-70f, 5f), stickers[0].Position);
 			StickerBookManager.UntrackActivePage();
+
+			// As the next start reads the save.
+			StickerBookData data;
+			Assert.True(SaveManager.Load(StickerBookData.NAME, out data));
+			StickerBookPage page;
+			Assert.True(data.Get(95, out page));
+			StickerBookEntry saved;
+			Assert.True(page.Get(bottom.InstanceId, out saved));
+			Assert.Equal(1, saved.Depth);
+			Assert.Equal(new Vector2(-70f, 5f), saved.Position);
+			Assert.Equal(1.5f, saved.Scale);
 		}
 
 		[Fact]

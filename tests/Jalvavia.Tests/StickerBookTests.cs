@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Teldelix.Jalvavia.Data;
 using Teldelix.Jalvavia.Managers;
 using UnityEngine;
@@ -10,6 +11,7 @@ namespace Jalvavia.Tests
 	public class StickerBookTests : BookTestBase
 	{
 		private static readonly Guid Fox = new Guid("c0110001-0000-4000-8000-000000000000");
+		private static readonly Guid Rabbit = new Guid("c0110002-0000-4000-8000-000000000000");
 
 		private const string Page = "StickerBookUI/Background/Field(Clone)/";
 		private const string Carousel = "StickerBookUI/Carousel/Panel/Grid/";
@@ -76,28 +78,29 @@ namespace Jalvavia.Tests
 			Drag(Carousel + "Flower", "StickerBookUI/Background");
 			Drag("StickerBookUI/Stickers/Flower", "StickerBookUI/Carousel/Panel");
 
-			for (int visit = 0; visit < 2; visit++)
-			{
-				if (visit == 0)
-				{
-					Tap("StickerBookUI/UI/Close");
-				}
-				else
-				{
-					Restart();
-					Tap("MainMenuUI/ScrollView/Grid/Meadow(Clone)/StickerBook");
-				}
-				Tap("StickerMapUI/Pages/Page1");
-				AssertAt("StickerBookUI/Stickers/Rabbit", -600f, -200f);
-				Assert.Null(Find("StickerBookUI/Stickers/Flower"));
-				Assert.NotNull(Find(Carousel + "Flower"));
-				Assert.Null(Find(Carousel + "Fox"));
-				Assert.Null(Find(Page + "Barn/Fox"));
-				Tap(Page + "Barn");
-				Assert.NotNull(Find(Page + "Barn/Fox"));
-				Tap(Page + "Barn");
-			}
+			Tap("StickerBookUI/UI/Close");
+			Tap("StickerMapUI/Pages/Page1");
+			AssertAt("StickerBookUI/Stickers/Rabbit", -600f, -200f);
+			Assert.Null(Find("StickerBookUI/Stickers/Flower"));
+			Assert.NotNull(Find(Carousel + "Flower"));
+			Assert.Null(Find(Carousel + "Fox"));
+			Assert.Null(Find(Page + "Barn/Fox"));
+			Tap(Page + "Barn");
+			Assert.NotNull(Find(Page + "Barn/Fox"));
 
+			// The next start reads the book from the save: the rabbit where it was, the fox in the barn.
+			Restart();
+			StickerBookPage page = SavedPage();
+			Vector2 rabbit = page.Entries.Single(entry => entry.ContentID == Rabbit).Position;
+			Assert.Equal(-600f, rabbit.x, 2);
+			Assert.Equal(-200f, rabbit.y, 2);
+			StickerBookEntry fox;
+			Assert.True(page.Get(page.BinaryObjects[0].Sticker, out fox));
+			Assert.Equal(Fox, fox.ContentID);
+			Assert.Equal(3, page.EntryCount);
+
+			Tap("MainMenuUI/ScrollView/Grid/Meadow(Clone)/StickerBook");
+			Tap("StickerMapUI/Pages/Page1");
 			Tap("StickerBookUI/UI/ScanMore");
 			Tap("ScanMorePopup/Scan");
 			Until("ScannerScene");

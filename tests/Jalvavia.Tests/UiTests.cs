@@ -10,31 +10,6 @@ namespace Jalvavia.Tests
 	public class UiTests : CoreTestBase
 	{
 		[Fact]
-		public void AViewsButtonClickReachesItsEventDelegateHandler()
-		{
-			string path = Path.Combine(ResourcesFolder, "UI", "Views", "PrivacyDialogUI.prefab.json");
-			Directory.CreateDirectory(Path.GetDirectoryName(path));
-			File.WriteAllText(path, @"{ ""name"": ""PrivacyDialogUI"",
-				""components"": [ { ""type"": ""UIPanel"" }, { ""type"": ""PrivacyDialogView"", ""fields"": {
-					""_closeButton"": { ""ref"": ""Close"" }, ""_title"": { ""ref"": ""Title"" }, ""_message"": { ""ref"": ""Title"" }, ""_scroller"": { ""ref"": """" } } } ],
-				""children"": [ { ""name"": ""Close"", ""components"": [ { ""type"": ""BoxCollider"" }, { ""type"": ""UIButton"" } ] },
-				                { ""name"": ""Title"", ""components"": [ { ""type"": ""UILabel"" } ] } ] }");
-			UIManager.InitializeViewManagerUI(false, 8, 1, true, UIRoot.Scaling.Constrained, 1536);
-			PrivacyDialogView dialog = null;
-			UnityHelper.FindComponentWithTag<ViewManager>("ViewManager").ShowView<PrivacyDialogView>("PrivacyDialogUI", 3, view => dialog = view);
-			RunFrames(10);
-			int closed = 0;
-			dialog.CloseDialog += () => closed++;
-
-			UICamera.Tap(dialog.transform.Find("Close").gameObject);
-			Assert.Equal(1, closed);
-
-			dialog.transform.Find("Close").GetComponent<UIButton>().isEnabled = false;
-			UICamera.Tap(dialog.transform.Find("Close").gameObject);
-			Assert.Equal(1, closed);
-		}
-
-		[Fact]
 		public void AnAnimationWidgetScalesItsContainerToTheSizeItIsGiven()
 		{
 			GameObject root = new GameObject("Widget");

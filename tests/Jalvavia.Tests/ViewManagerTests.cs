@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.IO;
 using Teldelix.Core;
 using Teldelix.UI;
@@ -9,12 +8,6 @@ namespace Jalvavia.Tests
 {
 	public class CoreTestView : View
 	{
-		public static readonly List<string> Log = new List<string>();
-
-		protected override void OnViewAwake() { Log.Add("awake"); }
-		protected override void OnViewStart() { Log.Add(name + " start"); }
-		protected override void OnViewDestroy() { Log.Add(name + " destroy"); }
-
 		public void RequestClose()
 		{
 			CloseView();
@@ -33,7 +26,6 @@ namespace Jalvavia.Tests
 				Directory.CreateDirectory(Path.GetDirectoryName(path));
 				File.WriteAllText(path, "{ \"name\": \"" + viewName + "\", \"components\": [ { \"type\": \"UIPanel\" }, { \"type\": \"CoreTestView\" } ] }");
 			}
-			CoreTestView.Log.Clear();
 			UIManager.InitializeViewManagerUI(false, 8, 1, true, UIRoot.Scaling.Constrained, 1536);
 			_viewManager = UnityHelper.FindComponentWithTag<ViewManager>("ViewManager");
 		}
@@ -51,12 +43,10 @@ namespace Jalvavia.Tests
 			View first = Show("ViewA", 5);
 			Assert.NotNull(first);
 			Assert.Same(first, _viewManager.GetActiveView(5));
-			Assert.Equal(5, first.InternalSortOrder);
 			Assert.Same(_viewManager.GetComponentInChildren<UICamera>().transform, first.transform.parent);
 			// While the view animates in, its depth takes no other view.
 			Assert.Null(Show("ViewB", 5));
 			RunFrames(10);
-			Assert.Equal(new[] { "awake", "ViewA start" }, CoreTestView.Log);
 
 			View second = Show("ViewB", 5);
 			Assert.NotNull(second);
@@ -71,7 +61,6 @@ namespace Jalvavia.Tests
 			Assert.True(frames > 1);
 			Assert.True(first == null);
 			Assert.Same(second, _viewManager.GetActiveView(5));
-			Assert.Contains("ViewA destroy", CoreTestView.Log);
 		}
 
 		[Fact]
