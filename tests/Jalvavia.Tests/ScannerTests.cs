@@ -131,6 +131,17 @@ namespace Jalvavia.Tests
 			Assert.Null(Find("ParentGateUI"));
 			Assert.NotNull(Find("ScannerViewUI"));
 			Assert.Equal(0, AppManager.Settings.NumItemsScannedToday);
+
+			// Left through the gate's top bar, the scanner is gone: no view, no scan, no time-out.
+			Scan(Marker("Meadow", 7));
+			Tap("UpdateRequiredPopup/Update");
+			Tap("MenuHUD/Home");
+			Until("MainMenuScene");
+			Assert.Null(Find("ScannerViewUI"));
+			Scan(Marker("Harbor", 1));
+			RunFrames(120 * 20);
+			Assert.Null(Find("ScanSuccessPopup"));
+			Assert.Null(Find("ScannerTimeOutPopup"));
 		}
 
 		[Fact]

@@ -127,6 +127,17 @@ namespace Teldelix.Jalvavia.Controllers
 			_view.RandomTokenPressed		-= HandleRandomTokenPressed;
 		}
 
+		/// <summary>
+		/// The scene is left: no gate, scan or time-out reaches this scanner any more.
+		/// </summary>
+		protected override void OnDispose()
+		{
+			ParentGateManager.Complete -= OnParentGateComplete;
+			_view.ScanSuccess -= HandleOnScanSuccessful;
+			TimerManager.RemoveTimer(_timeOutTimer);
+			TrackerStop();
+		}
+
 
 		/// <summary>
 		/// The tracker is stopped while the timeout popup is shown, so no scan arrives underneath

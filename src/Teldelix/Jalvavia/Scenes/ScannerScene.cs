@@ -28,6 +28,9 @@ namespace Teldelix.Jalvavia.Scenes
 		
 		protected override void OnSceneDestroy ()
 		{
+			// Leaving the scene by any way (the gate's top bar too) ends the scanner and its view.
+			_scannerController.complete -= OnScannerControllerComplete;
+			_scannerController.Dispose();
 			_scannerController = null;
 			// A coroutine still running past destroy could touch objects that are already gone.
 			if(_enableCameraCoroutine != null)
