@@ -80,6 +80,9 @@ namespace Jalvavia.Tests
 			Assert.Equal(1, AppManager.GetRemainingUnlockCountForActivity(BetaId, ActivityType.PhotoScene));
 			Assert.Equal(0, AppManager.GetRemainingUnlockCountForActivity(BetaId, ActivityType.MusicGame));
 			Assert.True(AppManager.DoesActivityHaveRemainingUnlocks(ActivityType.MusicGame));
+			// A token held for the one music reward leaves none to earn.
+			AppManager.UpdateTokenCountForActivity(Guid.Empty, ActivityType.MusicGame, 1);
+			Assert.False(AppManager.DoesActivityHaveRemainingUnlocks(ActivityType.MusicGame));
 
 			// One tail covers the tail bundle; the last bundle needs a second tail and the ears.
 			AppManager.UnlockItem(TailId);

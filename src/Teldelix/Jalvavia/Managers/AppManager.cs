@@ -236,7 +236,8 @@ namespace Teldelix.Jalvavia.Managers
 
         public static bool DoesActivityHaveRemainingUnlocks(ActivityType activity)
         {
-            return _appSettings.GetRemainingActivityUnlocks(activity) > 0;
+            // Rewards that unspent tokens already cover are not left to earn.
+            return RemainingAllowedTokens(activity) > 0;
         }
 
         public static bool HasReachedScanLimitToday()
