@@ -194,6 +194,14 @@ namespace Jalvavia.Tests
 			Tap(Rewards + "#2");
 			Assert.Null(Find("ScanRewardPopup"));
 			Assert.Equal(0, AppManager.GetOverallTokenCountForActivity(ActivityType.StickerBook));
+
+			// Owl, a bundle of two items, is one reward: after Kite and Forest, one of the four is left.
+			AppManager.UpdateTokenCountForActivity(LicenceId("Meadow"), ActivityType.StickerBook, 1);
+			Restart();
+			Tap("MainMenuUI/ScrollView/Grid/Meadow(Clone)/StickerBook");
+			Until("StickerBookScene");
+			Tap(Rewards);
+			Assert.Equal(1, AppManager.GetRemainingUnlockCountForActivity(LicenceId("Meadow"), ActivityType.StickerBook));
 		}
 
 		[Fact]

@@ -104,13 +104,13 @@ namespace Teldelix.Jalvavia.Controllers
 			Dictionary<string,string> dict = Analytics.CreateParamDictionary(AppManager.ActiveLicense.Name,activityName + unlock.Name);
 			FlurryAnalyticsManager.LogEvent(Analytics.REWARD_ACCEPTED,dict);
 
-			// Each item in the bundle unlocks separately and also decrements the activity's
-			// remaining-unlock count once, so a three-item bundle lowers it by three.
+			// Each item in the bundle unlocks separately; the activity's remaining-unlock count,
+			// which counts bundles, goes down once.
 			foreach( System.Guid id in unlock.Bundle)
 			{
 				AppManager.UnlockItem(id, true);
-				AppManager.DecrementRemainingUnlockCountForActivity(AppManager.ActiveLicense.ID, _activityType);
 			}
+			AppManager.DecrementRemainingUnlockCountForActivity(AppManager.ActiveLicense.ID, _activityType);
 
 			// Equals is used here, so every entry equal to the chosen one is removed, not just the
 			// first.
