@@ -80,6 +80,12 @@ public static class Program
 				}
 			}
 			Application.Quit();
+			// The game ends its analytics session on quit; that request gets up to two seconds
+			// before the server stops.
+			for (int waited = 0; waited < 2000 && server.SessionsEnded.Length < server.SessionsMade.Length; waited += 20)
+			{
+				Thread.Sleep(20);
+			}
 		}
 		return 0;
 	}

@@ -1,6 +1,7 @@
 // Stand-in for the analytics-session (DSP) server that AppManager starts and ends a session with: an HTTP server on 127.0.0.1
 // that checks each request's MAC Authorization header against the client id and secret of Resources/Data/DSP.json,
-// makes a session on POST to the API route (201, Location ending in the new id) and ends it on DELETE to route/<id> (204, 404 if unknown).
+// makes a session on POST to the API route (201, Location ending in the new id) and ends it on DELETE to route/<id> (204, 404 if unknown),
+// printing each session it makes and ends.
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -110,6 +111,7 @@ public sealed class DspServer : IDisposable
 				string id = Guid.NewGuid().ToString("N");
 				_made.Add(id);
 				_open.Add(id);
+				Console.WriteLine("[DSP] session " + id + " made");
 				response.StatusCode = 201;
 				response.Headers["Location"] = BaseUrl + _route.Substring(1) + "/" + id;
 				response.ContentType = "application/json";
@@ -123,6 +125,7 @@ public sealed class DspServer : IDisposable
 				if (_open.Remove(id))
 				{
 					_ended.Add(id);
+					Console.WriteLine("[DSP] session " + id + " ended");
 					response.StatusCode = 204;
 				}
 				else

@@ -90,6 +90,11 @@ namespace Jalvavia.Tests
 		protected void Quit()
 		{
 			Application.Quit();
+			// The session's end, asked for on quit, gets up to two seconds before the server stops.
+			for (int waited = 0; waited < 2000 && Server.SessionsEnded.Length < Server.SessionsMade.Length; waited += 20)
+			{
+				System.Threading.Thread.Sleep(20);
+			}
 			Server.Dispose();
 			FrameLoop.Reset();
 			UseDataFolder();

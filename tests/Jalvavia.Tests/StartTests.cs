@@ -55,6 +55,8 @@ namespace Jalvavia.Tests
 
 			// The host's quit writes the preferences; a fresh engine on the same data folder reads them back.
 			Quit();
+			// ... and ends the session that the start made.
+			Assert.Equal(server.SessionsMade, server.SessionsEnded);
 			UnlockedContentData saved;
 			Assert.True(SaveManager.Load(UnlockedContentData.NAME, out saved));
 			UnlockableContentEntry unlock;

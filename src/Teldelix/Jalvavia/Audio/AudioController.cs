@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Teldelix.Core;
+using Teldelix.Jalvavia.Managers;
 using UnityEngine;
 
 namespace Teldelix.Jalvavia.Audio
@@ -73,6 +74,15 @@ namespace Teldelix.Jalvavia.Audio
 					}
 				}
 			});
+		}
+
+		/// <summary>
+		/// The controller lives for the whole run, so it ends the analytics session when the
+		/// application quits.
+		/// </summary>
+		private void OnApplicationQuit()
+		{
+			AppManager.StopSession();
 		}
 
 		#endregion
