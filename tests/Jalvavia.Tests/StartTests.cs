@@ -53,6 +53,16 @@ namespace Jalvavia.Tests
 				Assert.Equal(server.SessionsMade[0], SessionId());
 			}
 
+			// The menu scrolls, and comes back from the scanner where it was left.
+			Drag("MainMenuUI/ScrollView/Grid/Harbor(Clone)/StickerBook", "MainMenuUI/ScrollView/Grid/Meadow(Clone)/StickerBook");
+			float offset = View<MainMenuView>().ScrollerOffset;
+			Assert.True(offset < 0);
+			Tap("MenuHUD/Scanner");
+			Until("ScannerScene");
+			Tap("ScannerViewUI/Close");
+			Until("MainMenuScene");
+			Assert.Equal(offset, View<MainMenuView>().ScrollerOffset);
+
 			// The host's quit writes the preferences; a fresh engine on the same data folder reads them back.
 			Quit();
 			// ... and ends the session that the start made.
@@ -70,6 +80,10 @@ namespace Jalvavia.Tests
 			{
 				Assert.False(saved.ContainsContentWithId(id));
 			}
+
+			// A new start shows the menu at the offset it was left at.
+			Boot();
+			Assert.Equal(offset, View<MainMenuView>().ScrollerOffset);
 		}
 
 		private static string SessionId()
