@@ -130,6 +130,17 @@ namespace Jalvavia.Tests
 			Assert.Null(Find("ParentGateUI"));
 			Assert.NotNull(Find("ScannerViewUI"));
 			Assert.Equal(0, AppManager.Settings.NumItemsScannedToday);
+
+			// Left through the gate's top bar, the scanner is gone: no view, no scan, no time-out.
+			Scan(Marker("Meadow", 7));
+			Tap("UpdateRequiredPopup/Update");
+			Tap("MenuHUD/Home");
+			Until("MainMenuScene");
+			Assert.Null(Find("ScannerViewUI"));
+			Scan(Marker("Harbor", 1));
+			RunFrames(120 * 20);
+			Assert.Null(Find("ScanSuccessPopup"));
+			Assert.Null(Find("ScannerTimeOutPopup"));
 		}
 
 		[Fact]
@@ -182,6 +193,14 @@ namespace Jalvavia.Tests
 			Tap(Rewards + "#2");
 			Assert.Null(Find("ScanRewardPopup"));
 			Assert.Equal(0, AppManager.GetOverallTokenCountForActivity(ActivityType.StickerBook));
+
+			// Owl, a bundle of two items, is one reward: after Kite and Forest, one of the four is left.
+			AppManager.UpdateTokenCountForActivity(LicenceId("Meadow"), ActivityType.StickerBook, 1);
+			Restart();
+			Tap("MainMenuUI/ScrollView/Grid/Meadow(Clone)/StickerBook");
+			Until("StickerBookScene");
+			Tap(Rewards);
+			Assert.Equal(1, AppManager.GetRemainingUnlockCountForActivity(LicenceId("Meadow"), ActivityType.StickerBook));
 		}
 
 		private const string Rewards = "ScanRewardPopup/ScrollView/Grid/Reward(Clone)";
