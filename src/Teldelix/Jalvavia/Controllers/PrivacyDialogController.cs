@@ -8,7 +8,7 @@ using Teldelix.Jalvavia.Managers;
 namespace Teldelix.Jalvavia.Controllers
 {
 	/// <summary>
-	/// A modal notice at MODAL_UI depth. Closing it logs the acceptance and completes with no
+	/// A modal notice at POPUPS depth. Closing it logs the acceptance and completes with no
 	/// result value.
 	/// </summary>
 	public class PrivacyDialogController : Controller<PrivacyDialogView>

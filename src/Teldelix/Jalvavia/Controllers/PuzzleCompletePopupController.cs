@@ -8,7 +8,7 @@ using Teldelix.Jalvavia.UI;
 namespace Teldelix.Jalvavia.Controllers
 {
 	/// <summary>
-	/// Popup shown at SCORESHEET_UI depth once a puzzle is finished. It only reports whether the
+	/// Popup shown at POPUPS depth once a puzzle is finished. It only reports whether the
 	/// player chose home or replay.
 	/// </summary>
 	public class PuzzleCompletePopupController : Controller<PuzzleCompletePopup>

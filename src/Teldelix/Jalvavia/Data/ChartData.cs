@@ -170,8 +170,7 @@ namespace Teldelix.Jalvavia.Data
 		private List<ChartSlotEntry> _entries;
 
         /// <summary>
-        /// All three overloads chain to a four-argument constructor, which must be defined in the
-        /// other part of this partial struct.
+        /// All three overloads chain to the four-argument constructor below.
         /// </summary>
         public ChartTaskEntry(int row) 
             : this(row, string.Empty, Guid.Empty, null)

@@ -45,8 +45,8 @@ namespace Teldelix.Jalvavia.Managers
 					// Then create each task, and add the slot collection
 					for (int iTask = 0; iTask < _defaultTaskCount; iTask++)
 					{
-						// Every default task gets the same slots list instance; whether each task
-						// copies it depends on ChartTaskEntry.
+						// Every default task gets the same slots list instance; ChartTaskEntry
+						// copies it, so the tasks do not share their slots.
 						ChartTaskEntry task = new ChartTaskEntry(iTask, string.Empty, Guid.Empty, slots);
 						SetTaskOnPage(0, task);
 					}

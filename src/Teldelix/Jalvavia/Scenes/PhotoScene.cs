@@ -109,8 +109,6 @@ namespace Teldelix.Jalvavia.Scenes
 		{
 			switch((controller as PhotoMapController).Result)
 			{
-			// PhotoMapController's result is compared against PhotoController.PhotoResult values
-			// cast to int, so the two enums must keep matching numbers.
 			case (int)PhotoMapController.PhotoMapResult.SELECT_BACKGROUND:				
 				_state = PhotoBoothState.STICKER_BOOK;
 				Texture selectedTexture = (controller as PhotoMapController).SelectedPhoto;
@@ -143,7 +141,7 @@ namespace Teldelix.Jalvavia.Scenes
 					TrackPhotoSceneExited();
 					LoadingTransitionScene.LoadLevel("MainMenuScene");
 					break;
-			// RETAKE_PIC goes back to background selection without logging an exit, so the timed
+			// BACK goes back to background selection without logging an exit, so the timed
 			// event keeps running.
 			case (int)PhotoGameController.PhotoBookResult.BACK:
 					LoadPhotoSelection();

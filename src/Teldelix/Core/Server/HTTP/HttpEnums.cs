@@ -39,7 +39,7 @@ namespace Teldelix.Core.Server.HTTP
     }
 
     /// <summary>
-    /// Priorities rise with the number, from Lowest at 0 to Highest at 4, so they can be compared
+    /// Priorities rise with the number, from Lowest at 0 to Immediate at 5, so they can be compared
     /// numerically.
     /// </summary>
     public enum RequestPriority
