@@ -93,6 +93,8 @@ public static class Program
 		}
 		Console.WriteLine("> " + command);
 		string[] words = command.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+		// The input into the game, run once the host has read the command's paths and words.
+		Action input = null;
 		try
 		{
 			switch (words[0])
@@ -106,13 +108,17 @@ public static class Program
 					wait = float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture);
 					break;
 				case "tap":
-					Tap(Find(words[1]));
+					GameObject tapped = Find(words[1]);
+					input = () => Tap(tapped);
 					break;
 				case "drag":
-					UICamera.Drag(Find(words[1]), Find(words[2]));
+					GameObject dragged = Find(words[1]), target = Find(words[2]);
+					input = () => UICamera.Drag(dragged, target);
 					break;
 				case "type":
-					Find(words[1]).GetComponent<UIInput>().value = words.Length > 2 ? words[2] : "";
+					UIInput field = Find(words[1]).GetComponent<UIInput>();
+					if (field == null) throw new ArgumentException("no input at " + words[1]);
+					input = () => field.value = words.Length > 2 ? words[2] : "";
 					break;
 				case "scan":
 					Vuforia.VuforiaBehaviour.ShowMarker(int.Parse(words[1]));
@@ -125,9 +131,19 @@ public static class Program
 					break;
 			}
 		}
-		catch (Exception e) when (e is ArgumentException || e is IndexOutOfRangeException || e is FormatException || e is NullReferenceException)
+		catch (Exception e) when (e is ArgumentException || e is IndexOutOfRangeException || e is FormatException)
 		{
 			Console.WriteLine("! " + e.Message);
+			return true;
+		}
+		// What the game throws is printed as the engine prints an exception from a behaviour.
+		try
+		{
+			if (input != null) input();
+		}
+		catch (Exception e)
+		{
+			Debug.LogException(e);
 		}
 		return true;
 	}
