@@ -1,4 +1,4 @@
-// Stand-in for the UI library's UICamera: turns touches and the mouse (as the host sets them on Input)
+// Stand-in for the UI library's UICamera: turns touches (as the host sets them on Input)
 // into messages sent with SendMessage to the object under the pointer: OnPress(bool), OnClick,
 // OnDragStart, OnDrag(Vector2 screen delta), OnDrop(GameObject dragged) to the object under the
 // pointer at release, and OnDragEnd. The object under the pointer is the hit collider below the UI
@@ -10,7 +10,7 @@ using UnityEngine;
 
 public class UICamera : MonoBehaviour
 {
-	/// <summary>One pointer: a finger or the mouse. Positions are in screen pixels.</summary>
+	/// <summary>One pointer: a finger. Positions are in screen pixels.</summary>
 	public class MouseOrTouch
 	{
 		public Vector2 pos;
@@ -35,13 +35,10 @@ public class UICamera : MonoBehaviour
 
 	/// <summary>How far in pixels a pressed pointer moves before a drag starts.</summary>
 	public float touchDragThreshold = 40f;
-	public float mouseDragThreshold = 4f;
 
 	private const int DragSteps = 5;
 
 	private static readonly Dictionary<int, MouseOrTouch> mTouches = new Dictionary<int, MouseOrTouch>();
-	private static readonly MouseOrTouch mMouse = new MouseOrTouch();
-	private static bool mMouseDown;
 
 	public Camera cachedCamera
 	{
@@ -64,7 +61,6 @@ public class UICamera : MonoBehaviour
 		if (First() != this) return;
 
 		if (Input.touchCount > 0 || mTouches.Count > 0) ProcessTouches();
-		else ProcessMouse();
 	}
 
 	#region Device input
@@ -103,28 +99,6 @@ public class UICamera : MonoBehaviour
 			Release(mTouches[id]);
 			mTouches.Remove(id);
 		}
-	}
-
-	private void ProcessMouse()
-	{
-		bool down = Input.GetMouseButton(0);
-		Vector2 pos = new Vector2(Input.mousePosition.x, Input.mousePosition.y);
-
-		if (down && !mMouseDown) Press(mMouse, pos);
-		else if (down) Move(mMouse, pos, mouseDragThreshold);
-		else if (mMouseDown)
-		{
-			Move(mMouse, pos, mouseDragThreshold);
-			Release(mMouse);
-		}
-		else if (pos != mMouse.pos)
-		{
-			mMouse.pos = pos;
-			SetPointer(mMouse, null);
-			currentTouch = null;
-		}
-
-		mMouseDown = down;
 	}
 
 	private static void Press(MouseOrTouch mt, Vector2 pos)

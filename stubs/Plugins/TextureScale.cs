@@ -1,20 +1,10 @@
-// Stand-in for the texture-scaling helper: resizes a Texture2D in place, sampling the old pixels either
-// bilinearly (blending the four nearest) or by the nearest pixel (Point), then applies the texture.
+// Stand-in for the texture-scaling helper: resizes a Texture2D in place, sampling the old pixels
+// bilinearly (blending the four nearest), then applies the texture.
 using UnityEngine;
 
 public static class TextureScale
 {
 	public static void Bilinear(Texture2D tex, int newWidth, int newHeight)
-	{
-		Scale(tex, newWidth, newHeight, true);
-	}
-
-	public static void Point(Texture2D tex, int newWidth, int newHeight)
-	{
-		Scale(tex, newWidth, newHeight, false);
-	}
-
-	private static void Scale(Texture2D tex, int newWidth, int newHeight, bool bilinear)
 	{
 		Color[] source = tex.GetPixels();
 		int w = tex.width;
@@ -30,19 +20,12 @@ public static class TextureScale
 			{
 				float sx = x * ratioX;
 				float sy = y * ratioY;
-				if (bilinear)
-				{
-					int x0 = Mathf.FloorToInt(sx), y0 = Mathf.FloorToInt(sy);
-					int x1 = Mathf.Min(x0 + 1, w - 1), y1 = Mathf.Min(y0 + 1, h - 1);
-					float fx = sx - x0, fy = sy - y0;
-					Color bottom = Color.Lerp(source[y0 * w + x0], source[y0 * w + x1], fx);
-					Color top = Color.Lerp(source[y1 * w + x0], source[y1 * w + x1], fx);
-					result[y * newWidth + x] = Color.Lerp(bottom, top, fy);
-				}
-				else
-				{
-					result[y * newWidth + x] = source[Mathf.RoundToInt(sy) * w + Mathf.RoundToInt(sx)];
-				}
+				int x0 = Mathf.FloorToInt(sx), y0 = Mathf.FloorToInt(sy);
+				int x1 = Mathf.Min(x0 + 1, w - 1), y1 = Mathf.Min(y0 + 1, h - 1);
+				float fx = sx - x0, fy = sy - y0;
+				Color bottom = Color.Lerp(source[y0 * w + x0], source[y0 * w + x1], fx);
+				Color top = Color.Lerp(source[y1 * w + x0], source[y1 * w + x1], fx);
+				result[y * newWidth + x] = Color.Lerp(bottom, top, fy);
 			}
 		}
 

@@ -34,7 +34,6 @@ namespace UnityEngine
 
 		/// <summary>Host setting, default Android (the product's main target).</summary>
 		public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
-		public static bool isEditor { get { return false; } }
 
 		/// <summary>Stand-in only: set once Quit was called, so the host can stop.</summary>
 		public static bool QuitRequested { get; private set; }
@@ -58,7 +57,6 @@ namespace UnityEngine
 			Debug.LogError("Level '" + index + "' couldn't be loaded because it has not been added to the build settings.");
 		}
 		public static AsyncOperation LoadLevelAsync(string name) { return Queue(name, false); }
-		public static void LoadLevelAdditive(string name) { Queue(name, true); }
 		public static AsyncOperation LoadLevelAdditiveAsync(string name) { return Queue(name, true); }
 
 		static AsyncOperation Queue(string name, bool additive)
@@ -154,7 +152,6 @@ namespace UnityEngine
 				return id;
 			}
 		}
-		public static string deviceModel { get { return "Stand-in Device"; } }
 		public static string operatingSystem { get { return Application.platform == RuntimePlatform.IPhonePlayer ? "iPhone OS 8.0" : "Android OS 5.0 / API-21"; } }
 	}
 

@@ -68,7 +68,6 @@ namespace UnityEngine
 		}
 
 		public void Play() { Start(0); }
-		public void PlayDelayed(float delay) { Start(delay); }
 		public void PlayScheduled(double time) { Start(Math.Max(0, time - AudioSettings.dspTime)); }
 		public void Stop() { _playing = false; _paused = false; _position = 0; _delay = 0; }
 		public void Pause() { if (_playing) _paused = true; }

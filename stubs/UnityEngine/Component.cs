@@ -86,6 +86,5 @@ namespace UnityEngine
 		public void StopCoroutine(string methodName) { Coroutines.Stop(this, c => c.MethodName == methodName); }
 		public void StopCoroutine(IEnumerator routine) { Coroutines.Stop(this, c => c.Routine == routine); }
 		public void StopCoroutine(Coroutine routine) { Coroutines.Stop(this, c => c == routine); }
-		public void StopAllCoroutines() { Coroutines.Stop(this, c => true); }
 	}
 }

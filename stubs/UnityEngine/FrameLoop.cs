@@ -5,16 +5,15 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		internal static float _time, _deltaTime, _realtime;
+		internal static float _time, _deltaTime;
 		internal static int _frameCount;
 		public static float time { get { return _time; } }
 		public static float deltaTime { get { return _deltaTime; } }
 		public static int frameCount { get { return _frameCount; } }
-		public static float realtimeSinceStartup { get { return _realtime; } }
 
 		internal static void Reset()
 		{
-			_time = _deltaTime = _realtime = 0;
+			_time = _deltaTime = 0;
 			_frameCount = 0;
 		}
 	}
@@ -22,8 +21,6 @@ namespace UnityEngine
 	/// <summary>Not engine API: the host's and the tests' handle on the player loop.</summary>
 	public static class FrameLoop
 	{
-		public static int FrameCount { get { return Time._frameCount; } }
-
 		/// <summary>
 		/// Runs one frame: advances Time, runs Start as due, Update, coroutines, LateUpdate, end-of-frame coroutines,
 		/// pending destroys and pending level loads, in that order.
@@ -33,7 +30,6 @@ namespace UnityEngine
 			Time._frameCount++;
 			Time._deltaTime = deltaTime;
 			Time._time += Time._deltaTime;
-			Time._realtime += deltaTime;
 			AudioSettings.Advance(deltaTime);
 			Engine.AdvanceComponents(Time._deltaTime);
 			Engine.RunStarts();

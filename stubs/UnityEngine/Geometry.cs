@@ -9,7 +9,6 @@ namespace UnityEngine
 		Vector3[] _vertices = new Vector3[0];
 		int[] _triangles = new int[0];
 		Vector2[] _uv = new Vector2[0];
-		Vector3[] _normals = new Vector3[0];
 
 		public Mesh() { }
 
@@ -25,7 +24,6 @@ namespace UnityEngine
 			}
 		}
 		public Vector2[] uv { get { return (Vector2[])_uv.Clone(); } set { _uv = (Vector2[])(value ?? new Vector2[0]).Clone(); } }
-		public Vector3[] normals { get { return (Vector3[])_normals.Clone(); } set { _normals = (Vector3[])(value ?? new Vector3[0]).Clone(); } }
 		public Bounds bounds { get; set; }
 
 		public void RecalculateBounds()
@@ -36,19 +34,8 @@ namespace UnityEngine
 			bounds = b;
 		}
 
-		public void RecalculateNormals()
-		{
-			Vector3[] n = new Vector3[_vertices.Length];
-			for (int t = 0; t + 2 < _triangles.Length; t += 3)
-			{
-				int a = _triangles[t], b = _triangles[t + 1], c = _triangles[t + 2];
-				Vector3 face = Vector3.Cross(_vertices[b] - _vertices[a], _vertices[c] - _vertices[a]);
-				n[a] += face; n[b] += face; n[c] += face;
-			}
-			for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
-			_normals = n;
-		}
-
+		/// <summary>Normals and optimization serve only rendering, which the stand-in does not do.</summary>
+		public void RecalculateNormals() { }
 		public void Optimize() { }
 
 		internal Vector3[] RawVertices { get { return _vertices; } }

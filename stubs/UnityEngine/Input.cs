@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Input: touches, mouse, keys and typed text, set by the host through stand-in-only setters; Down/Up derived per frame.
+// Stand-in for the Unity engine's Input: touches, keys and typed text, set by the host through stand-in-only setters; Down/Up derived per frame.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -16,7 +16,6 @@ namespace UnityEngine
 	public static class Input
 	{
 		static Touch[] _touches = new Touch[0];
-		static readonly HashSet<int> _buttons = new HashSet<int>(), _buttonsBefore = new HashSet<int>();
 		static readonly HashSet<KeyCode> _keys = new HashSet<KeyCode>(), _keysBefore = new HashSet<KeyCode>();
 
 		public static bool multiTouchEnabled { get; set; } = true;
@@ -30,17 +29,8 @@ namespace UnityEngine
 		public static int touchCount { get { return _touches.Length; } }
 		public static Touch GetTouch(int index) { return _touches[index]; }
 
-		/// <summary>Host-settable: the pointer position in screen pixels.</summary>
-		public static Vector3 mousePosition { get; set; }
-		/// <summary>Stand-in only: holds (true) or releases (false) a mouse button.</summary>
-		public static void SetMouseButton(int button, bool down) { if (down) _buttons.Add(button); else _buttons.Remove(button); }
-		public static bool GetMouseButton(int button) { return _buttons.Contains(button); }
-		public static bool GetMouseButtonDown(int button) { return _buttons.Contains(button) && !_buttonsBefore.Contains(button); }
-		public static bool GetMouseButtonUp(int button) { return !_buttons.Contains(button) && _buttonsBefore.Contains(button); }
-
 		/// <summary>Stand-in only: holds (true) or releases (false) a key.</summary>
 		public static void SetKey(KeyCode key, bool down) { if (down) _keys.Add(key); else _keys.Remove(key); }
-		public static bool GetKey(KeyCode key) { return _keys.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return _keys.Contains(key) && !_keysBefore.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return !_keys.Contains(key) && _keysBefore.Contains(key); }
 
@@ -49,7 +39,6 @@ namespace UnityEngine
 
 		internal static void EndFrame()
 		{
-			_buttonsBefore.Clear(); _buttonsBefore.UnionWith(_buttons);
 			_keysBefore.Clear(); _keysBefore.UnionWith(_keys);
 			inputString = "";
 			_touches = _touches.Where(t => t.phase != TouchPhase.Ended && t.phase != TouchPhase.Canceled)
@@ -59,9 +48,8 @@ namespace UnityEngine
 		internal static void Reset()
 		{
 			_touches = new Touch[0];
-			_buttons.Clear(); _buttonsBefore.Clear(); _keys.Clear(); _keysBefore.Clear();
+			_keys.Clear(); _keysBefore.Clear();
 			inputString = "";
-			mousePosition = Vector3.zero;
 		}
 	}
 }

@@ -19,7 +19,7 @@ namespace UnityEngine
 
 		readonly CancellationTokenSource _cancel = new CancellationTokenSource();
 		volatile bool _isDone;
-		volatile float _progress, _uploadProgress;
+		volatile float _progress;
 		byte[] _bytes = new byte[0];
 		string _error;
 		Dictionary<string, string> _responseHeaders = new Dictionary<string, string>();
@@ -40,7 +40,7 @@ namespace UnityEngine
 			this.url = url;
 			byte[] data = cached();
 			_onSuccess = data == null ? onSuccess : null;
-			if (data != null) Task.Run(() => { _bytes = data; _uploadProgress = 1; Done(); });
+			if (data != null) Task.Run(() => { _bytes = data; Done(); });
 			else Task.Run(() => Run(url, null, null));
 		}
 
@@ -53,7 +53,6 @@ namespace UnityEngine
 				Uri uri = new Uri(url);
 				if (uri.IsFile)
 				{
-					_uploadProgress = 1;
 					string path = uri.LocalPath;
 					if (!File.Exists(path)) { _error = "Couldn't open file " + path; Done(); return; }
 					_bytes = File.ReadAllBytes(path);
@@ -74,7 +73,6 @@ namespace UnityEngine
 					request.Content.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
 				using (HttpResponseMessage response = await Client.SendAsync(request, HttpCompletionOption.ResponseHeadersRead, _cancel.Token))
 				{
-					_uploadProgress = 1;
 					Dictionary<string, string> rh = new Dictionary<string, string>();
 					rh["STATUS"] = "HTTP/" + response.Version.ToString(2) + " " + (int)response.StatusCode + " " + response.ReasonPhrase;
 					foreach (KeyValuePair<string, IEnumerable<string>> h in response.Headers.Concat(response.Content.Headers))
@@ -119,7 +117,6 @@ namespace UnityEngine
 
 		public bool isDone { get { return _isDone; } }
 		public float progress { get { return _progress; } }
-		public float uploadProgress { get { return _uploadProgress; } }
 		public string error { get { return _isDone ? _error : null; } }
 		public byte[] bytes { get { return _isDone ? _bytes : new byte[0]; } }
 		public string text { get { return _isDone ? Assets.DecodeText(_bytes) : ""; } }
@@ -146,7 +143,6 @@ namespace UnityEngine
 		}
 
 		public static string EscapeURL(string s) { return WebUtility.UrlEncode(s); }
-		public static string UnEscapeURL(string s) { return WebUtility.UrlDecode(s); }
 
 		/// <summary>Reads the bundle from the cache folder when this url and version were stored before, else downloads and stores it.</summary>
 		public static WWW LoadFromCacheOrDownload(string url, int version)
