@@ -48,11 +48,6 @@ namespace UnityEngine
 
 		public static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
 		internal static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
-		public static float Angle(Quaternion a, Quaternion b)
-		{
-			float d = Math.Min(Math.Abs(Dot(a, b)), 1f);
-			return d > 0.999999f ? 0 : Mathf.Acos(d) * 2f * Mathf.Rad2Deg;
-		}
 
 		public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
 		{
@@ -83,11 +78,8 @@ namespace UnityEngine
 			return v + q.w * t + Vector3.Cross(u, t);
 		}
 
-		public static bool operator ==(Quaternion a, Quaternion b) { return Dot(a, b) > 0.999999f; }
-		public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
 		public override bool Equals(object o) { return o is Quaternion q && x.Equals(q.x) && y.Equals(q.y) && z.Equals(q.z) && w.Equals(q.w); }
 		public override int GetHashCode() { return HashCode.Combine(x, y, z, w); }
-		public override string ToString() { return string.Format("({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w); }
 	}
 
 	public struct Matrix4x4
@@ -96,37 +88,22 @@ namespace UnityEngine
 
 		public static Matrix4x4 zero { get { return new Matrix4x4(); } }
 
-		public float this[int row, int col]
+		/// <summary>The elements by row and column, for the product and the inverse below.</summary>
+		float[,] Elements()
 		{
-			get { return this[row + col * 4]; }
-			set { this[row + col * 4] = value; }
+			return new float[,] { { m00, m01, m02, m03 }, { m10, m11, m12, m13 }, { m20, m21, m22, m23 }, { m30, m31, m32, m33 } };
 		}
 
-		// column-major index as the engine uses it
-		public float this[int i]
+		/// <summary>The matrix whose element at each row and column is element(row, column).</summary>
+		static Matrix4x4 FromElements(Func<int, int, float> element)
 		{
-			get
+			return new Matrix4x4
 			{
-				switch (i)
-				{
-					case 0: return m00; case 1: return m10; case 2: return m20; case 3: return m30;
-					case 4: return m01; case 5: return m11; case 6: return m21; case 7: return m31;
-					case 8: return m02; case 9: return m12; case 10: return m22; case 11: return m32;
-					case 12: return m03; case 13: return m13; case 14: return m23; case 15: return m33;
-					default: throw new IndexOutOfRangeException("Invalid matrix index!");
-				}
-			}
-			set
-			{
-				switch (i)
-				{
-					case 0: m00 = value; break; case 1: m10 = value; break; case 2: m20 = value; break; case 3: m30 = value; break;
-					case 4: m01 = value; break; case 5: m11 = value; break; case 6: m21 = value; break; case 7: m31 = value; break;
-					case 8: m02 = value; break; case 9: m12 = value; break; case 10: m22 = value; break; case 11: m32 = value; break;
-					case 12: m03 = value; break; case 13: m13 = value; break; case 14: m23 = value; break; case 15: m33 = value; break;
-					default: throw new IndexOutOfRangeException("Invalid matrix index!");
-				}
-			}
+				m00 = element(0, 0), m01 = element(0, 1), m02 = element(0, 2), m03 = element(0, 3),
+				m10 = element(1, 0), m11 = element(1, 1), m12 = element(1, 2), m13 = element(1, 3),
+				m20 = element(2, 0), m21 = element(2, 1), m22 = element(2, 2), m23 = element(2, 3),
+				m30 = element(3, 0), m31 = element(3, 1), m32 = element(3, 2), m33 = element(3, 3),
+			};
 		}
 
 		public static Matrix4x4 TRS(Vector3 t, Quaternion q, Vector3 s)
@@ -145,13 +122,6 @@ namespace UnityEngine
 			return new Vector3(m00 * p.x + m01 * p.y + m02 * p.z + m03, m10 * p.x + m11 * p.y + m12 * p.z + m13, m20 * p.x + m21 * p.y + m22 * p.z + m23);
 		}
 
-		public Vector3 MultiplyPoint(Vector3 p)
-		{
-			Vector3 r = MultiplyPoint3x4(p);
-			float w = m30 * p.x + m31 * p.y + m32 * p.z + m33;
-			return w == 0 || w == 1 ? r : r / w;
-		}
-
 		public Vector3 MultiplyVector(Vector3 v)
 		{
 			return new Vector3(m00 * v.x + m01 * v.y + m02 * v.z, m10 * v.x + m11 * v.y + m12 * v.z, m20 * v.x + m21 * v.y + m22 * v.z);
@@ -159,15 +129,13 @@ namespace UnityEngine
 
 		public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
 		{
-			Matrix4x4 r = new Matrix4x4();
-			for (int i = 0; i < 4; i++)
-				for (int j = 0; j < 4; j++)
-				{
-					float s = 0;
-					for (int k = 0; k < 4; k++) s += a[i, k] * b[k, j];
-					r[i, j] = s;
-				}
-			return r;
+			float[,] x = a.Elements(), y = b.Elements();
+			return FromElements((i, j) =>
+			{
+				float s = 0;
+				for (int k = 0; k < 4; k++) s += x[i, k] * y[k, j];
+				return s;
+			});
 		}
 
 		public Matrix4x4 inverse
@@ -175,10 +143,11 @@ namespace UnityEngine
 			get
 			{
 				// Gauss-Jordan elimination with partial pivoting
+				float[,] e = Elements();
 				double[,] a = new double[4, 8];
 				for (int i = 0; i < 4; i++)
 				{
-					for (int j = 0; j < 4; j++) a[i, j] = this[i, j];
+					for (int j = 0; j < 4; j++) a[i, j] = e[i, j];
 					a[i, 4 + i] = 1;
 				}
 				for (int c = 0; c < 4; c++)
@@ -196,16 +165,8 @@ namespace UnityEngine
 						if (f != 0) for (int j = 0; j < 8; j++) a[r, j] -= f * a[c, j];
 					}
 				}
-				Matrix4x4 m = new Matrix4x4();
-				for (int i = 0; i < 4; i++) for (int j = 0; j < 4; j++) m[i, j] = (float)a[i, 4 + j];
-				return m;
+				return FromElements((i, j) => (float)a[i, 4 + j]);
 			}
-		}
-
-		public override string ToString()
-		{
-			return string.Format("{0:F5}\t{1:F5}\t{2:F5}\t{3:F5}\n{4:F5}\t{5:F5}\t{6:F5}\t{7:F5}\n{8:F5}\t{9:F5}\t{10:F5}\t{11:F5}\n{12:F5}\t{13:F5}\t{14:F5}\t{15:F5}\n",
-				m00, m01, m02, m03, m10, m11, m12, m13, m20, m21, m22, m23, m30, m31, m32, m33);
 		}
 	}
 }

@@ -29,15 +29,18 @@ namespace UnityEngine
 		public static int Clamp(int v, int min, int max) { return v < min ? min : v > max ? max : v; }
 		public static float Clamp01(float v) { return v < 0 ? 0 : v > 1 ? 1 : v; }
 		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
-		public static float Repeat(float t, float length) { return Clamp(t - (float)Math.Floor(t / length) * length, 0, length); }
+		/// <summary>The turn in degrees from current to target the short way round: above -180, at most 180.</summary>
 		public static float DeltaAngle(float current, float target)
 		{
-			float d = Repeat(target - current, 360f);
-			return d > 180f ? d - 360f : d;
+			float turn = (target - current) % 360f;
+			if (turn > 180f) turn -= 360f;
+			else if (turn <= -180f) turn += 360f;
+			return turn;
 		}
+		/// <summary>Equal but for float rounding: at most a millionth of the larger one apart (of 1 when both are smaller).</summary>
 		public static bool Approximately(float a, float b)
 		{
-			return Math.Abs(b - a) < Math.Max(1E-06f * Math.Max(Math.Abs(a), Math.Abs(b)), float.Epsilon * 8f);
+			return Math.Abs(a - b) <= 1e-6f * Math.Max(1f, Math.Max(Math.Abs(a), Math.Abs(b)));
 		}
 	}
 
@@ -111,7 +114,6 @@ namespace UnityEngine
 		Vector3 _center, _extents;
 		public Bounds(Vector3 center, Vector3 size) { _center = center; _extents = size * 0.5f; }
 		public Vector3 center { get { return _center; } set { _center = value; } }
-		public Vector3 extents { get { return _extents; } set { _extents = value; } }
 		public Vector3 size { get { return _extents * 2f; } set { _extents = value * 0.5f; } }
 		public Vector3 min { get { return _center - _extents; } set { SetMinMax(value, max); } }
 		public Vector3 max { get { return _center + _extents; } set { SetMinMax(min, value); } }

@@ -56,11 +56,11 @@ namespace Jalvavia.Tests
 			Orientation3D to = new Orientation3D(new Vector3(10f, 0f, 4f), Quaternion.Euler(0f, 90f, 0f));
 			Orientation3D half = Orientation3D.Lerp(from, to, 0.5f);
 			Assert.Equal(new Vector3(5f, 0f, 2f), half.position);
-			Assert.True(Quaternion.Angle(Quaternion.Euler(0f, 45f, 0f), half.rotation) < 0.1f);
+			Assert.Equal(45f, half.rotation.eulerAngles.y, 1);
 			Orientation3D beyond = new Orientation3D();
 			Orientation3D.Lerp(from, to, 3f, ref beyond);
 			Assert.Equal(to.position, beyond.position);
-			Assert.True(Quaternion.Angle(to.rotation, beyond.rotation) < 0.1f);
+			Assert.Equal(90f, beyond.rotation.eulerAngles.y, 1);
 
 			GameObject parent = new GameObject("Parent");
 			parent.transform.position = new Vector3(1f, 0f, 0f);
