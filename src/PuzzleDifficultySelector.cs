@@ -7,9 +7,6 @@ using Teldelix.Jalvavia.Controllers;
 public class PuzzleDifficultySelector : MonoBehaviour
 {
 	[SerializeField]
-	private UIToggle _easyToggle;
-
-	[SerializeField]
 	private UIToggle _mediumToggle;
 
 	[SerializeField]
