@@ -41,6 +41,11 @@ namespace Jalvavia.Tests
 			Enter("Parents", "ParentSectionScene");
 			Assert.Null(View<ParentGateView>());
 			Assert.NotNull(View<ParentSectionView>());
+
+			// Leaving Settings takes its screen away, and the next visit asks again.
+			Assert.Null(View<SettingsView>());
+			Enter("Settings", "SettingsScene");
+			Assert.NotNull(View<SettingsView>());
 		}
 
 		[Fact]

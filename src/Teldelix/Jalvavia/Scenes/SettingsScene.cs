@@ -50,6 +50,7 @@ namespace Teldelix.Jalvavia.Scenes
 			{
 				AudioController.instance.UnloadCachedAudioClip(AudioClips.VO_SETTINGS);
 				_controller.complete -= OnControllerComplete;
+				_controller.TriggerComplete();
 				_controller = null;
 			}
 		}
