@@ -161,6 +161,15 @@ namespace Jalvavia.Tests
 			Assert.Equal(new[] { true, true, true, true, false }, new[] { "Toilet1", "Wipe1", "Flush1", "Wash1", "Toilet2" }.Select(c => Find(Potty + "Chart/" + c).GetComponent<UIToggle>().value));
 			Assert.Equal(1, Find(Potty + "Slots/Row1/StickerSlot").transform.childCount);
 
+			// A sticker taken back to the carousel leaves the row on screen and in the saved chart.
+			sticker = Find(Potty + "Slots/Row1/StickerSlot").transform.GetChild(0).gameObject;
+			Drag(sticker, Find(Potty + "Carousel"));
+			Assert.Same(Find(Potty + "Carousel/Grid").transform, sticker.transform.parent);
+			Tap(Potty + "Close");
+			OpenChart("PottyChart", false);
+			Assert.True(PottyGlow(1));
+			Drag(Find(Potty + "Carousel/Grid").transform.GetChild(0).gameObject, Find(Potty + "Slots/Row1/StickerSlot"));
+
 			// Reset asks first: "no" keeps the chart, "yes" clears the ticks and the sticker, for good.
 			Tap(Potty + "Reset");
 			Tap("PottyConfirmDialogUI/Close");
