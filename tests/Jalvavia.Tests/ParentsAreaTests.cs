@@ -49,6 +49,19 @@ namespace Jalvavia.Tests
 		}
 
 		[Fact]
+		public void TheTopBarKeepsTheParentSectionLitAndItsHomeGoesBackToTheMainMenu()
+		{
+			Boot();
+			Enter("Parents", "ParentSectionScene");
+			Tap("MenuHUD/Parents");
+			Assert.True(Find("MenuHUD/Parents").GetComponent<UIToggle>().value);
+
+			Tap("MenuHUD/Home");
+			Until("MainMenuScene");
+			Assert.Equal("MainMenuScene", Application.loadedLevelName);
+		}
+
+		[Fact]
 		public void SettingsSwitchEachBusOnOrOffShowItAndKeepItForTheNextStart()
 		{
 			Boot();
