@@ -89,9 +89,9 @@ namespace Teldelix.Jalvavia.Controllers
 					answers[1] = numberLeft * (numberRight - 1);
 					answers[2] = numberLeft + numberRight;
 
-					// Sum equals product only for 2 x 2, where 4 becomes 5 to keep the three
-					// choices distinct.
-					if (answers[2] == correctAnswer) {
+					// The sum equals the product for 2 x 2 and the lesser product for 2 x 4 and
+					// 3 x 3; it is raised by one there to keep the three choices distinct.
+					if (answers[2] == correctAnswer || answers[2] == answers[1]) {
 						answers[2]++;
 					}
 
