@@ -41,6 +41,24 @@ namespace Jalvavia.Tests
 			Enter("Parents", "ParentSectionScene");
 			Assert.Null(View<ParentGateView>());
 			Assert.NotNull(View<ParentSectionView>());
+
+			// Leaving Settings takes its screen away, and the next visit asks again.
+			Assert.Null(View<SettingsView>());
+			Enter("Settings", "SettingsScene");
+			Assert.NotNull(View<SettingsView>());
+		}
+
+		[Fact]
+		public void TheTopBarKeepsTheParentSectionLitAndItsHomeGoesBackToTheMainMenu()
+		{
+			Boot();
+			Enter("Parents", "ParentSectionScene");
+			Tap("MenuHUD/Parents");
+			Assert.True(Find("MenuHUD/Parents").GetComponent<UIToggle>().value);
+
+			Tap("MenuHUD/Home");
+			Until("MainMenuScene");
+			Assert.Equal("MainMenuScene", Application.loadedLevelName);
 		}
 
 		[Fact]
@@ -155,6 +173,15 @@ namespace Jalvavia.Tests
 			OpenChart("PottyChart", false);
 			Assert.Equal(new[] { true, true, true, true, false }, new[] { "Toilet1", "Wipe1", "Flush1", "Wash1", "Toilet2" }.Select(c => Find(Potty + "Chart/" + c).GetComponent<UIToggle>().value));
 			Assert.Equal(1, Find(Potty + "Slots/Row1/StickerSlot").transform.childCount);
+
+			// A sticker taken back to the carousel leaves the row on screen and in the saved chart.
+			sticker = Find(Potty + "Slots/Row1/StickerSlot").transform.GetChild(0).gameObject;
+			Drag(sticker, Find(Potty + "Carousel"));
+			Assert.Same(Find(Potty + "Carousel/Grid").transform, sticker.transform.parent);
+			Tap(Potty + "Close");
+			OpenChart("PottyChart", false);
+			Assert.True(PottyGlow(1));
+			Drag(Find(Potty + "Carousel/Grid").transform.GetChild(0).gameObject, Find(Potty + "Slots/Row1/StickerSlot"));
 
 			// Reset asks first: "no" keeps the chart, "yes" clears the ticks and the sticker, for good.
 			Tap(Potty + "Reset");
