@@ -71,6 +71,9 @@ namespace Jalvavia.Tests
 			Tap("MainMenuUI/ScrollView/Grid/Meadow(Clone)/StickerBook");
 			Tap("StickerMapUI/Pages/Page1");
 			Drag(Carousel + "Rabbit", Page + "Left");
+			// A sticker dropped onto another lands on the page above it.
+			Drag(Carousel + "Mushroom", "StickerBookUI/Stickers/Rabbit");
+			AssertAt("StickerBookUI/Stickers/Mushroom", -600f, -200f);
 			Drag(Carousel + "Fox", Page + "Barn");
 			// Back on the carousel a sticker leaves the page.
 			Drag(Carousel + "Flower", "StickerBookUI/Background");
@@ -89,6 +92,8 @@ namespace Jalvavia.Tests
 				}
 				Tap("StickerMapUI/Pages/Page1");
 				AssertAt("StickerBookUI/Stickers/Rabbit", -600f, -200f);
+				Transform stickers = Find("StickerBookUI/Stickers").transform;
+				Assert.Equal("Mushroom", stickers.GetChild(stickers.childCount - 1).name);
 				Assert.Null(Find("StickerBookUI/Stickers/Flower"));
 				Assert.NotNull(Find(Carousel + "Flower"));
 				Assert.Null(Find(Carousel + "Fox"));
