@@ -54,9 +54,12 @@ namespace Jalvavia.Tests
 			Assert.True(page.BinaryObjects[0].IsOpen);
 			Assert.Equal(3, page.EntryCount);
 
+			// The snapshot button stays locked for a moment.
+			Tap("StickerBookUI/UI/Snapshot");
 			Tap("StickerBookUI/UI/Snapshot");
 			Assert.True(File.Exists(Path.Combine(Application.temporaryCachePath, "StickerSnapshot.png")));
 			Assert.True(File.Exists(Gallery("JalvaviaSticker.png")));
+			Assert.False(File.Exists(Gallery("JalvaviaSticker (2).png")));
 
 			Tap("StickerBookUI/UI/Close");
 			Tap("StickerMapUI/Close");
