@@ -35,6 +35,11 @@ namespace Jalvavia.Tests
 			Drag(Carousel + "Fox", "StickerBookUI/Background");
 			Assert.NotNull(Find("StickerBookUI/Stickers/Fox(Clone)"));
 			Assert.Null(Find(Carousel + "Fox/Multiple"));
+			// Back on the carousel the copy merges into its stack.
+			Drag("StickerBookUI/Stickers/Fox(Clone)", "StickerBookUI/Carousel/Panel");
+			Assert.NotNull(Find(Carousel + "Fox/Multiple"));
+			Assert.Null(Find(Carousel + "Fox(Clone)"));
+			Drag(Carousel + "Fox", "StickerBookUI/Background");
 
 			// The last fox goes into the closed barn and shows only while it is open.
 			Drag(Carousel + "Fox", Page + "Barn");

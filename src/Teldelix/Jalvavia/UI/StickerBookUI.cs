@@ -436,8 +436,23 @@ namespace Teldelix.Jalvavia.UI
 			}
 		}
 
+		/// <summary>
+		/// A sticker let go over the carousel springs onto the carousel item of the same sticker
+		/// and merges into it.
+		/// </summary>
 		private void OnReleased(CarouselItem sticker, GameObject surface)
 		{
+			for(int i = 0; sticker.IsOverCarousel && i < carouselGrid.transform.childCount; i++)
+			{
+				StickerItem stack = carouselGrid.transform.GetChild(i).GetComponent<StickerItem>();
+				if(stack != sticker && stack.ContentId.Equals(sticker.ContentId))
+				{
+					(sticker as StickerItem).MergeSticker(stack);
+					SpringPosition.Begin(sticker.gameObject, stack.transform.localPosition, 15f);
+					break;
+				}
+			}
+
 			if(stickerReleased != null)
 			{
 				stickerReleased(sticker, surface);
