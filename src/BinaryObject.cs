@@ -51,13 +51,17 @@ namespace Teldelix.Talravex.UI.StickerBook
 		}
 
 		/// <summary>
-		/// Takes the sticker inside; a sticker held before is let go where it is.
+		/// Takes the sticker inside; a sticker held before goes onto the page where the object is.
 		/// </summary>
 		public void OnItemDropped(CarouselItem item)
 		{
 			if(_sticker != null && _sticker != item)
 			{
 				_sticker.gameObject.SetActive(true);
+				// The new sticker still sits in the page's sticker container, where the old one goes.
+				_sticker.transform.parent = item.transform.parent;
+				NGUITools.MarkParentAsChanged(_sticker.gameObject);
+				StickerBookManager.PlaceStickerOnActivePage(_sticker as StickerItem);
 			}
 
 			_sticker = item;

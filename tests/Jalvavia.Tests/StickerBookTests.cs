@@ -59,6 +59,14 @@ namespace Jalvavia.Tests
 			Assert.True(page.BinaryObjects[0].IsOpen);
 			Assert.Equal(3, page.EntryCount);
 
+			// A second sticker put into the basket sends the first onto the page where the basket is.
+			Drag(Carousel + "Rabbit", Page + "Basket");
+			Drag(Carousel + "Flower", Page + "Basket");
+			AssertAt("StickerBookUI/Stickers/Rabbit", -500f, 250f);
+			StickerBookEntry rabbit;
+			Assert.True(SavedPage().Get(Find("StickerBookUI/Stickers/Rabbit").GetComponent<StickerItem>().InstanceId, out rabbit));
+			Assert.Equal(new Vector2(-500f, 250f), rabbit.Position);
+
 			// The snapshot button stays locked for a moment.
 			Tap("StickerBookUI/UI/Snapshot");
 			Tap("StickerBookUI/UI/Snapshot");
