@@ -140,6 +140,14 @@ public class VideoRecordingController
             _videoRecorder.UnregisterSessionCompleteDelegate(OnSessionComplete);
             _videoRecorder.UnregisterSessionErrorDelegate(OnSessionError);
 
+            // A session still running when its screen goes is thrown away.
+            if (IsRecording)
+            {
+                int framesRecorded;
+                _videoRecorder.EndRecordingSession(iVidCapPro.VideoDisposition.Discard_Video, out framesRecorded);
+                IsRecording = false;
+            }
+
             _audioComponent.enabled = false;
             _videoComponent.enabled = false;
             _videoRecorder.enabled = false;
@@ -281,6 +289,13 @@ public class VideoRecordingController
 
     private void OnSessionComplete()
     {
+        // Only a session this controller ended is its own: one thrown away by an earlier
+        // controller on the same recorder ends while this one is idle.
+        if (!_changingRecordingState)
+        {
+            return;
+        }
+
         TriggerStateChangeDelay();
 
         if (RecordingFinished != null)

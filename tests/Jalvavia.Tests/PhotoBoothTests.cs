@@ -56,28 +56,36 @@ namespace Jalvavia.Tests
 		}
 
 		[Fact]
-		public void OnIOSARecordingStartsCountsDownStopsAndIsSavedAlsoAfterThePhotoChanged()
+		public void OnIOSARecordingIsSavedWhenStoppedAndThrownAwayWhenThePhotoChangesOrTheBoothCloses()
 		{
 			Boot(RuntimePlatform.IPhonePlayer);
 			Tap("MainMenuUI/ScrollView/Grid/Meadow(Clone)/PhotoScene");
 			EtceteraAndroid.ChosenImagePath = Picture("album.png", 4, 3);
 			Tap("PhotoMapUI/ChoosePhoto");
-			// A changed photo starts the booth again, with one recorder.
-			Tap("PhotoGameUI/UI/ChoosePhoto");
-			Tap("PhotoMapUI/ChoosePhoto");
 
 			// What the program prints while it records, as the host shows it.
 			Assert.DoesNotContain("Exception", Printed(() =>
 			{
+				// A changed photo starts the booth again, with one recorder.
+				Tap("PhotoGameUI/UI/Record");
+				Tap("PhotoGameUI/UI/ChoosePhoto");
+				Tap("PhotoMapUI/ChoosePhoto");
+
 				Tap("PhotoGameUI/UI/Record");
 				Assert.Equal("0:14", Label("PhotoGameUI/UI/Timer/Time"));
 				RunFrames(40);
 				Tap("PhotoGameUI/UI/Record");
+				Assert.Equal("Video recorded!", Label("MessageDialogUI/Title"));
+				Assert.Equal("0:00", Label("PhotoGameUI/UI/Timer/Time"));
+
+				Tap("MessageDialogUI/Close");
+				Tap("PhotoGameUI/UI/Record");
+				Tap("PhotoGameUI/UI/Close");
+				RunFrames(340);
 			}));
 
-			Assert.True(File.Exists(Gallery("JalvaviaDTR_Music.mov")));
-			Assert.Equal("Video recorded!", Label("MessageDialogUI/Title"));
-			Assert.Equal("0:00", Label("PhotoGameUI/UI/Timer/Time"));
+			// Only the stopped recording is saved.
+			Assert.Equal(new[] { Gallery("JalvaviaDTR_Music.mov") }, Directory.GetFiles(Gallery(""), "*.mov"));
 		}
 	}
 }

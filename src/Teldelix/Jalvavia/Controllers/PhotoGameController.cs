@@ -181,6 +181,11 @@ namespace Teldelix.Jalvavia.Controllers
 
 		private bool UpdateRecordingTime(float deltaTime)
 		{
+			if(_videoRecordingController == null)
+			{
+				return false;
+			}
+
 			if(_videoRecordingController.IsRecording)
 			{
 				_view.RecordTimerWidget.RecordTimeInSeconds = _videoRecordingController.RecordingCountdown;
