@@ -77,13 +77,16 @@ public void GetPhotoAlbum()
 
     private void OnImageChosen(string imagePath)
     {
-        // A null texture is dropped without raising any event, so listeners get neither
-        // PhotoAvailable nor PhotoSelectCancelled.
+        // A file that does not load as a picture counts as a cancelled choice.
         Texture2D texture = EtceteraAndroid.textureFromFileAtPath(imagePath);
 
         if (texture != null)
         {
             LoadedTexture(texture);
+        }
+        else
+        {
+            OnPhotoSelectCancel();
         }
     }
 

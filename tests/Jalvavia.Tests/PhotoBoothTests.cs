@@ -27,6 +27,12 @@ namespace Jalvavia.Tests
 			Assert.Equal("Camera Access", Label("MessageDialogUI/Title"));
 			Tap("MessageDialogUI/Close");
 
+			// A file that is no picture leaves the choice open, as a cancelled one does.
+			EtceteraAndroid.ChosenImagePath = Path.Combine(DataFolder, "notes.txt");
+			File.WriteAllText(EtceteraAndroid.ChosenImagePath, "notes");
+			Tap("PhotoMapUI/TakePhoto");
+			Assert.Null(Find("LoadingTransitionUI"));
+
 			EtceteraAndroid.ChosenImagePath = Picture("camera.png", 4, 2);
 			Tap("PhotoMapUI/TakePhoto");
 			Assert.Equal(4, Find("PhotoGameUI/Photo").GetComponent<UITexture>().mainTexture.width);
