@@ -12,6 +12,7 @@ namespace Jalvavia.Tests
 	{
 		private static readonly Guid Fox = new Guid("c0110001-0000-4000-8000-000000000000");
 		private static readonly Guid Rabbit = new Guid("c0110002-0000-4000-8000-000000000000");
+		private static readonly Guid Mushroom = new Guid("c0120002-0000-4000-8000-000000000000");
 
 		private const string Page = "StickerBookUI/Background/Field(Clone)/";
 		private const string Carousel = "StickerBookUI/Carousel/Panel/Grid/";
@@ -37,6 +38,11 @@ namespace Jalvavia.Tests
 			Drag(Carousel + "Fox", "StickerBookUI/Background");
 			Assert.NotNull(Find("StickerBookUI/Stickers/Fox(Clone)"));
 			Assert.Null(Find(Carousel + "Fox/Multiple"));
+			// Back on the carousel the copy merges into its stack.
+			Drag("StickerBookUI/Stickers/Fox(Clone)", "StickerBookUI/Carousel/Panel");
+			Assert.NotNull(Find(Carousel + "Fox/Multiple"));
+			Assert.Null(Find(Carousel + "Fox(Clone)"));
+			Drag(Carousel + "Fox", "StickerBookUI/Background");
 
 			// The last fox goes into the closed barn and shows only while it is open.
 			Drag(Carousel + "Fox", Page + "Barn");
@@ -56,9 +62,20 @@ namespace Jalvavia.Tests
 			Assert.True(page.BinaryObjects[0].IsOpen);
 			Assert.Equal(3, page.EntryCount);
 
+			// A second sticker put into the basket sends the first onto the page where the basket is.
+			Drag(Carousel + "Rabbit", Page + "Basket");
+			Drag(Carousel + "Flower", Page + "Basket");
+			AssertAt("StickerBookUI/Stickers/Rabbit", -500f, 250f);
+			StickerBookEntry rabbit;
+			Assert.True(SavedPage().Get(Find("StickerBookUI/Stickers/Rabbit").GetComponent<StickerItem>().InstanceId, out rabbit));
+			Assert.Equal(new Vector2(-500f, 250f), rabbit.Position);
+
+			// The snapshot button stays locked for a moment.
+			Tap("StickerBookUI/UI/Snapshot");
 			Tap("StickerBookUI/UI/Snapshot");
 			Assert.True(File.Exists(Path.Combine(Application.temporaryCachePath, "StickerSnapshot.png")));
 			Assert.True(File.Exists(Gallery("JalvaviaSticker.png")));
+			Assert.False(File.Exists(Gallery("JalvaviaSticker (2).png")));
 
 			Tap("StickerBookUI/UI/Close");
 			Tap("StickerMapUI/Close");
@@ -73,6 +90,9 @@ namespace Jalvavia.Tests
 			Tap("MainMenuUI/ScrollView/Grid/Meadow(Clone)/StickerBook");
 			Tap("StickerMapUI/Pages/Page1");
 			Drag(Carousel + "Rabbit", Page + "Left");
+			// A sticker dropped onto another lands on the page above it.
+			Drag(Carousel + "Mushroom", "StickerBookUI/Stickers/Rabbit");
+			AssertAt("StickerBookUI/Stickers/Mushroom", -600f, -200f);
 			Drag(Carousel + "Fox", Page + "Barn");
 			// Back on the carousel a sticker leaves the page.
 			Drag(Carousel + "Flower", "StickerBookUI/Background");
@@ -81,6 +101,8 @@ namespace Jalvavia.Tests
 			Tap("StickerBookUI/UI/Close");
 			Tap("StickerMapUI/Pages/Page1");
 			AssertAt("StickerBookUI/Stickers/Rabbit", -600f, -200f);
+			Transform stickers = Find("StickerBookUI/Stickers").transform;
+			Assert.Equal("Mushroom", stickers.GetChild(stickers.childCount - 1).name);
 			Assert.Null(Find("StickerBookUI/Stickers/Flower"));
 			Assert.NotNull(Find(Carousel + "Flower"));
 			Assert.Null(Find(Carousel + "Fox"));
@@ -88,16 +110,20 @@ namespace Jalvavia.Tests
 			Tap(Page + "Barn");
 			Assert.NotNull(Find(Page + "Barn/Fox"));
 
-			// The next start reads the book from the save: the rabbit where it was, the fox in the barn.
+			// The next start reads the book from the save: the rabbit and the mushroom where they
+			// were, the fox in the barn.
 			Restart();
 			StickerBookPage page = SavedPage();
-			Vector2 rabbit = page.Entries.Single(entry => entry.ContentID == Rabbit).Position;
-			Assert.Equal(-600f, rabbit.x, 2);
-			Assert.Equal(-200f, rabbit.y, 2);
+			foreach (Guid sticker in new[] { Rabbit, Mushroom })
+			{
+				Vector2 at = page.Entries.Single(entry => entry.ContentID == sticker).Position;
+				Assert.Equal(-600f, at.x, 2);
+				Assert.Equal(-200f, at.y, 2);
+			}
 			StickerBookEntry fox;
 			Assert.True(page.Get(page.BinaryObjects[0].Sticker, out fox));
 			Assert.Equal(Fox, fox.ContentID);
-			Assert.Equal(3, page.EntryCount);
+			Assert.Equal(4, page.EntryCount);
 
 			Tap("MainMenuUI/ScrollView/Grid/Meadow(Clone)/StickerBook");
 			Tap("StickerMapUI/Pages/Page1");
