@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Teldelix.Jalvavia.Audio;
+using Teldelix.Jalvavia.Defines;
 using Teldelix.Jalvavia.Managers;
 using Teldelix.Jalvavia.UI;
 using Teldelix.UI;
@@ -279,7 +280,28 @@ namespace Jalvavia.Tests
 			TickRow(1);
 			Assert.Null(View<ScannerSuccessPopup>());
 			Assert.Equal("Maximum Reached", Label("MessageDialogUI/Title"));
+
+			// With every reward covered by unspent tokens, a finished row of either chart says so
+			// instead, whatever the day's count.
+			Tap("MessageDialogUI/Close");
+			AppManager.Settings.NumItemsScannedToday = 0;
+			foreach (ActivityType activity in new[] { ActivityType.StickerBook, ActivityType.MusicGame, ActivityType.PhotoScene })
+			{
+				AppManager.UpdateTokenCountForActivity(Guid.Empty, activity, AppManager.GetRemainingUnlockCountForActivityOverall(activity));
+			}
+			TickRow(2);
+			Assert.Equal(EverythingUnlocked, Label("MessageDialogUI/Scroller/Message"));
+			Tap("MessageDialogUI/Close");
+			Tap(Daily + "Close");
+			OpenChart("PottyChart", false);
+			Tap(Potty + "Chart/Wash1");
+			Tap(Potty + "Chart/Wash1");
+			RunFrames(40);
+			Assert.Null(View<ScannerSuccessPopup>());
+			Assert.Equal(EverythingUnlocked, Label("MessageDialogUI/Scroller/Message"));
 		}
+
+		private const string EverythingUnlocked = "You have unlocked everything for now. Keep checking for more rewards!";
 
 		private const string Potty = "PottyChartUI/";
 		private const string Daily = "DailyChartUI/";

@@ -1,5 +1,6 @@
 using Teldelix.Core;
 using Teldelix.Core.IO;
+using Teldelix.Core.Utilities;
 using Teldelix.Jalvavia.Audio;
 using Teldelix.Jalvavia.Data;
 using Teldelix.Jalvavia.Defines;
@@ -205,12 +206,14 @@ namespace Teldelix.Jalvavia.Controllers
 
 		private void ShowRewardPopup() {
 			// Daily cap: at 10 or more scanned items today the reward popup is replaced by a "come
-			// back tomorrow" message.
-			if (AppManager.Settings.NumItemsScannedToday < 10) {
+			// back tomorrow" message. With nothing left to unlock, the scanner's everything-unlocked
+			// message is shown instead, whatever the count.
+			bool hasRemainingUnlocks = Array.Exists(EnumUtils.GetValues<ActivityType>(), AppManager.DoesActivityHaveRemainingUnlocks);
+			if (hasRemainingUnlocks && AppManager.Settings.NumItemsScannedToday < 10) {
 				_scanPopupController = new ScannerSuccessPopupController(AppManager.PickRandomRewardType(), Guid.Empty, "OK");
 				_scanPopupController.complete += new System.Action(OnScannerPopupComplete);
 			} else {
-				var messageController = new MessageDialogController("Maximum Reached", "Come back tomorrow for more rewards.", false);
+				var messageController = new MessageDialogController("Maximum Reached", hasRemainingUnlocks ? "Come back tomorrow for more rewards." : "You have unlocked everything for now. Keep checking for more rewards!", false);
 				messageController.complete += delegate() {
 					messageController.Dispose();
 					messageController = null;

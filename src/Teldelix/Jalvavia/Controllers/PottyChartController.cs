@@ -4,6 +4,7 @@ using UnityEngine;
 using Teldelix;
 using Teldelix.Core;
 using Teldelix.Core.IO;
+using Teldelix.Core.Utilities;
 using Teldelix.Jalvavia.Audio;
 using Teldelix.Jalvavia.Data;
 using Teldelix.Jalvavia.Defines;
@@ -290,15 +291,17 @@ namespace Teldelix.Jalvavia.Controllers
         private void ShowRewardPopup()
         {
             // Capped at 10 scanned items a day; from then on the popup is replaced by a
-            // come-back-tomorrow message.
-            if (AppManager.Settings.NumItemsScannedToday < 10)
+            // come-back-tomorrow message. With nothing left to unlock, the scanner's
+            // everything-unlocked message is shown instead, whatever the count.
+            bool hasRemainingUnlocks = Array.Exists(EnumUtils.GetValues<ActivityType>(), AppManager.DoesActivityHaveRemainingUnlocks);
+            if (hasRemainingUnlocks && AppManager.Settings.NumItemsScannedToday < 10)
             {
                 _scanPopupController = new ScannerSuccessPopupController(AppManager.PickRandomRewardType(), System.Guid.Empty, "OK");
                 _scanPopupController.complete += OnScannerPopupComplete;
             }
             else
             {
-                MessageDialogController controller = new MessageDialogController("Maximum Reached", "Come back tomorrow for more rewards.", false, false);
+                MessageDialogController controller = new MessageDialogController("Maximum Reached", hasRemainingUnlocks ? "Come back tomorrow for more rewards." : "You have unlocked everything for now. Keep checking for more rewards!", false, false);
                 controller.complete += () =>
                 {
                     controller.Dispose();
