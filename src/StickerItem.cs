@@ -201,6 +201,24 @@ public class StickerItem : CarouselItem
 		}
 	}
 	
+	/// <summary>
+	/// A copy let go over the carousel springs onto the carousel item of the same sticker and merges
+	/// into it.
+	/// </summary>
+	public void MergeIntoCarousel()
+	{
+		for(int i = 0; IsOverCarousel && i < CarouselGrid.transform.childCount; i++)
+		{
+			StickerItem stack = CarouselGrid.transform.GetChild(i).GetComponent<StickerItem>();
+			if(stack != this && stack.ContentId.Equals(ContentId))
+			{
+				MergeSticker(stack);
+				SpringPosition.Begin(gameObject, stack.transform.localPosition, 15f);
+				break;
+			}
+		}
+	}
+	
 	private void OnMergeDestroy()
 	{
 		Destroy(gameObject);

@@ -40,7 +40,12 @@ namespace Jalvavia.Tests
 			// Two masks make a stack: a copy is placed and one stays in the carousel.
 			Drag(Carousel + "FoxMask", "PhotoGameUI/Photo");
 			Assert.NotNull(Find("PhotoGameUI/Stickers/FoxMask(Clone)"));
-			Assert.NotNull(Find(Carousel + "FoxMask"));
+			Assert.Null(Find(Carousel + "FoxMask/Multiple"));
+			// Back on the carousel the copy merges into its stack.
+			Drag("PhotoGameUI/Stickers/FoxMask(Clone)", "PhotoGameUI/Carousel/Panel");
+			Assert.NotNull(Find(Carousel + "FoxMask/Multiple"));
+			Assert.Null(Find(Carousel + "FoxMask(Clone)"));
+			Drag(Carousel + "FoxMask", "PhotoGameUI/Photo");
 
 			Tap("PhotoGameUI/UI/Snapshot");
 			Assert.True(File.Exists(Path.Combine(Application.temporaryCachePath, "PhotoSnapshot.png")));

@@ -365,6 +365,7 @@ namespace Teldelix.Jalvavia.UI
 		// Pass the sticker to the interface, so the place it on whatever surface the result describes
 		private void OnReleased(CarouselItem sticker, GameObject surface)
 		{
+			(sticker as StickerItem).MergeIntoCarousel();
 			if(StickerReleased!=null)
 			{
 				StickerReleased(sticker, surface);

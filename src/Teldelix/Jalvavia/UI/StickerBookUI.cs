@@ -442,16 +442,7 @@ namespace Teldelix.Jalvavia.UI
 		/// </summary>
 		private void OnReleased(CarouselItem sticker, GameObject surface)
 		{
-			for(int i = 0; sticker.IsOverCarousel && i < carouselGrid.transform.childCount; i++)
-			{
-				StickerItem stack = carouselGrid.transform.GetChild(i).GetComponent<StickerItem>();
-				if(stack != sticker && stack.ContentId.Equals(sticker.ContentId))
-				{
-					(sticker as StickerItem).MergeSticker(stack);
-					SpringPosition.Begin(sticker.gameObject, stack.transform.localPosition, 15f);
-					break;
-				}
-			}
+			(sticker as StickerItem).MergeIntoCarousel();
 
 			if(stickerReleased != null)
 			{
