@@ -66,6 +66,14 @@ namespace Jalvavia.Tests
 				Tick(chart, 1, slot);
 			}
 			Assert.Equal(1f, chart.GetChartCompletion());
+
+			// A row stored with only a sticker, as a chart stores a sticker dropped on a row it
+			// has no entry for, is never complete and loses its sticker on reset like the rest.
+			Assert.True(chart.SetTaskOnPage(0, new ChartTaskEntry(2, string.Empty, StarId)));
+			Assert.False(chart.IsTaskComplete(0, 2));
+			Assert.True(chart.ResetAllTasksOnPage(0));
+			Assert.False(chart.TaskHasSticker(0, 2));
+			Assert.False(chart.IsTaskComplete(0, 0));
 		}
 
 		private static void Tick(ChartManager chart, int row, int slot)

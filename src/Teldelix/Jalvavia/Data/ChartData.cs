@@ -339,8 +339,7 @@ namespace Teldelix.Jalvavia.Data
             bool bComplete = true;
 
             // Returns false for a task with no entries, so an empty row never counts as complete.
-            // This line throws if _entries was never created.
-            if (this._entries.Count == 0)
+            if (null == this._entries || this._entries.Count == 0)
             {
                 return false;
             }
@@ -375,7 +374,7 @@ namespace Teldelix.Jalvavia.Data
 
 		public void Reset()
 		{
-			for (int iLoop = 0; iLoop < this._entries.Count; ++iLoop)
+			for (int iLoop = 0; null != this._entries && iLoop < this._entries.Count; ++iLoop)
 			{
 				// Each element is copied out, changed and stored back, because changing a struct
 				// taken from a List only changes the copy.
