@@ -43,6 +43,13 @@ namespace Jalvavia.Tests
 			Assert.Equal(1, saved.Depth);
 			Assert.Equal(new Vector2(-70f, 5f), saved.Position);
 			Assert.Equal(1.5f, saved.Scale);
+
+			// A stored book that does not read as one is not loaded, so the book starts empty.
+			foreach (string stored in new[] { "null", "{\"pages\": [" })
+			{
+				Teldelix.Core.SingletonMonoBehaviour<Teldelix.Core.Preferences.PrefsManager>.instance.SetString(SaveManager.ProjectName + "." + StickerBookData.NAME, stored);
+				Assert.False(SaveManager.Load(StickerBookData.NAME, out data));
+			}
 		}
 
 		[Fact]
@@ -64,6 +71,12 @@ namespace Jalvavia.Tests
 			Assert.True(StickerBookManager.GetSavedEntryDataForActivePage(out objects, out stickers));
 			Assert.Empty(objects);
 			Assert.Single(stickers);
+
+			// The page's own background set again, e.g. with its colours changed, keeps them.
+			StickerBookPage page = new StickerBookPage(0, new[] { true, false });
+			page.Set(background);
+			page.Set(background);
+			Assert.Equal(new[] { true, false }, page.BinaryObjects.Select(o => o.IsOpen));
 
 			StickerBookManager.UntrackActivePage();
 			Assert.False(StickerBookManager.PlaceStickerOnActivePage(sticker));

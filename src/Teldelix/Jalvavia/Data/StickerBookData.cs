@@ -682,7 +682,8 @@ namespace Teldelix.Jalvavia.Data
             // are their various colored regions.
             if (entry.IsBackground)
             {
-                if (!_backgroundId.Equals(Guid.Empty))
+                // Setting the current background again only updates it.
+                if (!_backgroundId.Equals(Guid.Empty) && !_backgroundId.Equals(entry.InstanceID))
                 {
                     // Copied into a local because a lambda in a struct member cannot capture
                     // fields through this.

@@ -131,11 +131,20 @@ namespace Teldelix.Jalvavia.Managers
 				return false;
 			}
 
-			// Reconstruct the data
-			TData loadData = Newtonsoft.Json.JsonConvert.DeserializeObject<TData>(jsonString);
+			// Reconstruct the data; a value that is not readable JSON of this type is not loaded
+			TData loadData;
+			try
+			{
+				loadData = Newtonsoft.Json.JsonConvert.DeserializeObject<TData>(jsonString);
+			}
+			catch (Newtonsoft.Json.JsonException)
+			{
+				data = default(TData);
+				return false;
+			}
 			
 			// Check to make sure we are looking at the save data we want
-			if (!loadData.IsValid)
+			if (loadData == null || !loadData.IsValid)
 			{
 				data = default(TData);
 				return false;
