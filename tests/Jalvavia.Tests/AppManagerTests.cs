@@ -110,6 +110,11 @@ namespace Jalvavia.Tests
 			AppManager.UnlockItem(EarsId);
 			Assert.False(AppManager.GetUnlockableContentForActiveLicense(tree, 5, out rewards));
 			Assert.Empty(rewards);
+
+			// The blank licence, as the main menu sets it, has none.
+			AppManager.SetActiveLicense(Guid.Empty);
+			Assert.False(AppManager.GetUnlockableContentForActiveLicense(tree, 5, out rewards));
+			Assert.Empty(rewards);
 		}
 
 		[Fact]

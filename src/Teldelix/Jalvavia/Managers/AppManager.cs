@@ -359,9 +359,15 @@ namespace Teldelix.Jalvavia.Managers
         /// </summary>
         public static bool GetUnlockableContentForActiveLicense(List<UnlockTreeModel> unlockTree, int count, out List<UnlockTreeModel> unlockables)
         {
-            List<UnlockableContentEntry> myCopy = new List<UnlockableContentEntry>(AppManager.GetUnlockedContentForActiveLicense());
+            IList<UnlockableContentEntry> owned = AppManager.GetUnlockedContentForActiveLicense();
             List<KeyValuePair<Guid,int>> unlocksBeingProcessed = new List<KeyValuePair<Guid, int>>();
             unlockables = new List<UnlockTreeModel>();
+            // The blank license, or one missing from the content, has no unlockables.
+            if (owned == null)
+            {
+                return false;
+            }
+            List<UnlockableContentEntry> myCopy = new List<UnlockableContentEntry>(owned);
 
             bool containsType = false;
             int indexData = -1;
