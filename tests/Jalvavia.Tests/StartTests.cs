@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Newtonsoft.Json.Linq;
+using Teldelix.Jalvavia.Audio;
 using Teldelix.Jalvavia.Controllers;
 using Teldelix.Jalvavia.Data;
 using Teldelix.Jalvavia.Managers;
@@ -82,6 +83,17 @@ namespace Jalvavia.Tests
 			// A new start shows the menu at the offset it was left at.
 			Boot();
 			Assert.Equal(offset, View<MainMenuView>().ScrollerOffset);
+
+			// A sound played at twice its pitch ends in half its length, and the next sound on
+			// that player plays to its own end.
+			AudioSource player = AudioController.instance.transform.Find("MG_AudioElement_0").GetComponent<AudioSource>();
+			AudioController.instance.Play("Audio/VoiceOver/Reward_Announcements/2_Pick_one", 1f, 2f, "MG");
+			RunFrames(25);
+			AudioClip next = AudioController.instance.Play("Audio/VoiceOver/Reward_Announcements/3_Choose_one", "MG");
+			Assert.Same(next, player.clip);
+			RunFrames(30);
+			Assert.Same(next, player.clip);
+			Assert.True(player.isPlaying);
 		}
 
 		private static string SessionId()

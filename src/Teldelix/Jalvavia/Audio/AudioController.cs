@@ -101,8 +101,8 @@ namespace Teldelix.Jalvavia.Audio
 			if(string.IsNullOrEmpty(bus))
 				return false;
 
-			// This lookup ignores case, while every other bus lookup compares names exactly.
-			var busInfo = _buses.Find(c => c.name.Equals(bus, StringComparison.OrdinalIgnoreCase));
+			// Names are compared exactly, as every other bus lookup does.
+			var busInfo = _buses.Find(c => c.name == bus);
 			if(busInfo != null)
 			{
 				// Pools only grow: with 3 players, a request for 5 adds 2 and a request for 2 adds
@@ -271,7 +271,8 @@ namespace Teldelix.Jalvavia.Audio
 			var clip = Play(name, volume, pitch, bus, false);
 			if ((clip != null) && (completed != null))
 			{
-				var coroutine = StartCoroutine(WaitExecuteDelegate(clip.length, completed));
+				// The clip lasts its length divided by the pitch it plays at.
+				var coroutine = StartCoroutine(WaitExecuteDelegate(clip.length / Mathf.Abs(pitch), completed));
 				if (cached != null)
 				{
 					cached.onCompleteCoroutine = coroutine;
@@ -342,7 +343,7 @@ namespace Teldelix.Jalvavia.Audio
 						// their player.
 						if(!loop)
 						{
-							StartCoroutine(WaitUnloadAudioClip(clip.length, audioSource));
+							StartCoroutine(WaitUnloadAudioClip(clip.length / Mathf.Abs(audioSource.pitch), audioSource, clip));
 						}
 					}
 				}
@@ -561,14 +562,18 @@ namespace Teldelix.Jalvavia.Audio
 			return source;
 		}
 
-		private IEnumerator WaitUnloadAudioClip(float time, AudioSource audioSource)
+		private IEnumerator WaitUnloadAudioClip(float time, AudioSource audioSource, AudioClip clip)
 		{
 			yield return new WaitForSeconds(time);
 			// Destroy audio clip out of memory since it is finished playing and
 			// not required to be cached.
-			Resources.UnloadAsset(audioSource.clip);
-			// A cleared clip marks the player as free for GetFreeAudioBusPlayer.
-			audioSource.clip = null;
+			Resources.UnloadAsset(clip);
+			// A cleared clip marks the player as free for GetFreeAudioBusPlayer; a player that
+			// has since taken another clip keeps it.
+			if (audioSource.clip == clip)
+			{
+				audioSource.clip = null;
+			}
 		}
 
 		#endregion
