@@ -208,6 +208,7 @@ namespace Teldelix.Jalvavia.Controllers
         protected override void OnViewOutStarted()
         {
             _view.stickerReleased -= OnStickerReleased;
+            _view.stickerDragStarted -= OnStickerDragStarted;
             _view.close -= OnCloseClicked;
             _view.reset -= OnResetClicked;
             _view.gridCellChanged -= OnGridCellChanged;

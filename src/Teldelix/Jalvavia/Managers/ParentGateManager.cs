@@ -21,7 +21,9 @@ namespace Teldelix.Jalvavia.Managers
 
 		public static void Show(bool showHUD = false)
 		{
-			// Replaces any earlier controller without unsubscribing it.
+			// Replaces any earlier controller, which no longer reports to this manager.
+			if (_controller != null)
+				_controller.complete -= OnControllerComplete;
 			_controller = new ParentGateController();
 			_controller.complete += OnControllerComplete;
 

@@ -114,10 +114,9 @@ namespace Teldelix.Jalvavia.UI
       _chartGridButtons = _chartGrid.GetComponentsInChildren<UIToggle>();
 
       _numColumns = _chartGrid.maxPerLine;
-      // Rounded instead of floored, so a partly filled last row counts as a row. For example, 7
-      // toggles in 3 columns gives 2.33, which rounds to 2 rows, but 8 toggles gives 2.67, which
-      // rounds to 3.
-      _numRows = Mathf.RoundToInt((float)_chartGridButtons.Length / (float)_numColumns);
+      // Rounded up, so a partly filled last row counts as a row. For example, 7 toggles in 3
+      // columns gives 2.33, which rounds up to 3 rows.
+      _numRows = Mathf.CeilToInt((float)_chartGridButtons.Length / (float)_numColumns);
 
       confetti.Stop();
       // Stopped before subscribing so that resetting the animation does not raise ConfettiPlayed.
@@ -196,7 +195,8 @@ namespace Teldelix.Jalvavia.UI
             int index = i * _chartGrid.maxPerLine + j;
             ChartSlotEntry slot;
 
-            if (task.Get(j, out slot))
+            // A partly filled last row has fewer toggles than columns.
+            if (index < _chartGridButtons.Length && task.Get(j, out slot))
             {
               // Set before the cell handlers are attached at end of frame, so restoring saved
               // state raises no gridCellChanged.
