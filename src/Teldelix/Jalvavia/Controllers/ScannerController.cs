@@ -120,6 +120,7 @@ namespace Teldelix.Jalvavia.Controllers
 
 		protected override void OnViewOutStarted ()
 		{
+			_view.ScanSuccess -= HandleOnScanSuccessful;
 			_view.ScannerInitializationErrorOccured -= HandleScannerInitializationErrorOccured;
 		
 			_view.OnClose					-= HandleOnClose;
@@ -136,6 +137,7 @@ namespace Teldelix.Jalvavia.Controllers
 			_view.ScanSuccess -= HandleOnScanSuccessful;
 			TimerManager.RemoveTimer(_timeOutTimer);
 			TrackerStop();
+			AudioController.instance.UnloadCachedAudioClip(AudioClips.VO_PRODUCT_SCANNER);
 		}
 
 
