@@ -41,6 +41,7 @@ namespace Teldelix.Jalvavia.Controllers
 		{
 			_view.close -= OnCloseClicked;
 			_view.scan -= OnScanClicked;
+			AudioController.instance.UnloadCachedAudioClip (AudioClips.VO_PRODUCT_SCAN_UI_ScanThese);
 		}
 
 		void OnCloseClicked ()
