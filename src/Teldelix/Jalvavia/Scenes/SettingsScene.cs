@@ -44,11 +44,11 @@ namespace Teldelix.Jalvavia.Scenes
 		
 		protected override void OnSceneDestroy ()
 		{
-			// The voice clip is unloaded only while a controller is held, which is true only in
-			// the SETTINGS_SECTION state.
+			// The voice clip is unloaded in every state; a controller is held only in the
+			// SETTINGS_SECTION state.
+			AudioController.instance.UnloadCachedAudioClip(AudioClips.VO_SETTINGS);
 			if(_controller != null)
 			{
-				AudioController.instance.UnloadCachedAudioClip(AudioClips.VO_SETTINGS);
 				_controller.complete -= OnControllerComplete;
 				_controller.TriggerComplete();
 				_controller = null;
@@ -88,7 +88,7 @@ namespace Teldelix.Jalvavia.Scenes
 		/// </summary>
 		void HandleParentSectionResult ()
 		{
-			int result = (_controller as ParentSectionController).Result;
+			int result = (_controller as SettingsController).Result;
 			switch((ParentSectionController.ParentSectionResult)result)
 			{
 					case ParentSectionController.ParentSectionResult.CLOSE:
