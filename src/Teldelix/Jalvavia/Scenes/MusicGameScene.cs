@@ -43,9 +43,12 @@ namespace Teldelix.Jalvavia.Scenes
 
 		protected override void OnSceneDestroy()
 		{
-			// _musicGameManager exists only after StartMusicGame, so this assumes the rewards were
-			// finished before the scene is destroyed.
-			_musicGameManager.CleanUp();
+			// _musicGameManager exists only after StartMusicGame, so a scene left while the rewards
+			// are still being chosen has nothing to clean up.
+			if(_musicGameManager != null)
+			{
+				_musicGameManager.CleanUp();
+			}
 		}
 
 		private void OnControllerComplete()
