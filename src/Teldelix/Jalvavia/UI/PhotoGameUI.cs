@@ -380,6 +380,7 @@ namespace Teldelix.Jalvavia.UI
 			sticker.dragStopped += OnDragStopped;
 			sticker.released += OnReleased;
 			sticker.cloned += OnStickerCloned;
+			_stickerList.Add(sticker);
 
 			if(StickerCloned!=null)
 			{
@@ -503,6 +504,7 @@ namespace Teldelix.Jalvavia.UI
 			stickerItem.dragStopped += OnDragStopped;
 			stickerItem.released += OnReleased;
 			stickerItem.cloned += OnStickerCloned;
+			_stickerList.Add(stickerItem);
 			
 			// Re-parent.
 			item.transform.parent = stickerItem.transform;
