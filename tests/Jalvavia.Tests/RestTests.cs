@@ -98,6 +98,7 @@ namespace Jalvavia.Tests
                 RESTRequest request = RESTRequest.Create("api/sessions", ContentType.ApplicationJson, AcceptType.ApplicationJson, HttpMethod.Post,
                     new Dictionary<string, string>(), new Dictionary<string, RequestFieldValue> { { "name", new RequestFieldValue("a b") }, { "count", new RequestFieldValue(3) } }, null);
                 request.SetQueryParameter("lang", "en us");
+                request.SetQueryParameter("q", "a&b=c#d+e");
                 request.AuthenticationData = new MacAuthenticationData("client", "secret");
 
                 RESTResponse response = Call(server, request);
@@ -105,7 +106,7 @@ namespace Jalvavia.Tests
                 Assert.False(response.HasError, response.ErrorMessage);
                 Assert.EndsWith("/api/sessions/42", response.Headers["LOCATION"]);
                 Assert.Equal("POST", server.Method);
-                Assert.Equal("/api/sessions?lang=en%20us", server.Path);
+                Assert.Equal("/api/sessions?lang=en%20us&q=a%26b%3Dc%23d%2Be", server.Path);
                 Assert.Equal("POST", server.Headers["X-HTTP-Method-Override"]);
                 Assert.StartsWith("application/json", server.Headers["Content-Type"]);
                 JObject body = JObject.Parse(server.Body);
@@ -135,7 +136,7 @@ namespace Jalvavia.Tests
                 Assert.Equal("POST", server.Method);
                 Assert.Equal("PUT", server.Headers["X-HTTP-Method-Override"]);
                 Assert.StartsWith("application/x-www-form-urlencoded", server.Headers["Content-Type"]);
-                Assert.Equal("n=3&ok=True&s=x%26y", server.Body);
+                Assert.Equal("n=3.9&ok=True&s=x%26y", server.Body);
             }
         }
 
@@ -190,21 +191,30 @@ namespace Jalvavia.Tests
             List<string> read = new List<string>();
             foreach (KeyValuePair<string, RequestPriority> item in new Dictionary<string, RequestPriority> { { "low", RequestPriority.Low }, { "high", RequestPriority.High }, { "normal", RequestPriority.Normal } })
             {
-                File.WriteAllText(Path.Combine(folder, item.Key + " file.txt"), item.Key);
-                Request request = new Request(new Uri(new Uri(Path.Combine(folder, item.Key + " file.txt")).AbsoluteUri), item.Value);
+                File.WriteAllText(Path.Combine(folder, item.Key + " #1 file.txt"), item.Key);
+                Request request = new Request(new Uri(new Uri(Path.Combine(folder, item.Key + " #1 file.txt")).AbsoluteUri), item.Value);
                 request.Completed += www => read.Add(www.text);
                 RequestManager.Add(request);
             }
+            // An Immediate request added last is sent next, with its query value kept whole.
+            using (OneShotServer server = new OneShotServer(200, null, "immediate"))
+            {
+                Request immediate = new Request(new Uri(server.BaseUri, "q"), RequestPriority.Immediate);
+                immediate.SetQueryParameter("v", "a&b=c#d");
+                immediate.Completed += www => read.Add(www.text);
+                RequestManager.Add(immediate);
 
-            PumpUntil(() => read.Count == 3);
+                PumpUntil(() => read.Count == 4);
 
-            Assert.Equal(new[] { "high", "normal", "low" }, read);
+                Assert.Equal(new[] { "immediate", "high", "normal", "low" }, read);
+                Assert.Equal("/q?v=a%26b%3Dc%23d", server.Path);
+            }
         }
 
         [Fact]
         public void OAuthHeaderCarriesTheHmacSha1SignatureOfTheRequest()
         {
-            Dictionary<string, string> parameters = new Dictionary<string, string> { { "b", "2 3" }, { "a", "1" } };
+            Dictionary<string, string> parameters = new Dictionary<string, string> { { "b", "2 3" }, { "a", "1" }, { "Z", "4" } };
             OAuthHeaderData header = OAuthUtilities.AuthenticateForOAuth10("http://127.0.0.1/api/x", "GET", "key", "csecret", "tok", "tsecret", parameters);
 
             Assert.Equal("Authorization", header.Header);

@@ -115,7 +115,7 @@ namespace Teldelix.Core.Server.HTTP
 			string contentType = null;
 			Uri uri = new Uri(baseUri, _request.Route);
 
-			StringBuilder builder = new StringBuilder(Uri.UnescapeDataString(uri.AbsoluteUri));
+			StringBuilder builder = new StringBuilder(uri.AbsoluteUri);
 
 			if (_request.QueryParameters.Count > 0)
 			{
@@ -126,9 +126,9 @@ namespace Teldelix.Core.Server.HTTP
 
 				foreach (KeyValuePair<string, string> queryParameter in _request.QueryParameters)
 				{
-					// Values are unescaped here and the whole URL is escaped once at the end. Keys
-					// are not escaped before that.
-					builder.AppendFormat("{0}={1}", queryParameter.Key, Uri.UnescapeDataString(queryParameter.Value));
+					// Each key and value is escaped on its own, so '&', '=', '#' and '+' in them stay
+					// data; the absolute URI before them is already escaped.
+					builder.AppendFormat("{0}={1}", Uri.EscapeDataString(queryParameter.Key), Uri.EscapeDataString(queryParameter.Value));
 					// Adds "&" between parameters but not after the last one. For three
 					// parameters, count takes 0, 1, 2 and the separator is written after the first
 					// two.
@@ -351,7 +351,7 @@ namespace Teldelix.Core.Server.HTTP
 					MacAuthenticationData macAuth = _request.AuthenticationData as MacAuthenticationData;
 					if (macAuth != null)
 					{
-						OAuthHeaderData requestGet = OAuthUtilities.AuthenticateForMACSignature(new Uri(Uri.EscapeUriString(builder.ToString())), method, macAuth);
+						OAuthHeaderData requestGet = OAuthUtilities.AuthenticateForMACSignature(new Uri(builder.ToString()), method, macAuth);
 
 						headers.Remove(requestGet.Header);
 						headers.Add(requestGet.Header, requestGet.Contents);
@@ -359,9 +359,8 @@ namespace Teldelix.Core.Server.HTTP
 				}
 			}
 
-			// The built URL is escaped once here. Values unescaped above are therefore escaped
-			// exactly once.
-			RESTDispatcherItem item = new RESTDispatcherItem(new WWW(Uri.EscapeUriString(builder.ToString()), body, headers));
+			// The built URL is already escaped part by part, so it is sent as it is.
+			RESTDispatcherItem item = new RESTDispatcherItem(new WWW(builder.ToString(), body, headers));
 			item.Completed += CallCompleted;
 
 			// OOPManager polls the item until the WWW finishes, then CallCompleted runs.

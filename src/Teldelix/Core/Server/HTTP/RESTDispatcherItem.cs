@@ -20,7 +20,10 @@ namespace Teldelix.Core.Server.HTTP
 
 		protected override void OnDispose()
 		{
-			_www.Dispose();
+			if (_www != null)
+			{
+				_www.Dispose();
+			}
 		}
 		
 		protected override bool OnUpdate ()

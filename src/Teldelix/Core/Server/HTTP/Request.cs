@@ -253,8 +253,9 @@ namespace Teldelix.Core.Server.HTTP
 			string url;
 			if (_queryParameters.Count == 0)
 			{
-				// With no query parameters the full absolute form is used, file:// included.
-				url = Uri.UnescapeDataString(_url.AbsoluteUri);
+				// With no query parameters the full absolute form is used, file:// included; it is
+				// already escaped.
+				url = _url.AbsoluteUri;
 			}
 			else
 			{
@@ -274,7 +275,7 @@ namespace Teldelix.Core.Server.HTTP
 									  | UriComponents.Path;
 				}
 
-				StringBuilder builder = new StringBuilder(_url.GetComponents(leftComponents, UriFormat.SafeUnescaped));
+				StringBuilder builder = new StringBuilder(_url.GetComponents(leftComponents, UriFormat.UriEscaped));
 
 				// For file URIs the query parameters are dropped; only the scheme, host and path
 				// are kept.
@@ -286,10 +287,9 @@ namespace Teldelix.Core.Server.HTTP
 					int count = _queryParameters.Count;
 					foreach (KeyValuePair<string, string> pair in _queryParameters)
 					{
-						// Values are unescaped here and the whole URL is escaped once at the end,
-						// so a value passed in already escaped is not escaped twice. Example:
-						// "a%20b" becomes "a b", then "a%20b" again.
-						builder.AppendFormat("{0}={1}", pair.Key, Uri.UnescapeDataString(pair.Value));
+						// Each key and value is escaped on its own, so '&', '=' and '#' in them stay
+						// data. Example: "a b&c" is sent as "a%20b%26c".
+						builder.AppendFormat("{0}={1}", Uri.EscapeDataString(pair.Key), Uri.EscapeDataString(pair.Value));
 
 						// An ampersand goes between pairs only, so two parameters give "?a=1&b=2"
 						// with no trailing separator.
@@ -305,7 +305,6 @@ namespace Teldelix.Core.Server.HTTP
 				url = builder.ToString();
 			}
 
-            url = Uri.EscapeUriString(url);
             // Having a form makes WWW send a POST; without one it sends a GET.
             return _form != null ? new WWW(url, _form) : new WWW(url);
 		}

@@ -1,6 +1,7 @@
 #region
 
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 #endregion
@@ -29,9 +30,9 @@ namespace Teldelix.Core.Server.HTTP
 					switch (fieldValue.Type)
 					{
 						case RequestFieldValueType.Number:
-							// Numbers are truncated to int for form posts, so 3.9 is sent as 3 and
-							// -3.9 as -3; JSON bodies keep the full double.
-							form.AddField(field.Key, (int)fieldValue.NumberValue);
+							// Numbers are sent in full, with a '.' whatever the culture, as JSON
+							// bodies keep them; 3.9 is sent as 3.9.
+							form.AddField(field.Key, fieldValue.NumberValue.ToString("R", CultureInfo.InvariantCulture));
 							break;
 						case RequestFieldValueType.Boolean:
 							// This sends "True" or "False", not lowercase, in form fields.

@@ -50,8 +50,9 @@ namespace Teldelix.Core.Server.HTTP
 			int count = _stack.Count;
 			RequestPriority newPriority = pRequest.Priority;
 
-			// An Immediate request goes to the end, the same place as an empty stack takes it.
-			if (count == 0 || newPriority == RequestPriority.Immediate)
+			// An empty stack takes the request as it is. The scan below puts an Immediate request,
+			// the highest priority, after the in-flight one and any earlier Immediate ones.
+			if (count == 0)
 			{
 				_stack.Add(pRequest);
 				return;

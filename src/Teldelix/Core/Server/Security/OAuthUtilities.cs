@@ -74,17 +74,17 @@ namespace Teldelix.Core.Server.Security
 			string uuidStringTen = uuidString.Substring(0, 10);
 			authenticationParameters.Add("oauth_nonce", uuidStringTen);
 
-			// Parameters are sorted by key with the default ordering, since the signature base
-			// string must list them in order.
-			var kvList = authenticationParameters.OrderBy(pair => pair.Key);
+			// Parameters are sorted by escaped key in byte order, since the signature base string
+			// must list them in that order whatever the culture.
+			var kvList = authenticationParameters.OrderBy(pair => Uri.EscapeDataString(pair.Key), StringComparer.Ordinal);
 			int numberOfParameters = authenticationParameters.Count;
 			int index = 0;
 
 			StringBuilder builder = new StringBuilder();
 			foreach (KeyValuePair<string, string> pair in kvList)
 			{
-				// Only values are escaped here; keys are used as given.
-				builder.AppendFormat("{0}={1}", pair.Key, Uri.EscapeDataString(pair.Value));
+				// Keys and values are escaped as the request sends them.
+				builder.AppendFormat("{0}={1}", Uri.EscapeDataString(pair.Key), Uri.EscapeDataString(pair.Value));
 
 				if (index < numberOfParameters - 1)
 				{
