@@ -35,6 +35,7 @@ namespace Jalvavia.Tests
 			AssetManager.OnLoadedHandler onLoaded = () => loaded = true;
 			AssetManager.Loaded += onLoaded;
 			AssetManager.LoadBundles(new[] { new AssetBundleLoaderInitObject(first, 1), new AssetBundleLoaderInitObject(second, 1) });
+			Assert.Null(AssetManager.GetAssetsInBundle("first.bundle"));
 			RunFramesUntil(() => loaded);
 			AssetManager.Loaded -= onLoaded;
 
@@ -54,6 +55,36 @@ namespace Jalvavia.Tests
 			AssetManager.LoadAsset<TextAsset>("Texts/greeting", asset => read.Add(asset.text));
 			Assert.Null(AssetManager.GetAssetsInBundle("first.bundle"));
 			Assert.Equal(2, read.Count);
+
+			// A load unloaded while it runs leaves later loads working; two bundles holding the same
+			// asset name load together and the first one's asset is read.
+			AssetManager.LoadBundles(new[] { new AssetBundleLoaderInitObject(second, 1) });
+			AssetManager.UnloadBundles();
+			loaded = false;
+			AssetManager.Loaded += onLoaded;
+			AssetManager.LoadBundles(new[] { new AssetBundleLoaderInitObject(first, 1), new AssetBundleLoaderInitObject(BuildBundle("again.bundle", "greeting", "hi"), 1) });
+			RunFramesUntil(() => loaded);
+			AssetManager.Loaded -= onLoaded;
+			Assert.True(loaded);
+			AssetManager.LoadAsset<TextAsset>("Texts/greeting", asset => read.Add(asset.text));
+			Assert.Equal("hello", read[2]);
+		}
+
+		[Fact]
+		public void AQueuedLoaderStartedAgainLoadsEveryBundleAgain()
+		{
+			string missing = "file://" + Path.Combine(DataFolder, "later.bundle");
+			AssetBundleLoader loader = new AssetBundleLoader(new[] { new AssetBundleLoaderInitObject(BuildBundle("now.bundle", "a", "1"), 1), new AssetBundleLoaderInitObject(missing, 1) }, AssetBundleLoadMethod.Queued);
+			loader.Start(AssetBundleCacheState.NotCached);
+			RunFramesUntil(() => loader.LoadState == AssetBundleLoadState.Complete);
+			Assert.Equal(AssetBundleLoadState.Failed, loader.Bundles[1].CurrentState);
+
+			BuildBundle("later.bundle", "b", "2");
+			loader.Start(AssetBundleCacheState.NotCached);
+			RunFramesUntil(() => loader.LoadState == AssetBundleLoadState.Complete);
+			Assert.Equal(AssetBundleLoadState.Complete, loader.Bundles[1].CurrentState);
+			Assert.Equal("b", loader.Bundles[1].AssetEntries[0].Name);
+			loader.Dispose();
 		}
 	}
 }

@@ -121,6 +121,8 @@ namespace Teldelix.Core.AssetBundles
             _disposed = true;
 
             BundleCount = 0;
+            // Its polling item still finishes, but a disposed loader has no bundles to report.
+            Completed = null;
 
             // Each bundle unloads its AssetBundle and loaded objects before the array is dropped,
             // so Bundles is null afterwards.
@@ -166,10 +168,14 @@ namespace Teldelix.Core.AssetBundles
             }
             else if (LoadMethod == AssetBundleLoadMethod.Queued)
             {
-                // Every bundle is subscribed before the first load, so each completion advances
-                // the queue to the next index.
+                // Every bundle is subscribed once before the first load, so each completion
+                // advances the queue to the next index; a new run starts again from the first.
                 for (int i = 0; i < Bundles.Length; ++i)
+                {
+                    Bundles[i].Completed -= OnBundleLoaded;
                     Bundles[i].Completed += OnBundleLoaded;
+                }
+                CurrentBundleIndex = 0;
 
                 // With an empty Bundles array this index throws in Queued mode.
                 Bundles[0].Load(caching);

@@ -208,6 +208,13 @@ namespace Teldelix.Core.AssetBundles
             if (_disposed == true)
                 return;
 
+            // A request kept from a failed or unfinished load, and a bundle from an earlier load,
+            // are released before the new load replaces them.
+            if (_bundleRequest != null)
+                _bundleRequest.Dispose();
+            if (Bundle != null)
+                Bundle.Unload(false);
+
             // load the bundle based on the caching and path
             switch (cacheState)
             {

@@ -219,6 +219,9 @@ namespace Teldelix.Core.AssetBundles
             {
                 loadInfo.UnloadBundle(name, unloadAllLoadedObjects);
                 _loadInfoMap.Remove(name);
+                // The last name of a load info takes the load info and its loader with it.
+                if (_loadInfoMap.ContainsValue(loadInfo) == false)
+                    loadInfo.Dispose();
             }
         }
 
@@ -362,11 +365,10 @@ namespace Teldelix.Core.AssetBundles
                 {
                     callback(obj);
 
-                    // Resources are only unloaded for assets that are not game objects.
+                    // Resources are only unloaded for assets that are neither game objects nor
+                    // components, as in LoadAsset.
                     Type type = obj.GetType();
-                    // Unlike LoadAsset, components are not exempted here; only an exact GameObject
-                    // type is kept.
-                    if (type != typeof(GameObject))
+                    if (type != typeof(GameObject) && !(obj is Component))
                     {
                         Resources.UnloadAsset(obj);
                     }
@@ -523,8 +525,10 @@ namespace Teldelix.Core.AssetBundles
             int bundleIndex = 0;
             if (_bundleIndices.TryGetValue(bundleName, out bundleIndex) == true)
             {
-                // Throws if the bundle had no entry index or was never loaded, since AssetEntries
-                // is then null.
+                // A bundle with no entry index, or still loading, has no names to give.
+                if (_bundleLoader.Bundles[bundleIndex].AssetEntries == null)
+                    return null;
+
                 int assetCount = _bundleLoader.Bundles[bundleIndex].AssetEntries.Count;
                 string[] names = new string[assetCount];
                 for (int i = 0; i < assetCount; ++i)
@@ -614,15 +618,16 @@ namespace Teldelix.Core.AssetBundles
 
             _assetIndices.Clear();
 
-            // Bundles without an entry index add nothing; a name repeated across bundles throws in
-            // Add.
+            // Bundles without an entry index add nothing; a name repeated across bundles keeps the
+            // first bundle that holds it.
             for (int i = 0; i < bundles.Length; i++)
             {
                 if (bundles[i].AssetEntries != null)
                 {
                     for (int j = 0; j < bundles[i].AssetEntries.Count; j++)
                     {
-                        _assetIndices.Add(bundles[i].AssetEntries[j].Name, i);
+                        if (_assetIndices.ContainsKey(bundles[i].AssetEntries[j].Name) == false)
+                            _assetIndices.Add(bundles[i].AssetEntries[j].Name, i);
                     }
                 }
             }
