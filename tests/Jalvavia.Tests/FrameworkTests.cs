@@ -18,19 +18,19 @@ namespace Jalvavia.Tests
         {
             private readonly List<string> _log;
             private readonly string _name;
-            private readonly bool _fails;
+            public bool Fails;
 
             public RecordingStep(List<string> log, string name, bool fails)
             {
                 _log = log;
                 _name = name;
-                _fails = fails;
+                Fails = fails;
             }
 
             public override void Execute(params object[] data)
             {
                 _log.Add(_name + ":" + data[0]);
-                if (_fails)
+                if (Fails)
                 {
                     MarkAsFailed();
                 }
@@ -59,7 +59,8 @@ namespace Jalvavia.Tests
 
             log.Clear();
             FlowController failing = new FlowController();
-            failing.AddStep(new RecordingStep(log, "a", true));
+            RecordingStep first = new RecordingStep(log, "a", true);
+            failing.AddStep(first);
             failing.AddStep(new RecordingStep(log, "b", false));
             bool failed = false;
             failing.Failed += () => failed = true;
@@ -67,6 +68,13 @@ namespace Jalvavia.Tests
             Assert.True(failed);
             Assert.False(failing.HasCompleted);
             Assert.Equal(new[] { "a:1" }, log);
+
+            // After Reset the flow runs again, each step once, and completes.
+            first.Fails = false;
+            failing.Reset();
+            failing.Execute(2);
+            Assert.True(failing.HasCompleted);
+            Assert.Equal(new[] { "a:1", "a:2", "b:2" }, log);
         }
 
         [Fact]
@@ -76,6 +84,7 @@ namespace Jalvavia.Tests
             EventObject global = EventManager.RegisterEvent("Global Test", EventManager.EventScope.Global);
             EventManager.AddListener(" Scene Test ", p => seen.Add(p.HasValue ? p.Value.Type + "=" + p.Value : "none"));
             global.Add(p => seen.Add("global " + p.Value.Object));
+            EventManager.AddListener("Global Test", p => seen.Add("listener"));
 
             EventObject scene = EventManager.Get("Scene Test");
             scene.Call(new EventObjectParameter(true));
@@ -84,7 +93,7 @@ namespace Jalvavia.Tests
             scene.Call(new EventObjectParameter(1.5f));
             scene.Call();
             EventManager.Get("Global Test").Call(new EventObjectParameter((object)"obj"));
-            Assert.Equal(new[] { "Boolean=True", "String=text", "Integer=7", "Float=1.5", "none", "global obj" }, seen);
+            Assert.Equal(new[] { "Boolean=True", "String=text", "Integer=7", "Float=1.5", "none", "global obj", "listener" }, seen);
 
             EventManager.Flush(EventManager.EventScope.Scene);
             Assert.Null(EventManager.Get("Scene Test"));

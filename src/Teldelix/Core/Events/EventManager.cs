@@ -91,15 +91,15 @@ namespace Teldelix.Core.Events {
 		}
 
 		/// <summary>
-		/// Registers a new event listener (Event Delegate) with a pre-existing Event Object.
-		/// The event object must be pre-existing and of the local context (self-scoped). If a non-existing
-		/// event name is given, a new event object is created.
+		/// Registers a new event listener (Event Delegate) with a pre-existing Event Object, the one
+		/// that Get returns for the name, Scene or Global. If a non-existing event name is given, a new
+		/// Scene event object is created.
 		/// </summary>
 		/// <param name="name">Required. The name of the event.</param>
 		/// <param name="callback">Required. The callback delegate; can be an anonymous method.</param>
 		public static void AddListener(string name, EventDelegate callback) {
-			// Listeners always go to the Scene cache; a listener added by name is dropped by
-			// Flush(Scene) even if a Global event of that name exists.
+			// A listener joins the event that Get finds, so one added to a Global event is kept
+			// through Flush(Scene).
 			Initialize();
 
 			if ( string.IsNullOrEmpty( name ) ) {
@@ -111,7 +111,7 @@ namespace Teldelix.Core.Events {
 			// the IsNullOrEmpty test.
 			if ( name.Length > 0 ) {
 				// Creates the scene event when missing, so subscribing before registration works.
-				EventObject evt = ReturnEvent( name, EventScope.Scene );
+				EventObject evt = Get( name ) ?? ReturnEvent( name, EventScope.Scene );
 				if (evt != null) {
 					evt.Add( callback );
 				}
@@ -131,10 +131,13 @@ namespace Teldelix.Core.Events {
 			}
 			CleanName(ref name);
 
-			// Only the Scene cache is searched, matching where AddListener puts callbacks; a
-			// callback added directly to a Global EventObject is not removed here.
+			// Both caches are searched, since AddListener joins a Global event when only that
+			// exists.
 			if ( _sceneEvents.ContainsKey( name ) ) {
 				_sceneEvents[name].Remove(callback);
+			}
+			if ( _globalEvents.ContainsKey( name ) ) {
+				_globalEvents[name].Remove(callback);
 			}
 		}
 
@@ -175,12 +178,11 @@ namespace Teldelix.Core.Events {
 		public static void RemoveEvent (EventObject eventObject) {
 			Initialize();
 
-			// The cache is chosen from the object's own Scope, and the entry is looked up by name
-			// only, so another object with the same name and scope is disposed of and removed in
-			// its place.
+			// The cache is chosen from the object's own Scope, and only the object registered
+			// there is disposed of and removed; another object of the same name is left alone.
 			System.Collections.Generic.Dictionary<string, EventObject> events =
 				GetEventsListByScope (eventObject.Scope);
-			if (events.ContainsKey (eventObject.Name)) {
+			if (events.ContainsKey (eventObject.Name) && events[eventObject.Name] == eventObject) {
 				eventObject.Dispose ();
 				events.Remove (eventObject.Name);
 			}

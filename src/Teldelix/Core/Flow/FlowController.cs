@@ -158,8 +158,10 @@ namespace Teldelix.Core.Flow
 		
 		private void OnStepFailed()
 		{
-			// The failed step's handlers stay attached and the index does not advance; Reset is
-			// needed before running again.
+			// The failed step's handlers are detached, as on completion, so a run after Reset
+			// attaches them once; the index does not advance.
+			_steps[_currentStepIndex].Completed -= OnStepComplete;
+			_steps[_currentStepIndex].Failed -= OnStepFailed;
 			MarkAsFailed();
 		}
 	}
