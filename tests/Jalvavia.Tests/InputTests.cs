@@ -155,6 +155,17 @@ namespace Jalvavia.Tests
 			Input.SetKey(KeyCode.Space, false);
 			RunFrames(1);
 			Assert.Equal(2, log.Count);
+
+			// A press that removes its own key leaves a key pressed with it heard.
+			InputManager.AddKeyListeners(InputManager.InputScope.Scene, KeyCode.Return, k => { log.Add("enter"); InputManager.RemoveKeyListeners(k); }, null);
+			InputManager.AddKeyListeners(InputManager.InputScope.Scene, KeyCode.Escape, k => log.Add("escape"), null);
+			Input.SetKey(KeyCode.Return, true);
+			Input.SetKey(KeyCode.Escape, true);
+			RunFrames(1);
+			Input.SetKey(KeyCode.Return, false);
+			Input.SetKey(KeyCode.Escape, false);
+			RunFrames(1);
+			Assert.Equal(new[] { "down Space", "up Space", "enter", "escape" }, log);
 		}
 
 		[Fact]

@@ -51,6 +51,9 @@ namespace Teldelix.Core.Input
                 {
                     _isActive = value;
                     _isVisible = value;
+                    // Activating starts a new entry, so an earlier cancel no longer applies.
+                    if (value)
+                        _wasCancelled = false;
                     if (ActiveChanged != null)
                         ActiveChanged();
                     if (VisibilityChanged != null)

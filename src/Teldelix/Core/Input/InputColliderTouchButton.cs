@@ -15,7 +15,7 @@ namespace Teldelix.Core.Input
 		
 		protected override void OnBehaviourStart() {
 			Camera targetCamera = UnityHelper.FindCameraUpTree(gameObject);
-			_touch = InputManager.AddCollider(collider, targetCamera != null ? targetCamera : Camera.current, OnInputReleased);
+			_touch = InputManager.AddCollider(collider, targetCamera != null ? targetCamera : Camera.main, OnInputReleased);
 		}
 		
 		protected override void OnBehaviourDestroy() {

@@ -110,10 +110,10 @@ namespace Teldelix.Core.Input
 			
 			/* find camera */
 			if(_targetCamera == null) {
-				// Falls back to the nearest camera up the hierarchy and then to Camera.current;
-				// both lookups may still leave it null.
+				// Falls back to the nearest camera up the hierarchy and then to Camera.main, since
+				// Camera.current is only set while rendering; both lookups may still leave it null.
 				_targetCamera = UnityHelper.FindCameraUpTree(gameObject);
-				_targetCamera = (_targetCamera == null) ? Camera.current : _targetCamera;
+				_targetCamera = (_targetCamera == null) ? Camera.main : _targetCamera;
 			}
 
 			/* set touch callbacks */

@@ -223,13 +223,15 @@ namespace Teldelix.Core.Input {
 		
 		private static void UpdateKeys() {
 			if(_frame != Time.frameCount) {
-				for(int i = 0; i < _keyCount; ++i) {
-					if(UnityEngine.Input.GetKeyDown(_keys[i].key)) {
-						_keys[i].TriggerPressed();
+				/* a copy, since a callback may remove keys or flush a scope */
+				InputKey[] keys = _keys.ToArray();
+				for(int i = 0; i < keys.Length; ++i) {
+					if(UnityEngine.Input.GetKeyDown(keys[i].key)) {
+						keys[i].TriggerPressed();
 					}
 					
-					if(UnityEngine.Input.GetKeyUp(_keys[i].key)) {
-						_keys[i].TriggerReleased();
+					if(UnityEngine.Input.GetKeyUp(keys[i].key)) {
+						keys[i].TriggerReleased();
 					}
 				}
 			}
