@@ -147,8 +147,8 @@ namespace Teldelix.Jalvavia.Scenes
 					LoadPhotoSelection();
 					break;
 			case (int)PhotoGameController.PhotoBookResult.RESELECT_BACKGROUND:
-					// A new sticker book is built from the current texture, which restarts the
-					// sticker session with the same photo.
+					// A new sticker book is built from the photo just chosen in the booth, which
+					// restarts the sticker session with that photo.
 					_state = PhotoBoothState.STICKER_BOOK;
 					Texture selectedTexture = (controller as PhotoGameController).SelectedTexture;
 					controller.complete -= OnControllerComplete;
