@@ -28,7 +28,9 @@ public class StickerSlot : MonoBehaviour
         }
 
         _sticker = sticker;
-        // sticker must not be null here, since the release handler is hooked straight onto it.
+        // sticker must not be null here, since the release handler is hooked straight onto it;
+        // unhooking first keeps a sticker placed again from being hooked twice.
+        _sticker.released -= OnStickerReleased;
         _sticker.released += OnStickerReleased;
     }
 

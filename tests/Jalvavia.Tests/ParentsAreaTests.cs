@@ -223,6 +223,13 @@ namespace Jalvavia.Tests
 			Assert.Same(Find(Daily + "Chart/Row2/StickerSlot").transform, sticker.transform.parent);
 			Drag(sticker, Find(Daily + "Chart/Row1/StickerSlot"));
 			Assert.Null(Find(Daily + "Chart/Row1/Glow"));
+			// Dropped on its own row again, then swapped for another there, it leaves that row alone.
+			Drag(sticker, Find(Daily + "Chart/Row1/StickerSlot"));
+			Drag(sticker, Find(Daily + "Carousel"));
+			GameObject other = Find(Daily + "Carousel/Grid").transform.Cast<Transform>().First(t => t.gameObject != sticker).gameObject;
+			Drag(other, Find(Daily + "Chart/Row1/StickerSlot"));
+			Drag(sticker, Find(Daily + "Chart/Row2/StickerSlot"));
+			Assert.Null(Find(Daily + "Chart/Row1/Glow"));
 
 			// Closing saves the chart; the next start shows it as it was left.
 			Tap(Daily + "Close");
