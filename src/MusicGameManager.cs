@@ -58,6 +58,7 @@ public class MusicGameManager
 	{
 		_musicStageController.CleanUp();
 		_musicGameAnimationQueue.CleanUp();
+		_musicGameVocalQueue.CleanUp();
 	}
 
 	/// <summary>
@@ -180,6 +181,7 @@ public class MusicGameManager
 		{
 			// Set the global start time
 			_startTime = AudioSettings.dspTime;
+			timeSinceLastDownBeat = 0.0;
 
 			// Start the music from the beginning
 			audioSource.Audio.timeSamples = 0;

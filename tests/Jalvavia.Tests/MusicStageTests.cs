@@ -111,6 +111,18 @@ namespace Jalvavia.Tests
 			UICamera.Drag(Character("Bee"), Find(Stage + "Stage/Bottom1"));
 			Assert.Equal(new[] { "Bee_bottom" }, Playing());
 			Assert.Equal(0, Source("Bee_bottom").timeSamples);
+
+			// On a stage left empty for a while, a first character on the top row dances once and
+			// again only a whole 16-beat loop (7.8 s) after it was placed.
+			Drag(Character("Bee"), Find(Stage + "Carousel"));
+			RunFrames(60);
+			Drag(Character("Cricket"), Find(Stage + "Stage/Top1"));
+			int dances = 0;
+			Character("Cricket").GetComponent<MusicCharacterItem>().MusicCharacter.Animator.AnimationComplete += animator => dances++;
+			RunFrames(140);
+			Assert.Equal(1, dances);
+			RunFrames(30);
+			Assert.Equal(2, dances);
 		}
 	}
 }
