@@ -131,11 +131,12 @@ public class VideoRecordingController
     }
 
     /// <summary>
-    /// Assumes iOS setup found the camera; on iOS without it the recorder fields are null here.
+    /// On iOS the recorder is released only if setup found the camera; without it the recorder
+    /// fields are null.
     /// </summary>
     public void Dispose()
     {
-        if (Application.platform == RuntimePlatform.IPhonePlayer)
+        if (Application.platform == RuntimePlatform.IPhonePlayer && _videoRecorder != null)
         {
             _videoRecorder.UnregisterSessionCompleteDelegate(OnSessionComplete);
             _videoRecorder.UnregisterSessionErrorDelegate(OnSessionError);
@@ -241,8 +242,8 @@ public class VideoRecordingController
 
     public void StopRecording()
     {
-        // During the cooldown a stop is ignored, so a countdown expiring then leaves IsRecording
-        // false only after another call.
+        // During the cooldown a stop is ignored; a countdown expiring then keeps calling until
+        // the stop is taken.
         if (_changingRecordingState)
         {
             return;
@@ -278,7 +279,9 @@ public class VideoRecordingController
         {
             if (_androidVideoComponent != null)
             {
+                // Android capture ends at once, with no session callback, so it completes here.
                 _androidVideoComponent.StopCapturing();
+                OnSessionComplete();
             }
             else
             {
@@ -364,6 +367,7 @@ public class VideoRecordingController
     private bool VideoRecordingCountdown(float deltaTime)
     {
         // Ends when recording stops elsewhere or time runs out, calling StopRecording either way.
+        // A manual stop keeps the time left, so the finished event reports the time recorded.
         if (IsRecording && _currentRecordingCountdown > 0)
         {
             _currentRecordingCountdown = _currentRecordingCountdown - deltaTime;
@@ -371,9 +375,9 @@ public class VideoRecordingController
         }
         else
         {
-            _currentRecordingCountdown = 0f;
+            _currentRecordingCountdown = Mathf.Max(_currentRecordingCountdown, 0f);
             StopRecording();
-            return false;
+            return IsRecording;
         }
     }
 

@@ -87,6 +87,15 @@ namespace Jalvavia.Tests
 			Assert.InRange(bee.timeSamples, 149, 150);
 			RunFrames(1);
 			Assert.True(bee.timeSamples > 150);
+
+			// The stage shows no record button here, but its recorder, once stopped, records again.
+			VideoRecordingController recorder = new VideoRecordingController();
+			recorder.StartRecording(16f);
+			RunFrames(70);
+			recorder.StopRecording();
+			RunFrames(70);
+			recorder.StartRecording(16f);
+			Assert.True(recorder.IsRecording);
 		}
 
 		[Fact]

@@ -97,6 +97,8 @@ namespace Jalvavia.Tests
 
 			// Only the stopped recording is saved.
 			Assert.Equal(new[] { Gallery("JalvaviaDTR_Music.mov") }, Directory.GetFiles(Gallery(""), "*.mov"));
+			// A recorder made where there is no recording camera is let go without error.
+			new VideoRecordingController().Dispose();
 		}
 	}
 }
