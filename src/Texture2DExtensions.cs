@@ -108,8 +108,8 @@ public static class Texture2DExtensions {
 	/// <param name="alphaTop">Alpha top.</param>
 	/// <param name="alphaBottom">Alpha bottom.</param>
 	private static float BlendSubpixel (float top, float bottom, float alphaTop, float alphaBottom) {
-		// Top alpha 0.5 and bottom alpha 1 give top*0.5 + bottom*0.5.
-		return top * alphaTop + bottom * (alphaBottom - alphaTop);
+		// Top alpha 0.5 and bottom alpha 1 give top*0.5 + bottom*0.5; an opaque top hides the bottom.
+		return top * alphaTop + bottom * alphaBottom * (1f - alphaTop);
 	}
 
 	/// <summary>

@@ -59,6 +59,8 @@ namespace Jalvavia.Tests
 			Assert.Equal(0.5f, mixed.r, 2);
 			Assert.Equal(0.5f, mixed.b, 2);
 			Assert.Equal(1, bottom.CombineTextures(Solid(2, 2, Color.red)).width);
+			// An opaque top covers a half-transparent bottom.
+			Assert.Equal(Color.white, Solid(4, 4, new Color(1f, 0f, 0f, 0.5f)).CombineTextures(Solid(4, 4, Color.white)).GetPixel(1, 2));
 
 			Texture2D halves = Solid(4, 2, Color.black);
 			halves.SetPixels(0, 0, 4, 1, new[] { Color.white, Color.white, Color.white, Color.white });
