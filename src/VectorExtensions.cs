@@ -16,9 +16,9 @@ public static class VectorExtensions  {
 	/// to normalize the random vector.
 	/// </summary>
 	/// <param name="vector">Vector.</param>
-	public static void Randomize (this Vector2 vector) {
-		// Vector2 is a struct passed by value, so these assignments change only the local copy and
-		// the caller's vector stays as it was.
+	public static void Randomize (this ref Vector2 vector) {
+		// Vector2 is a struct, so it is taken by reference for these assignments to reach the
+		// caller's vector.
 		vector.x = Random.value * 2f - 1f;
 		vector.y = Random.value * 2f - 1f;
 	}
@@ -27,7 +27,7 @@ public static class VectorExtensions  {
 	/// Randomizes the X & Y components of a Vector2.
 	/// </summary>
 	/// <param name="vector">Vector.</param>
-	public static void Randomize (this Vector2 vector, bool normalize) {
+	public static void Randomize (this ref Vector2 vector, bool normalize) {
 		vector.x = Random.value * 2f - 1f;
 		vector.y = Random.value * 2f - 1f;
 		if ( normalize ) {
@@ -50,8 +50,8 @@ public static class VectorExtensions  {
 	/// Randomizes all components of a vector.
 	/// </summary>
 	/// <param name="vector">Vector.</param>
-	public static void Randomize (this Vector3 vector) {
-		// As with Vector2, the receiver is a copy and the caller sees no change.
+	public static void Randomize (this ref Vector3 vector) {
+		// As with Vector2, the receiver is taken by reference so the caller's vector changes.
 		vector.x = Random.value * 2f - 1f;
 		vector.y = Random.value * 2f - 1f;
 		vector.z = Random.value * 2f - 1f;
@@ -62,7 +62,7 @@ public static class VectorExtensions  {
 	/// </summary>
 	/// <param name="vector">Vector.</param>
 	/// <param name="normalize">If set to <c>true</c>, call Normalize.</param>
-	public static void Randomize (this Vector3 vector, bool normalize) {
+	public static void Randomize (this ref Vector3 vector, bool normalize) {
 		vector.x = Random.value * 2f - 1f;
 		vector.y = Random.value * 2f - 1f;
 		vector.z = Random.value * 2f - 1f;
@@ -77,7 +77,7 @@ public static class VectorExtensions  {
 	/// </summary>
 	/// <param name="vector">Vector.</param>
 	/// <param name="normalIndex">Normal index.</param>
-	public static void ConvertToRandomPlaneUnitVector (this Vector3 vector, int normalIndex) {
+	public static void ConvertToRandomPlaneUnitVector (this ref Vector3 vector, int normalIndex) {
 		vector.x = Random.value * 2f - 1f;
 		vector.y = Random.value * 2f - 1f;
 		vector.z = Random.value * 2f - 1f;

@@ -59,5 +59,23 @@ namespace Jalvavia.Tests
 			Assert.Equal(0f, MathHelper.EulerWrap(10f, 350f, 0.5f), 3);
 			Assert.Equal(180f, MathHelper.EulerWrap(170f, -170f, 0.5f), 3);
 		}
+
+		[Fact]
+		public void RandomizedVectorsChangeTheCallersVector()
+		{
+			Vector2 flat = Vector2.zero, unitFlat = Vector2.zero;
+			Vector3 space = Vector3.zero, unitSpace = Vector3.zero, planar = Vector3.zero;
+			flat.Randomize();
+			unitFlat.Randomize(true);
+			space.Randomize();
+			unitSpace.Randomize(true);
+			planar.ConvertToRandomPlaneUnitVector(1);
+			Assert.NotEqual(Vector2.zero, flat);
+			Assert.NotEqual(Vector3.zero, space);
+			Assert.Equal(1f, unitFlat.magnitude, 4);
+			Assert.Equal(1f, unitSpace.magnitude, 4);
+			Assert.Equal(1f, planar.magnitude, 4);
+			Assert.Equal(0f, planar.y);
+		}
 	}
 }
