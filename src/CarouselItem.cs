@@ -214,10 +214,10 @@ public class CarouselItem : UITransformItem
         }
         else 
         {
+            _animation = _item.GetComponentInChildren<KeyframeAnimator>();
         	if (!_originalSizeOverwritten) 
         	{
 	            UIAnimationWidgetContainer val = _item.GetComponentInChildren<UIAnimationWidgetContainer>();
-	            _animation = _item.GetComponentInChildren<KeyframeAnimator>();
                 _originalWidth = val.width;
                 _originalHeight = val.height;
             }
@@ -225,9 +225,13 @@ public class CarouselItem : UITransformItem
         }
         
         
-        // _targetScale applies to both sides, rounded up: 300x150 at 0.5 gives 150x75.
-        _originalWidth = Mathf.CeilToInt(_originalWidth * _targetScale);
-        _originalHeight = Mathf.CeilToInt(_originalHeight * _targetScale);
+        // _targetScale applies to both sides of a size read here, rounded up: 300x150 at 0.5 gives
+        // 150x75. An overwritten size is kept as given.
+        if (!_originalSizeOverwritten) 
+        {
+            _originalWidth = Mathf.CeilToInt(_originalWidth * _targetScale);
+            _originalHeight = Mathf.CeilToInt(_originalHeight * _targetScale);
+        }
         
         // The longer side is fitted to _iconSize. For 150x75 with _iconSize 100, the ratio is 2,
         // giving 100x50. Equal sides take the else branch and give a square.
