@@ -10,7 +10,9 @@ public class CameraFeed : MonoBehaviour {
 	// Use this for initialization
 	void Start () 
 	{
-		// Use the first available camera
+		// Use the first available camera; with none (or no permission) there is no feed.
+		if (WebCamTexture.devices.Length == 0)
+			return;
 		var deviceName = WebCamTexture.devices[0].name;
 		// This asks for 1280x720 at 30 fps, but the device may deliver a different size or rate.
 		_cameraFeedTexture = new WebCamTexture( deviceName, 1280, 720, 30 );
@@ -27,6 +29,7 @@ public class CameraFeed : MonoBehaviour {
 	void OnDestroy()
 	{
 		// Stopping the feed releases the camera when this object is destroyed.
-		_cameraFeedTexture.Stop();
+		if (_cameraFeedTexture != null)
+			_cameraFeedTexture.Stop();
 	}
 }

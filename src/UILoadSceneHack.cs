@@ -22,8 +22,9 @@ public class UILoadSceneHack : MonoBehaviour
     void Awake()
     {
 
-        // Awake runs even on a disabled component, so check enabled explicitly.
-        if (!this.enabled)
+        // Awake runs even on a disabled component, so check enabled explicitly, and the
+        // serialized flag that turns the load off.
+        if (!this.enabled || !_enabled)
         {
             return;
         }
