@@ -34,7 +34,6 @@ namespace Teldelix.Core.Input {
 		
 		/* global keys */
 		private static readonly List<InputKey> 	_keys = new List<InputKey>();
-		private static int						_keyCount = 0;
 		
 		/* touch colliders */
 		private static readonly List<InputColliderTouchStack> _colliders = new List<InputColliderTouchStack>();
@@ -159,8 +158,6 @@ namespace Teldelix.Core.Input {
 		
 			if(releasedCallback != null)
 				key.Released += releasedCallback; 
-			
-			_keyCount = _keys.Count;
 		
 			return key;
 		}
@@ -178,8 +175,6 @@ namespace Teldelix.Core.Input {
 				if(releasedCallback != null)
 					key.Released -= releasedCallback; 
 			}
-			
-			_keyCount = _keys.Count;
 		}
 	
 		public static void RemoveKeyListeners(KeyCode keyCode) {
@@ -192,8 +187,6 @@ namespace Teldelix.Core.Input {
 				key.Dispose();
 				key = null;
 			}
-			
-			_keyCount = _keys.Count;
 		}
 		
 		public static void RemoveKeyListeners(InputKey key) {
@@ -205,8 +198,6 @@ namespace Teldelix.Core.Input {
 				key.Dispose();
 				key = null;
 			}
-			
-			_keyCount = _keys.Count;
 		}
 	
 		private static InputKey GetInputKey(KeyCode keyCode) {
