@@ -94,8 +94,8 @@ namespace Teldelix.Core.AssetBundles
             Data = data;
             // Name is the last path segment, e.g. "a/b/scene.bundle" gives "scene.bundle"; a path
             // ending in '/' gives an empty name.
-            string[] outVal = Path.Split(new char[] { '/' });
-            Name = outVal[outVal.Length - 1];
+            string[] pathParts = Path.Split(new char[] { '/' });
+            Name = pathParts[pathParts.Length - 1];
             Version = version;
         }
 

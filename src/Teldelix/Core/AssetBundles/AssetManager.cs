@@ -139,7 +139,7 @@ namespace Teldelix.Core.AssetBundles
                 return;
 
             List<AssetBundleLoaderInitObject> newBundlePathList = new List<AssetBundleLoaderInitObject>(bundlesToLoad.Length);
-            List<string> assetPathsForInfo = new List<string>(bundlesToLoad.Length);
+            List<string> bundleNames = new List<string>(bundlesToLoad.Length);
 
             for (int i = 0; i < bundlesToLoad.Length; i++)
             {
@@ -153,11 +153,11 @@ namespace Teldelix.Core.AssetBundles
 
                 // Skips bundles already registered by an earlier call and duplicates inside this
                 // call, so each name maps to one load info.
-                if (_loadInfoMap.ContainsKey(name) == true || assetPathsForInfo.Contains(name) == true)
+                if (_loadInfoMap.ContainsKey(name) == true || bundleNames.Contains(name) == true)
                     continue;
 
                 newBundlePathList.Add(bundlesToLoad[i]);
-                assetPathsForInfo.Add(name);
+                bundleNames.Add(name);
             }
 
             if (newBundlePathList.Count > 0)
@@ -165,11 +165,11 @@ namespace Teldelix.Core.AssetBundles
                 // One queued loader per call; all names from this call share the same load info.
                 AssetBundleLoader loader = new AssetBundleLoader(newBundlePathList.ToArray(), AssetBundleLoadMethod.Queued);
 
-                AssetManagerLoadInfo loadInfo = new AssetManagerLoadInfo(loader, assetPathsForInfo.ToArray(), _cacheState);
+                AssetManagerLoadInfo loadInfo = new AssetManagerLoadInfo(loader, bundleNames.ToArray(), _cacheState);
                 // Names are registered before loading finishes, so lookups during the load find a
                 // load info whose asset index is still empty.
-                for (int i = 0; i < assetPathsForInfo.Count; ++i)
-                    _loadInfoMap.Add(assetPathsForInfo[i], loadInfo);
+                for (int i = 0; i < bundleNames.Count; ++i)
+                    _loadInfoMap.Add(bundleNames[i], loadInfo);
 
                 // Subscribed after Start has begun; completion is raised later through the polling
                 // item.
@@ -397,9 +397,9 @@ namespace Teldelix.Core.AssetBundles
         /// Initializes a new instance of the <see cref="AssetManagerLoadInfo"/> class.
         /// </summary>
         /// <param name="bundleLoader">Bundle loader.</param>
-        /// <param name="bundleIndices">Bundle indices.</param>
+        /// <param name="bundleNames">Bundle names.</param>
         /// <param name="cacheState">Cache state.</param>
-        public AssetManagerLoadInfo(AssetBundleLoader bundleLoader, string[] bundleIndices, AssetBundleCacheState cacheState)
+        public AssetManagerLoadInfo(AssetBundleLoader bundleLoader, string[] bundleNames, AssetBundleCacheState cacheState)
         {
             _bundleLoader = bundleLoader;
             // Subscribed before Start so completion cannot be missed.
@@ -407,8 +407,8 @@ namespace Teldelix.Core.AssetBundles
 
             // Indices follow the order of names passed in, which matches the loader's Bundles
             // order.
-            for (int i = 0; i < bundleIndices.Length; i++)
-                _bundleIndices.Add(bundleIndices[i], i);
+            for (int i = 0; i < bundleNames.Length; i++)
+                _bundleIndices.Add(bundleNames[i], i);
 
             // The constructor starts loading right away.
             _bundleLoader.Start(cacheState);
@@ -577,13 +577,13 @@ namespace Teldelix.Core.AssetBundles
             if (String.IsNullOrEmpty(name) == true)
                 return;
 
-            int outVal;
-            if (_bundleIndices.TryGetValue(name, out outVal) == true)
+            int bundleIndex;
+            if (_bundleIndices.TryGetValue(name, out bundleIndex) == true)
             {
                 // Only the AssetBundle is unloaded; the loader entry and indices stay, so later
                 // lookups return the unloaded bundle.
-                if (_bundleLoader.Bundles[outVal].Bundle != null)
-                    _bundleLoader.Bundles[outVal].Bundle.Unload(unloadAllLoadedObjects);
+                if (_bundleLoader.Bundles[bundleIndex].Bundle != null)
+                    _bundleLoader.Bundles[bundleIndex].Bundle.Unload(unloadAllLoadedObjects);
             }
         }
 
