@@ -335,15 +335,15 @@ namespace Teldelix.Core.Server.HTTP
 				{
 					// The OAuth 1.0 signature covers the query parameters passed here, so they
 					// must match the ones appended to the URL.
-					OAuthHeaderData requestGet = OAuthUtilities.AuthenticateForOAuth10(uri.AbsoluteUri,
+					OAuthHeaderData authHeader = OAuthUtilities.AuthenticateForOAuth10(uri.AbsoluteUri,
 					                                                                   method,
 					                                                                   auth.ConsumerKey,
 					                                                                   auth.ConsumerSecret,
 					                                                                   auth.TokenKey,
 					                                                                   auth.TokenSecret,
 					                                                                   _request.QueryParameters);
-					headers.Remove(requestGet.Header);
-					headers.Add(requestGet.Header, requestGet.Contents);
+					headers.Remove(authHeader.Header);
+					headers.Add(authHeader.Header, authHeader.Contents);
 				}
 				else
 				{
@@ -351,10 +351,10 @@ namespace Teldelix.Core.Server.HTTP
 					MacAuthenticationData macAuth = _request.AuthenticationData as MacAuthenticationData;
 					if (macAuth != null)
 					{
-						OAuthHeaderData requestGet = OAuthUtilities.AuthenticateForMACSignature(new Uri(builder.ToString()), method, macAuth);
+						OAuthHeaderData authHeader = OAuthUtilities.AuthenticateForMACSignature(new Uri(builder.ToString()), method, macAuth);
 
-						headers.Remove(requestGet.Header);
-						headers.Add(requestGet.Header, requestGet.Contents);
+						headers.Remove(authHeader.Header);
+						headers.Add(authHeader.Header, authHeader.Contents);
 					}
 				}
 			}
