@@ -153,7 +153,7 @@ namespace Teldelix.Core.Model
             rectangleMesh.RecalculateNormals();
             rectangleMesh.RecalculateBounds();
             if (optimize)
-                rectangleMesh.Optimize(); ;
+                rectangleMesh.Optimize();
 
             return rectangleMesh;
         }

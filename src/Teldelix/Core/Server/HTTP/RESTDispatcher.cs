@@ -420,7 +420,7 @@ namespace Teldelix.Core.Server.HTTP
 						// we couldn't detect what data was coming back, so let the client do something with the raw data...
 						if (string.IsNullOrEmpty(www.text) == false)
 						{
-							_response = new RESTResponse(www.text, www.responseHeaders);;
+							_response = new RESTResponse(www.text, www.responseHeaders);
 						}
 						else if (www.texture != null)
 						{
