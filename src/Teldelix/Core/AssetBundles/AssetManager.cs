@@ -367,8 +367,7 @@ namespace Teldelix.Core.AssetBundles
 
                     // Resources are only unloaded for assets that are neither game objects nor
                     // components, as in LoadAsset.
-                    Type type = obj.GetType();
-                    if (type != typeof(GameObject) && !(obj is Component))
+                    if (obj.GetType() != typeof(GameObject) && !(obj is Component))
                     {
                         Resources.UnloadAsset(obj);
                     }

@@ -117,8 +117,7 @@ namespace Teldelix.Core.Server.HTTP
 				// still raises Complete.
 				if (_www.isDone)
 				{
-					Request pendingRequest = _stack[0];
-					pendingRequest.Complete(_www);
+					_stack[0].Complete(_www);
 
 					RemoveAt(0);
 					processing = false;
@@ -131,8 +130,7 @@ namespace Teldelix.Core.Server.HTTP
 			}
 			else if (_stack.Count > 0)
 			{
-				Request pendingRequest = _stack[0];
-				_www = pendingRequest.GetWWW();
+				_www = _stack[0].GetWWW();
 				// The stack is only advanced from Update, so Update must be called every frame to
 				// send and finish requests.
 				processing = true;
@@ -145,10 +143,9 @@ namespace Teldelix.Core.Server.HTTP
 		/// <param name="index">The index.</param>
 		private static void RemoveAt(int index)
 		{
-			Request request = _stack[index];
 			// Disposing clears the request's handlers before it leaves the stack, so a removed
 			// request never raises Complete.
-			request.Dispose();
+			_stack[index].Dispose();
 
 			_stack.RemoveAt(index);
 			_www = null;
