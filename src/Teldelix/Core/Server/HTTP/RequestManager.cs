@@ -89,7 +89,7 @@ namespace Teldelix.Core.Server.HTTP
 			{
 				// The in-flight head is removed only when removeImmediate is true; otherwise it is
 				// left to finish and raise its event.
-				if (processing && (!processing || !removeImmediate))
+				if (processing && !removeImmediate)
 				{
 					return;
 				}
