@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Ordinals follow declaration order: Top is 0, Middle 1, Bottom 2.
-/// </summary>
 public static class KeyframeAnimatorConstants
 {
 
@@ -26,6 +23,9 @@ public enum KeyframeAnimatorState
 
 
 
+/// <summary>
+/// Ordinals follow declaration order: Top is 0, Middle 1, Bottom 2.
+/// </summary>
 public enum MusicStageTier
 {
     Top, Middle, Bottom
