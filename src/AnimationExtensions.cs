@@ -17,7 +17,7 @@ public static class AnimationExtensions {
 
 	public static void SampleEndOfClip (this Animation animation, string clipName) {
 		AnimationState animState = animation[clipName];
-		if ( (bool)animState ) {
+		if ( animState ) {
 			// Samples just inside the clip end, since sampling exactly at length may not hold the
 			// final pose.
 			SampleClipAtTime (animation, clipName, animState.length - 0.0001f);

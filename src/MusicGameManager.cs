@@ -35,12 +35,12 @@ public class MusicGameManager
 		_musicStageController.StopSound += OnStopSound;
 
 		GameObject animationQueueObject = new GameObject("MusicGameAnimationQueue");
-		_musicGameAnimationQueue = animationQueueObject.AddComponent<MusicGameAnimationQueue>() as MusicGameAnimationQueue;
+		_musicGameAnimationQueue = animationQueueObject.AddComponent<MusicGameAnimationQueue>();
 		_musicGameAnimationQueue.Initialize();
 		_musicGameAnimationQueue.AnimateCharacter += OnAnimateCharacter;
 
 		GameObject vocalQueueObject = new GameObject("MusicGameVocalQueue");
-		_musicGameVocalQueue = vocalQueueObject.AddComponent<MusicGameVocalQueue>() as MusicGameVocalQueue;
+		_musicGameVocalQueue = vocalQueueObject.AddComponent<MusicGameVocalQueue>();
 		_musicGameVocalQueue.Initialize();
 		_musicGameVocalQueue.PlayVocal += OnPlayVocal;
 

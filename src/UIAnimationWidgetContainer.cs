@@ -30,7 +30,7 @@ public class UIAnimationWidgetContainer : UIWidgetContainer {
             _color = value;
 
             // The colour reaches only UISprite children; other widget types keep their colour.
-            UISprite[] sprite = GetComponentsInChildren<UISprite>() as UISprite[];
+            UISprite[] sprite = GetComponentsInChildren<UISprite>();
             
             for(int i = 0; i < sprite.Length; i++)
             {
@@ -47,7 +47,7 @@ public class UIAnimationWidgetContainer : UIWidgetContainer {
     {
         Transform root = transform;
         // GetComponentsInChildren also returns widgets on this object.
-        UIWidget[] widgetList = root.GetComponentsInChildren<UIWidget>() as UIWidget[];
+        UIWidget[] widgetList = root.GetComponentsInChildren<UIWidget>();
         Matrix4x4 worldToLocal = root.worldToLocalMatrix;
         Bounds bnd = new Bounds();
 
