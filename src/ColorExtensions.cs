@@ -30,8 +30,7 @@ public static class ColorExtensions
 	public static string ToHex (this Color32 color) {
 		// Alpha is dropped; the result is six uppercase hex digits, e.g. (255,128,0) gives
 		// "FF8000".
-		string result = color.r.ToString ("X2") + color.g.ToString ("X2") + color.b.ToString ("X2");
-		return result;
+		return color.r.ToString ("X2") + color.g.ToString ("X2") + color.b.ToString ("X2");
 	}
 	
 	/// <summary>
@@ -43,8 +42,7 @@ public static class ColorExtensions
 		// The Color32 conversion clamps each channel to 0..1 and scales it to 0..255 before
 		// formatting.
 		Color32 c32 = (Color32)color;
-		string result = c32.r.ToString ("X2") + c32.g.ToString ("X2") + c32.b.ToString ("X2");
-		return result;
+		return c32.r.ToString ("X2") + c32.g.ToString ("X2") + c32.b.ToString ("X2");
 	}
 
 	/// <summary>

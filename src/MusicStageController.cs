@@ -84,10 +84,9 @@ public class MusicStageController
             List<MusicCharacter> characters = new List<MusicCharacter>(contentEntries.Length);
             foreach (UnlockableContentDataEntry contentEntry in contentEntries)
             {
-                var tmp = UnityEngine.Resources.Load<MusicCharacter>(FileHelper.PathCombine(licenseFolderPath, contentEntry.contentData.AssetPath));
                 // A failed Load adds null, so the list still lines up one to one with
                 // contentEntries.
-                characters.Add(tmp);
+                characters.Add(UnityEngine.Resources.Load<MusicCharacter>(FileHelper.PathCombine(licenseFolderPath, contentEntry.contentData.AssetPath)));
             }
             _musicStageView.CreateMusicCharacters(characters, contentEntries);
         }
