@@ -55,14 +55,14 @@ public class AnimatedObject : MonoBehaviour
         _onCompleteSequence = loopSequence;
     }
 
-    public void PlayOnceThenLoop(int playSequnce, int loopSequence)
+    public void PlayOnceThenLoop(int playSequence, int loopSequence)
     {
         if (_isListening)
         {
             _animation.AnimationComplete -= OnAnimationComplete;
         }
 
-        PlayFrames(playSequnce);
+        PlayFrames(playSequence);
         _animation.AnimationComplete += OnAnimationComplete;
         _isListening = true;
         _onCompleteSequence = loopSequence;

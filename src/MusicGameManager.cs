@@ -256,8 +256,8 @@ public class MusicGameManager
 				case MusicStageTier.Top:
 					// Approx seconds the wait will need to offset an animation to make it sync it up to the audio playing
 					float fps = musicCharacter.Animator.FPS / 48f;
-					float totalAnmationFlipTime = (totalFrames * normalizedElapsedTime);
-					float totalDelayTime = totalAnmationFlipTime * fps;
+					float totalAnimationFlipTime = (totalFrames * normalizedElapsedTime);
+					float totalDelayTime = totalAnimationFlipTime * fps;
 					// A frame past the end of the animation falls back to frame 0.
 					animationFromFrame = Mathf.RoundToInt(totalDelayTime > totalFrames ? 0 : totalDelayTime);
 
@@ -364,8 +364,8 @@ public class MusicGameManager
 
 				// Approx seconds the wait will need to offset an animation to make it sync it up to the audio playing
 				float fps = musicCharacter.Animator.FPS / 48f;
-				float totalAnmationFlipTime = (totalFrames * normalizedAudioProgress);
-				float totalDelayTime = totalAnmationFlipTime * fps;
+				float totalAnimationFlipTime = (totalFrames * normalizedAudioProgress);
+				float totalDelayTime = totalAnimationFlipTime * fps;
 				animationRestartFrame = Mathf.RoundToInt(totalDelayTime > totalFrames ? 0 : totalDelayTime);
 				break;
 			case MusicStageTier.Middle:
@@ -389,8 +389,8 @@ public class MusicGameManager
 	private void OnPlayVocal(MusicCharacterItem musicCharacter)
 	{
 		double timePerBeat = 60.0 / _bpm;
-		double animtioanWaitTime = timePerBeat * 16.0;
-		float vocalWaitTime = (float)animtioanWaitTime * 4.0f; // Schedule it a few beats in the future
+		double waitDuration = timePerBeat * 16.0;
+		float vocalWaitTime = (float)waitDuration * 4.0f; // Schedule it a few beats in the future
 	
 		// Restart the live vocal source
 		_vocalAudioSource.Audio.timeSamples = 0;
