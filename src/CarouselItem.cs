@@ -217,9 +217,9 @@ public class CarouselItem : UITransformItem
             _animation = _item.GetComponentInChildren<KeyframeAnimator>();
         	if (!_originalSizeOverwritten) 
         	{
-	            UIAnimationWidgetContainer val = _item.GetComponentInChildren<UIAnimationWidgetContainer>();
-                _originalWidth = val.width;
-                _originalHeight = val.height;
+	            UIAnimationWidgetContainer container = _item.GetComponentInChildren<UIAnimationWidgetContainer>();
+                _originalWidth = container.width;
+                _originalHeight = container.height;
             }
             _isAnimation = true;
         }
@@ -309,10 +309,10 @@ public class CarouselItem : UITransformItem
     {
     	if (_isAnimation) 
     	{
-    		UIAnimationWidgetContainer val = _item.GetComponentInChildren<UIAnimationWidgetContainer>();
+    		UIAnimationWidgetContainer container = _item.GetComponentInChildren<UIAnimationWidgetContainer>();
 	        _animation = _item.GetComponentInChildren<KeyframeAnimator>();
-	        _originalWidth = val.width;
-	        _originalHeight = val.height;
+	        _originalWidth = container.width;
+	        _originalHeight = container.height;
 	        
 	        _originalWidth = Mathf.CeilToInt(_originalWidth * _targetScale);
         	_originalHeight = Mathf.CeilToInt(_originalHeight * _targetScale);

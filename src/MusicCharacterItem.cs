@@ -28,9 +28,9 @@ public class MusicCharacterItem : StickerItem
     
     protected override void InitializeMultipleAnimation()
     {
-    	MusicCharacter val = MultipleWidget.GetComponentInChildren<MusicCharacter>();
-    	val.Animator.GoToKeyframe(this.MusicCharacter.CarouselPauseKeyframe);
-        (val.Widget as UIAnimationWidget).UpdateAnimationSize();
+    	MusicCharacter multipleCharacter = MultipleWidget.GetComponentInChildren<MusicCharacter>();
+    	multipleCharacter.Animator.GoToKeyframe(this.MusicCharacter.CarouselPauseKeyframe);
+        (multipleCharacter.Widget as UIAnimationWidget).UpdateAnimationSize();
     }
 
     public override void ReturnToCarousel()

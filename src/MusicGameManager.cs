@@ -386,7 +386,7 @@ public class MusicGameManager
 	/// <summary>
 	/// Occurs when we need to restart the vocal for a character
 	/// </summary>
-	private void OnPlayVocal(MusicCharacterItem musicCharacter)
+	private void OnPlayVocal(MusicCharacterItem musicCharacterItem)
 	{
 		double timePerBeat = 60.0 / _bpm;
 		double waitDuration = timePerBeat * 16.0;
@@ -397,7 +397,7 @@ public class MusicGameManager
 		_vocalAudioSource.Audio.Play();
 		
 		// Now schedule the vocal to start back up on a later beat
-		_musicGameVocalQueue.AddCharacter(musicCharacter, vocalWaitTime);
+		_musicGameVocalQueue.AddCharacter(musicCharacterItem, vocalWaitTime);
 	}
 
 	private MusicCharacterAudioSource GetFreeAudioSource()

@@ -130,11 +130,11 @@ public class StickerItem : CarouselItem
                 multAnimWidg.width = ScaledWidth;
                 multAnimWidg.height = ScaledHeight;
 
-				var childWidget = Item.GetComponentInChildren<UIPanel>();
-				var widget = multTex.GetComponentInChildren<UIPanel>();
+				var itemPanel = Item.GetComponentInChildren<UIPanel>();
+				var multPanel = multTex.GetComponentInChildren<UIPanel>();
 				// Draws the stacked animation panel one depth below the item's panel so it sits
 				// behind it.
-				widget.depth = childWidget.depth - 1;
+				multPanel.depth = itemPanel.depth - 1;
 			}
 			else
 			{

@@ -261,10 +261,10 @@ public class VideoRecordingController
         {
             if (_videoRecorder != null)
             {
-                int sessionId;
+                int framesRecorded;
                 // Teardown is asynchronous; OnSessionComplete or OnSessionError follows and starts
                 // the cooldown.
-                _videoRecorder.EndRecordingSession(iVidCapPro.VideoDisposition.Save_Video_To_Album, out sessionId);
+                _videoRecorder.EndRecordingSession(iVidCapPro.VideoDisposition.Save_Video_To_Album, out framesRecorded);
 
                 _audioComponent.enabled = false;
                 _videoComponent.enabled = false;
