@@ -225,7 +225,7 @@ public class MusicStageController
         _scanPopupController.complete -= OnScanPopupComplete;
 
         // Result 1 means the user chose to scan; any other result stays on the stage.
-        if (_scanPopupController.Result == 1)
+        if (_scanPopupController.Result == (int)ScanMoreController.ScanMoreResult.SCAN)
             Teldelix.Jalvavia.Scenes.LoadingTransitionScene.LoadLevel("ScannerScene");
 
         // The popup controller is dropped once handled, so each ScanMore press makes a new popup.
