@@ -84,10 +84,9 @@ public class MusicStageController
             List<MusicCharacter> characters = new List<MusicCharacter>(contentEntries.Length);
             foreach (UnlockableContentDataEntry contentEntry in contentEntries)
             {
-                var tmp = UnityEngine.Resources.Load<MusicCharacter>(FileHelper.PathCombine(licenseFolderPath, contentEntry.contentData.AssetPath));
                 // A failed Load adds null, so the list still lines up one to one with
                 // contentEntries.
-                characters.Add(tmp);
+                characters.Add(UnityEngine.Resources.Load<MusicCharacter>(FileHelper.PathCombine(licenseFolderPath, contentEntry.contentData.AssetPath)));
             }
             _musicStageView.CreateMusicCharacters(characters, contentEntries);
         }
@@ -226,7 +225,7 @@ public class MusicStageController
         _scanPopupController.complete -= OnScanPopupComplete;
 
         // Result 1 means the user chose to scan; any other result stays on the stage.
-        if (_scanPopupController.Result == 1)
+        if (_scanPopupController.Result == (int)ScanMoreController.ScanMoreResult.SCAN)
             Teldelix.Jalvavia.Scenes.LoadingTransitionScene.LoadLevel("ScannerScene");
 
         // The popup controller is dropped once handled, so each ScanMore press makes a new popup.
