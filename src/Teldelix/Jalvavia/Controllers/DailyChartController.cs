@@ -138,7 +138,7 @@ namespace Teldelix.Jalvavia.Controllers
 		private void Reset() {
             // The refresh counter is read and incremented before logging, so each reset reports
             // its own running count.
-            int refresh = Analytics.GetDataAndIncrement("accrn");
+            int refresh = Analytics.GetDataAndIncrement(Analytics.DATA_CUSTOM_CHART_REFRESH_NUM);
 			Dictionary<string, string> paramaters = Analytics.CreateParamDictionary(string.Empty, refresh.ToString(), string.Empty, string.Empty);
 			FlurryAnalyticsManager.LogEvent(Analytics.CUSTOM_CHART_REFRESHED, paramaters, false);
 
@@ -181,7 +181,7 @@ namespace Teldelix.Jalvavia.Controllers
 					// animation callback, so the popup is not shown twice for the last row.
 					if (completion >= 1.0F)
 					{
-						int logCompleted = Analytics.GetData("accln");
+						int logCompleted = Analytics.GetData(Analytics.DATA_CUSTOM_CHART_LAUNCH_NUM);
 						Dictionary<string, string> paramaters2 = Analytics.CreateParamDictionary(string.Empty, logCompleted.ToString(), string.Empty, string.Empty);
 						FlurryAnalyticsManager.LogEvent(Analytics.CUSTOM_CHART_COMPLETED, paramaters2, false);
 					}

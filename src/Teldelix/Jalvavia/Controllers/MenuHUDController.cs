@@ -123,12 +123,12 @@ namespace Teldelix.Jalvavia.Controllers
         {
             // Analytics are logged before the same-section check, so every press is counted, even
             // one that goes nowhere.
-            int analyticsData = Analytics.GetDataAndIncrement("amagln");
+            int analyticsData = Analytics.GetDataAndIncrement(Analytics.DATA_MATH_GATE_LAUNCH_NUM);
             FlurryAnalyticsManager.LogEvent(Analytics.MATH_GATE_STARTED, Analytics.CreateParamDictionary("Settings", analyticsData.ToString()), false);
 
             // Each GetDataAndIncrement call bumps its own counter, so one press advances both the
             // gate counter and the settings counter.
-            int viewsData = Analytics.GetDataAndIncrement("asln");
+            int viewsData = Analytics.GetDataAndIncrement(Analytics.DATA_SETTINGS_LAUNCH_NUM);
             FlurryAnalyticsManager.LogEvent(Analytics.SETTINGS_SELECTED, Analytics.CreateParamDictionary(string.Empty, viewsData.ToString()), false);
 
             PlayUIButtonClickSound();
@@ -145,10 +145,10 @@ namespace Teldelix.Jalvavia.Controllers
         {
             // Settings and Parents share the "amagln" counter and are told apart only by the
             // "Settings" or "Parent" parameter.
-            int analyticsData = Analytics.GetDataAndIncrement("amagln");
+            int analyticsData = Analytics.GetDataAndIncrement(Analytics.DATA_MATH_GATE_LAUNCH_NUM);
             FlurryAnalyticsManager.LogEvent(Analytics.MATH_GATE_STARTED, Analytics.CreateParamDictionary("Parent", analyticsData.ToString()), false);
 
-            int parentsData = Analytics.GetDataAndIncrement("apasln");
+            int parentsData = Analytics.GetDataAndIncrement(Analytics.DATA_PARENT_SECTION_LAUNCH_NUM);
             FlurryAnalyticsManager.LogEvent(Analytics.PARENT_SECTION_SELECTED, Analytics.CreateParamDictionary(string.Empty, parentsData.ToString()), false);
 
             PlayUIButtonClickSound();
@@ -162,7 +162,7 @@ namespace Teldelix.Jalvavia.Controllers
 
         void OnScanner()
         {
-            int cardImportDataRequirements = Analytics.GetDataAndIncrement("aprsln");
+            int cardImportDataRequirements = Analytics.GetDataAndIncrement(Analytics.DATA_PRODUCT_SCAN_LAUNCH_NUM);
             FlurryAnalyticsManager.LogEvent(Analytics.PRODUCT_SCAN_SELECTED, Analytics.CreateParamDictionary(string.Empty, cardImportDataRequirements.ToString()), false);
 
             PlayUIButtonClickSound();

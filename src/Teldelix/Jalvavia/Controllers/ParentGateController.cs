@@ -171,7 +171,7 @@ namespace Teldelix.Jalvavia.Controllers
 			if (answers[i] == correctAnswer) 
 			{
 				//FLURRY 
-				int analyticSuccess = Analytics.GetDataAndIncrement("amagcn");
+				int analyticSuccess = Analytics.GetDataAndIncrement(Analytics.DATA_MATH_GATE_CORRECT_NUM);
 				var paramSuccess = Analytics.CreateParamDictionary("", analyticSuccess.ToString(), "", "");
 				FlurryAnalyticsManager.LogEvent(Analytics.MATH_GATE_SUCCESS, paramSuccess);
 				//FLURRY

@@ -32,7 +32,7 @@ namespace Teldelix.Jalvavia.Controllers
 
 		protected void OnPottyChart() {
             //FLURRY
-            int pottyCount = Analytics.GetDataAndIncrement("apcln");
+            int pottyCount = Analytics.GetDataAndIncrement(Analytics.DATA_POTTY_CHART_LAUNCH_NUM);
             var paramsPotty = Analytics.CreateParamDictionary("", pottyCount.ToString(), "", "");
             FlurryAnalyticsManager.LogEvent(Analytics.POTTY_CHART_SELECTED, paramsPotty);
             PlayUIButtonClickSound();            
@@ -43,7 +43,7 @@ namespace Teldelix.Jalvavia.Controllers
 
         protected void OnDailyChart() {
             //FLURRY
-            int chartCount = Analytics.GetDataAndIncrement("accln");
+            int chartCount = Analytics.GetDataAndIncrement(Analytics.DATA_CUSTOM_CHART_LAUNCH_NUM);
             var paramsChart = Analytics.CreateParamDictionary("", chartCount.ToString(), "", "");
             FlurryAnalyticsManager.LogEvent(Analytics.CUSTOM_CHART_SELECTED, paramsChart);
             PlayUIButtonClickSound();

@@ -100,7 +100,7 @@ namespace Teldelix.Jalvavia.Controllers
 
 		private void TakePhoto()
 		{
-			int displayName = Analytics.GetData("apsln");
+			int displayName = Analytics.GetData(Analytics.DATA_PHOTO_SCENE_LAUNCH_NUM);
 			Dictionary<string, string> param = Analytics.CreateParamDictionary(AppManager.ActiveLicense.Name, displayName.ToString(), string.Empty, string.Empty);
 
 			FlurryAnalyticsManager.LogEvent(Analytics.TAKE_NEW_PHOTO_SELECTED, param, false);
@@ -135,7 +135,7 @@ namespace Teldelix.Jalvavia.Controllers
 
 		private void ChoosePhoto()
 		{
-			int displayName = Analytics.GetData("apsln");
+			int displayName = Analytics.GetData(Analytics.DATA_PHOTO_SCENE_LAUNCH_NUM);
 			Dictionary<string, string> param = Analytics.CreateParamDictionary(AppManager.ActiveLicense.Name, displayName.ToString(), string.Empty, string.Empty);
 			
 			FlurryAnalyticsManager.LogEvent(Analytics.EXISTING_PHOTO_USED, param, false);

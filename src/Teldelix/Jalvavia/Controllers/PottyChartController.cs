@@ -440,7 +440,7 @@ namespace Teldelix.Jalvavia.Controllers
         private void Reset()
         {
             // Analytics
-            int refreshCount = Analytics.GetDataAndIncrement("apcrn");
+            int refreshCount = Analytics.GetDataAndIncrement(Analytics.DATA_POTTY_CHART_REFRESH_NUM);
             Dictionary<string, string> eventParams = Analytics.CreateParamDictionary(string.Empty,refreshCount.ToString(),string.Empty,string.Empty);
             FlurryAnalyticsManager.LogEvent(Analytics.POTTY_CHART_REFRESHED, eventParams, false);
 

@@ -85,7 +85,7 @@ namespace Teldelix.Jalvavia.Controllers
 			{
 				// The counter is incremented only on an allowed scan; a refused scan leaves it
 				// unchanged.
-				int scanID = Analytics.GetDataAndIncrement("aprsln");
+				int scanID = Analytics.GetDataAndIncrement(Analytics.DATA_PRODUCT_SCAN_LAUNCH_NUM);
 				var arguments = Analytics.CreateParamDictionary(string.Empty, scanID.ToString());
 				FlurryAnalyticsManager.LogEvent(Analytics.PRODUCT_SCAN_SELECTED, arguments);
 				TriggerComplete ((int)ScanMoreResult.SCAN);

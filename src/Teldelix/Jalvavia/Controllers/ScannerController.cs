@@ -105,7 +105,7 @@ namespace Teldelix.Jalvavia.Controllers
 			_timeOutTimer = TimerManager.CreateCountdownTimer(120d, true);
 			_timeOutTimer.Completed += HandleScannerTimeOut;
 
-			int launcnt = Analytics.GetData("aprsln"); 
+			int launcnt = Analytics.GetData(Analytics.DATA_PRODUCT_SCAN_LAUNCH_NUM); 
 
 			Dictionary<string,string> dict = Analytics.CreateParamDictionary(string.Empty,launcnt.ToString());
 			FlurryAnalyticsManager.LogEvent(Analytics.PRODUCT_SCAN_ENTERED,dict);

@@ -48,7 +48,7 @@ namespace Teldelix.Jalvavia.Controllers
 
 			// This persistent counter is read and incremented, so each event carries how many
 			// times the video has been requested.
-			int tut = Analytics.GetDataAndIncrement("astvn");
+			int tut = Analytics.GetDataAndIncrement(Analytics.DATA_SCAN_TUTORIAL_VIEWED_NUM);
 
 			Dictionary<string,string> dict = Analytics.CreateParamDictionary(string.Empty,tut.ToString(),"Scanner Tutorial Video");
 			FlurryAnalyticsManager.LogEvent(Analytics.TUTORIAL_DISPLAYED,dict);

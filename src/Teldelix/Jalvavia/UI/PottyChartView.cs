@@ -346,7 +346,7 @@ namespace Teldelix.Jalvavia.UI
           Core.SingletonMonoBehaviour<Audio.AudioController>.instance.Play(AudioClips.SFX_POTTY_Success, "SFX", false);
         }
 
-        int count = Analytics.GetData("apcln");
+        int count = Analytics.GetData(Analytics.DATA_POTTY_CHART_LAUNCH_NUM);
         System.Collections.Generic.Dictionary<string, string> paramDictionary = Analytics.CreateParamDictionary(string.Empty, count.ToString(), string.Empty, string.Empty);
         Managers.FlurryAnalyticsManager.LogEvent(Analytics.POTTY_CHART_COMPLETED, paramDictionary, false);
 
