@@ -27,7 +27,7 @@ namespace Teldelix.Jalvavia.Controllers
 			CLOSE
 		}
 
-		private ChartManager _chartManager = new ChartManager("DailyChart", false, 4, 7);
+		private ChartManager _chartManager = new ChartManager(GameDefines.ChartNames.DAILY_CHART, false, 4, 7);
 
 		private PottyConfirmDialogController _resetDialogController;
 		private ScannerSuccessPopupController _scanPopupController;

@@ -39,7 +39,7 @@ namespace Teldelix.Jalvavia.Controllers
         /// The chart is persisted under "PottyChart"; every call in this class works on page 0
         /// only.
         /// </summary>
-        private ChartManager _chartManager = new ChartManager("PottyChart", false, 3, 4);
+        private ChartManager _chartManager = new ChartManager(GameDefines.ChartNames.POTTY_CHART, false, 3, 4);
         private PottyConfirmDialogController resetDialogController;
 		private ScannerSuccessPopupController _scanPopupController;
 		

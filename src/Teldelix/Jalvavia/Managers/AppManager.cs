@@ -698,7 +698,7 @@ namespace Teldelix.Jalvavia.Managers
             SaveManager.ProjectName = "DWDTR";
             // On first run, or if the settings fail to load, defaults are used and all volumes
             // start at full.
-            if(!SaveManager.Load<ApplicationSettings>("stgs", out _appSettings))
+            if(!SaveManager.Load<ApplicationSettings>(ApplicationSettings.NAME, out _appSettings))
             {
                 _appSettings = new ApplicationSettings()
                 {
@@ -715,7 +715,7 @@ namespace Teldelix.Jalvavia.Managers
             AudioController.instance.BusVolume("SFX", _appSettings.SoundEffectsVolume);
             AudioController.instance.BusVolume("VOICE", _appSettings.VoiceVolume);
 
-            SaveManager.Load<UnlockedContentData>("ucd", out _unlocks);
+            SaveManager.Load<UnlockedContentData>(UnlockedContentData.NAME, out _unlocks);
 
             // Load licensed content
             if (ContentManager.LoadContentEntries(CONTENT_PATH)==false)

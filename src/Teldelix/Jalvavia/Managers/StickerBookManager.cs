@@ -19,7 +19,7 @@ namespace Teldelix.Jalvavia.Managers
 			_activePage = -1;
 			// A missing or unreadable save starts an empty book instead of failing the first
 			// access.
-			if(!SaveManager.Load("sbd", out _data))
+			if(!SaveManager.Load(StickerBookData.NAME, out _data))
 			{
 				_data = new StickerBookData();
 			}
