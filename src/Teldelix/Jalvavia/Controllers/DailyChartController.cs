@@ -126,7 +126,7 @@ namespace Teldelix.Jalvavia.Controllers
 		}
 
         private void OnResetComplete() {
-            if (_resetDialogController.Result == 0) {
+            if (_resetDialogController.Result == (int)PottyConfirmDialogController.PottyConfirmDialogResult.CONFIRM) {
 				Reset();
 			}
 
@@ -260,7 +260,7 @@ namespace Teldelix.Jalvavia.Controllers
 			DailyChartResult result = DailyChartResult.NONE;
 			// Only a Result of 1 maps to an activity; any other result, or an unmapped reward
 			// type, leaves the result NONE and the chart stays open without saving.
-			if (_scanPopupController.Result == 1) {
+			if (_scanPopupController.Result == (int)ScannerSuccessPopupController.ScanResult.PLAY_NOW) {
 				switch (_scanPopupController.ScannerRewardType) {
 				case ActivityType.PhotoScene:
 					result = DailyChartResult.GOTO_PHOTO_SCENE;

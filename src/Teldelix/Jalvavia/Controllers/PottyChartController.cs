@@ -370,7 +370,7 @@ namespace Teldelix.Jalvavia.Controllers
 			PottyChartResult result = PottyChartResult.NONE;
 			// Result 1 is the popup's accept; any other result stays NONE and the chart remains
 			// open.
-			if (_scanPopupController.Result == 1)
+			if (_scanPopupController.Result == (int)ScannerSuccessPopupController.ScanResult.PLAY_NOW)
 			{
 				switch (_scanPopupController.ScannerRewardType)
 				{

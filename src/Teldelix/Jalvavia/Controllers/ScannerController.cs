@@ -362,12 +362,12 @@ namespace Teldelix.Jalvavia.Controllers
 			switch(_updatePopup.Result)
 			{
 				// Result 0 leads to the parent gate; result 1 resumes scanning.
-				case 0:
+				case (int)UpdateRequiredController.UpdateRequiredResult.UPDATE:
 					ParentGateManager.Show(true);
 					ParentGateManager.Complete += OnParentGateComplete;
 					
 					break;
-				case 1:
+				case (int)UpdateRequiredController.UpdateRequiredResult.BACK:
 					TrackerStart();
 					_view.ScanSuccess += HandleOnScanSuccessful;
 					_timeOutTimer.Reset();

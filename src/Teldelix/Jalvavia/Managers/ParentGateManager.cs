@@ -39,7 +39,7 @@ namespace Teldelix.Jalvavia.Managers
 		public static void Close()
 		{
 			if (_controller != null)
-				_controller.TriggerComplete(1);
+				_controller.TriggerComplete((int)ParentGateController.ParentGateResult.WENT_BACK);
 
 			if (_hudController != null)
 				_hudController.TriggerComplete();
@@ -60,7 +60,7 @@ namespace Teldelix.Jalvavia.Managers
 			bool isSuccess = false;
 			_controller.complete -= OnControllerComplete;
 
-			if (_controller.Result == 0)
+			if (_controller.Result == (int)ParentGateController.ParentGateResult.ANSWERED_CORRECTLY)
 				isSuccess = true;
 
 			// Cleared before Complete fires so handlers can call Show again.

@@ -120,7 +120,7 @@ namespace Teldelix.Jalvavia.Scenes
 			// value leaves the state and subscription unchanged.
 			switch(controller.Result)
 			{
-				case 2:
+				case (int)StickerMapController.StickerMapResult.SELECT_BACKGROUND:
 					_state = StickerBookState.STICKER_BOOK;
 					UnlockableContentDataEntry selectedBackground = controller.SelectedBackground;
 					// Prep the Sticker Book Controller
@@ -128,12 +128,12 @@ namespace Teldelix.Jalvavia.Scenes
 					this.controller = new StickerBookController(selectedBackground);
 					this.controller.complete += OnControllerComplete;
 					break;
-				case 1:
+				case (int)StickerMapController.StickerMapResult.SCAN:
 					TrackStickerBookExited();
 					this.controller.complete -= OnControllerComplete;
 					LoadingTransitionScene.LoadLevel("ScannerScene");
 					break;
-				case 0:
+				case (int)StickerMapController.StickerMapResult.BACK:
 					TrackStickerBookExited();
 					this.controller.complete -= OnControllerComplete;
 					LoadingTransitionScene.LoadLevel("MainMenuScene");
@@ -147,12 +147,12 @@ namespace Teldelix.Jalvavia.Scenes
 			
 			switch(controller.Result)
 			{
-				case 1:
+				case (int)StickerBookController.StickerBookResult.SCAN:
 					TrackStickerBookExited();
 					this.controller.complete -= OnControllerComplete;
 					LoadingTransitionScene.LoadLevel("ScannerScene");
 					break;
-				case 0:
+				case (int)StickerBookController.StickerBookResult.BACK:
 					// Going back to background selection does not log an exit, so the
 					// STICKER_BOOK_TIME timed event keeps running.
 					LoadStickerMap();
