@@ -36,7 +36,7 @@ namespace Teldelix.Jalvavia.Controllers
         /// once the licenses are stored.
         /// </summary>
         public MainMenuController(ContentLicense[] licenses)
-            : base("MainMenuUI", 1, false)
+            : base("MainMenuUI", (int)GameDefines.ViewDepths.MENUS, false)
         {
             _licenses = licenses;
 

@@ -43,7 +43,7 @@ namespace Teldelix.Jalvavia.Controllers
 
         #endregion
 
-        public MenuHUDController() : base("MenuHUD", 8, true)
+        public MenuHUDController() : base("MenuHUD", (int)GameDefines.ViewDepths.HUD, true)
         {
 
         }

@@ -13,7 +13,7 @@ namespace Teldelix.Jalvavia.Controllers
     public class MessageDialogController : Controller<MessageDialogView>
     {
         public MessageDialogController(string title, string message, bool allowScroll, bool center = false)
-            : base("MessageDialogUI", 15, true)
+            : base("MessageDialogUI", (int)GameDefines.ViewDepths.POPUPS_OVERLAY, true)
         {
             _view.TitleLabel = title;
             _view.MessageLabel = message;

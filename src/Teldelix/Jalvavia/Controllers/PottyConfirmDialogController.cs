@@ -23,7 +23,7 @@ namespace Teldelix.Jalvavia.Controllers
 			CLOSE,
 		}
         public PottyConfirmDialogController()
-            : base("PottyConfirmDialogUI", 15, true)
+            : base("PottyConfirmDialogUI", (int)Defines.GameDefines.ViewDepths.POPUPS_OVERLAY, true)
         {
         }
 

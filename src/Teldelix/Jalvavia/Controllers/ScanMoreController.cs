@@ -15,7 +15,7 @@ namespace Teldelix.Jalvavia.Controllers
 	/// </summary>
 	public class ScanMoreController : Controller<ScanMorePopup>
 	{
-		public ScanMoreController () : base ("ScanMorePopup", 11, true)
+		public ScanMoreController () : base ("ScanMorePopup", (int)GameDefines.ViewDepths.POPUPS, true)
 		{
 			AudioController.instance.CacheAudioClip (AudioClips.VO_PRODUCT_SCAN_UI_ScanThese, AudioClips.VO_PRODUCT_SCAN_UI_ScanThese, "VOICE");
 		}
