@@ -52,7 +52,7 @@ namespace Teldelix.Jalvavia.Controllers
 		protected void GenerateQuestion() {
 			// Only ADD and MULTIPLY are ever chosen here, so the SUBTRACT and DIVIDE branches are
 			// not reached.
-			operationType = (OperationType)(Random.value < 0.5 ? OperationType.ADD : OperationType.MULTIPLY);
+			operationType = Random.value < 0.5 ? OperationType.ADD : OperationType.MULTIPLY;
 
 			string symbol = string.Empty;
 			answers = new int[3];

@@ -363,7 +363,7 @@ namespace Teldelix.Jalvavia.Data
                     writer.WritePropertyName(SCALE_NAME);
                     // Scale is written as a float, while position is written as an x/y object that
                     // ReadJson reads back as a Vector2.
-                    writer.WriteValue((float)e._scale);
+                    writer.WriteValue(e._scale);
                 }
 
                 writer.WriteEndObject();

@@ -480,7 +480,7 @@ namespace Teldelix.Jalvavia.UI
 
 			item.restriction = restriction;
 
-			return item as CarouselItem;
+			return item;
 		}
 
 		private void OnCloseButtonClicked()
