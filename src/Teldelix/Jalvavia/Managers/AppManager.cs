@@ -103,8 +103,7 @@ namespace Teldelix.Jalvavia.Managers
 
         public static void SetActiveLicense(Guid licenseId)
         {
-            Guid empty = Guid.Empty;
-            if (empty.Equals(licenseId))
+            if (Guid.Empty.Equals(licenseId))
             {
                 // An empty ID selects a blank license rather than null, because the other members
                 // read _activeLicense.ID directly.
@@ -290,8 +289,7 @@ namespace Teldelix.Jalvavia.Managers
         {
             UnlockableContentEntry entry;
 
-            Guid empty = Guid.Empty;
-            if (empty.Equals(contentId))
+            if (Guid.Empty.Equals(contentId))
             {
                 return false;
             }
@@ -323,8 +321,7 @@ namespace Teldelix.Jalvavia.Managers
         {
             UnlockableContentEntry entry;
 
-            Guid empty = Guid.Empty;
-            if (empty.Equals(contentId))
+            if (Guid.Empty.Equals(contentId))
             {
                 return;
             }
@@ -476,8 +473,7 @@ namespace Teldelix.Jalvavia.Managers
         
         public static ICollection<UnlockableContentEntry> GetUnlockedContentForActiveLicense(ContentDataEntry.EntryType type)
         {
-            Guid empty = Guid.Empty;
-            if (empty.Equals(_activeLicense.ID))
+            if (Guid.Empty.Equals(_activeLicense.ID))
             {
                 return null;
             }
@@ -551,8 +547,7 @@ namespace Teldelix.Jalvavia.Managers
 
         public static IList<UnlockableContentEntry> GetUnlockedContentForActiveLicense()
         {
-            Guid empty = Guid.Empty;
-            if(empty.Equals(_activeLicense.ID))
+            if(Guid.Empty.Equals(_activeLicense.ID))
             {
                 return null;
             }
@@ -583,8 +578,7 @@ namespace Teldelix.Jalvavia.Managers
 
         public static bool IsItemUnlocked(Guid contentId)
         {
-            Guid empty = Guid.Empty;
-            if(empty.Equals(contentId))
+            if(Guid.Empty.Equals(contentId))
             {
                 return false;
             }
