@@ -295,7 +295,7 @@ namespace Teldelix.Jalvavia.Controllers
             // come-back-tomorrow message. With nothing left to unlock, the scanner's
             // everything-unlocked message is shown instead, whatever the count.
             bool hasRemainingUnlocks = Array.Exists(EnumUtils.GetValues<ActivityType>(), AppManager.DoesActivityHaveRemainingUnlocks);
-            if (hasRemainingUnlocks && AppManager.Settings.NumItemsScannedToday < 10)
+            if (hasRemainingUnlocks && AppManager.Settings.NumItemsScannedToday < AppManager.MAX_SCANS_PER_DAY)
             {
                 _scanPopupController = new ScannerSuccessPopupController(AppManager.PickRandomRewardType(), System.Guid.Empty, "OK");
                 _scanPopupController.complete += OnScannerPopupComplete;

@@ -349,7 +349,7 @@ namespace Teldelix.Jalvavia.UI
 		{
 			// Progress from 0 to 1 maps to stages 0 to 5, truncated, e.g. 0.45 gives 2.25 and so
 			// STAGE_2. A progress of 1 gives 5, which is COMPLETE.
-			float stage = 5f * progress;
+			float stage = _numAnimationStages * progress;
 
 			var deltaProgress = (int)stage - (int) _currentChartProgress;
 
@@ -369,7 +369,7 @@ namespace Teldelix.Jalvavia.UI
 					switch (newProgress)
 					{
 						case DAILY_CHART_PROGRESS.STAGE_1:
-							_progressAnimation.PlayOnceThenLoop(0, (int) DAILYCHART_ANIMATIONS.STAGE1_LOOP);
+							_progressAnimation.PlayOnceThenLoop((int) DAILYCHART_ANIMATIONS.PROGRESS_1, (int) DAILYCHART_ANIMATIONS.STAGE1_LOOP);
 							break;
 						case DAILY_CHART_PROGRESS.STAGE_2:
 							_progressAnimation.PlayOnceThenLoop((int) DAILYCHART_ANIMATIONS.FORWARD_STAGE_1,
