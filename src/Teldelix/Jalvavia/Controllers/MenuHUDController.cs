@@ -162,8 +162,8 @@ namespace Teldelix.Jalvavia.Controllers
 
         void OnScanner()
         {
-            int cardImportDataRequirements = Analytics.GetDataAndIncrement(Analytics.DATA_PRODUCT_SCAN_LAUNCH_NUM);
-            FlurryAnalyticsManager.LogEvent(Analytics.PRODUCT_SCAN_SELECTED, Analytics.CreateParamDictionary(string.Empty, cardImportDataRequirements.ToString()), false);
+            int scanCount = Analytics.GetDataAndIncrement(Analytics.DATA_PRODUCT_SCAN_LAUNCH_NUM);
+            FlurryAnalyticsManager.LogEvent(Analytics.PRODUCT_SCAN_SELECTED, Analytics.CreateParamDictionary(string.Empty, scanCount.ToString()), false);
 
             PlayUIButtonClickSound();
 

@@ -81,16 +81,16 @@ namespace Teldelix.Jalvavia.Controllers
 			_view.StickerDragStopped += OnStickerDragStopped;
 			_view.StickerReleased += OnStickerReleased;
 			_view.StickerCloned += OnStickerCloned;
-			UnlockableContentDataEntry[] allStickerData, stickerData;
-			PhotoBookManager.GetAllStickerUnlockableContentData(out allStickerData, out stickerData);
+			UnlockableContentDataEntry[] lockedStickerData, unlockedStickerData;
+			PhotoBookManager.GetAllStickerUnlockableContentData(out lockedStickerData, out unlockedStickerData);
 
-			var prefabList = new KeyValuePair<UnlockableContentDataEntry, GameObject>[stickerData.Length];
+			var prefabList = new KeyValuePair<UnlockableContentDataEntry, GameObject>[unlockedStickerData.Length];
 			var license = AppManager.ActiveLicense;
 			var path = FileHelper.PathCombine(license.Name, "TailActivity", "Stickers");
 
-			for(int i = 0; i < stickerData.Length; i++)
+			for(int i = 0; i < unlockedStickerData.Length; i++)
 			{
-				prefabList[i] = new KeyValuePair<UnlockableContentDataEntry, GameObject>(stickerData[i], Resources.Load<GameObject>(FileHelper.PathCombine(path, stickerData[i].contentData.AssetPath)));
+				prefabList[i] = new KeyValuePair<UnlockableContentDataEntry, GameObject>(unlockedStickerData[i], Resources.Load<GameObject>(FileHelper.PathCombine(path, unlockedStickerData[i].contentData.AssetPath)));
 			}
 
 			_view.AddStickers(prefabList);

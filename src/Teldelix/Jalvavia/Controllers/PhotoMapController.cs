@@ -100,8 +100,8 @@ namespace Teldelix.Jalvavia.Controllers
 
 		private void TakePhoto()
 		{
-			int displayName = Analytics.GetData(Analytics.DATA_PHOTO_SCENE_LAUNCH_NUM);
-			Dictionary<string, string> param = Analytics.CreateParamDictionary(AppManager.ActiveLicense.Name, displayName.ToString(), string.Empty, string.Empty);
+			int launchCount = Analytics.GetData(Analytics.DATA_PHOTO_SCENE_LAUNCH_NUM);
+			Dictionary<string, string> param = Analytics.CreateParamDictionary(AppManager.ActiveLicense.Name, launchCount.ToString(), string.Empty, string.Empty);
 
 			FlurryAnalyticsManager.LogEvent(Analytics.TAKE_NEW_PHOTO_SELECTED, param, false);
 			// In the editor there is no native camera, so a bundled backdrop stands in and the
@@ -135,8 +135,8 @@ namespace Teldelix.Jalvavia.Controllers
 
 		private void ChoosePhoto()
 		{
-			int displayName = Analytics.GetData(Analytics.DATA_PHOTO_SCENE_LAUNCH_NUM);
-			Dictionary<string, string> param = Analytics.CreateParamDictionary(AppManager.ActiveLicense.Name, displayName.ToString(), string.Empty, string.Empty);
+			int launchCount = Analytics.GetData(Analytics.DATA_PHOTO_SCENE_LAUNCH_NUM);
+			Dictionary<string, string> param = Analytics.CreateParamDictionary(AppManager.ActiveLicense.Name, launchCount.ToString(), string.Empty, string.Empty);
 			
 			FlurryAnalyticsManager.LogEvent(Analytics.EXISTING_PHOTO_USED, param, false);
 			if(Application.platform == RuntimePlatform.OSXEditor

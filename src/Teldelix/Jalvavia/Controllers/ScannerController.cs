@@ -105,9 +105,9 @@ namespace Teldelix.Jalvavia.Controllers
 			_timeOutTimer = TimerManager.CreateCountdownTimer(120d, true);
 			_timeOutTimer.Completed += HandleScannerTimeOut;
 
-			int launcnt = Analytics.GetData(Analytics.DATA_PRODUCT_SCAN_LAUNCH_NUM); 
+			int launchCount = Analytics.GetData(Analytics.DATA_PRODUCT_SCAN_LAUNCH_NUM); 
 
-			Dictionary<string,string> dict = Analytics.CreateParamDictionary(string.Empty,launcnt.ToString());
+			Dictionary<string,string> dict = Analytics.CreateParamDictionary(string.Empty,launchCount.ToString());
 			FlurryAnalyticsManager.LogEvent(Analytics.PRODUCT_SCAN_ENTERED,dict);
 
 			// The timed scan event starts out marked as a failure.

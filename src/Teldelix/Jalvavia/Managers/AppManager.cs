@@ -790,12 +790,12 @@ namespace Teldelix.Jalvavia.Managers
                 SaveManager.Save<ApplicationSettings>(_appSettings);
             }
 
-            ActivityType[] versions = EnumUtils.GetValues<ActivityType>();
+            ActivityType[] activityTypes = EnumUtils.GetValues<ActivityType>();
 
             foreach (ContentLicense license in ContentManager.Licenses)
             {
                 List<UnlockTreeModel> treeData = null;
-                foreach (ActivityType type in versions)
+                foreach (ActivityType type in activityTypes)
                 {
                     if(ContentManager.ContentExistsForActivity(license, type))
                     {

@@ -87,8 +87,8 @@ namespace Teldelix.Jalvavia.Managers
 
 			case Defines.ActivityType.StickerBook:  //we need to select from everything...
 			{
-				int licenseCount = license.Props.Length + license.Characters.Length + license.Backgrounds.Length;
-				if (licenseCount > 0)
+				int contentCount = license.Props.Length + license.Characters.Length + license.Backgrounds.Length;
+				if (contentCount > 0)
 					success = true;
 			}
 				break;

@@ -29,12 +29,12 @@ namespace Teldelix.Jalvavia.Managers
 			var entries = new List<ContentDataEntry>(unlockedContent.Count);
 			
 			// Get content entries from the unlocked puzzle ids
-			foreach (var unlockedSong in unlockedContent)
+			foreach (var unlockedPuzzle in unlockedContent)
 			{
 				ContentDataEntry contentEntry;
 				
 				// Grab the puzzle content entries
-				if (ContentManager.GetContentEntryForLicenseById(license.ID, unlockedSong.ID, out contentEntry))
+				if (ContentManager.GetContentEntryForLicenseById(license.ID, unlockedPuzzle.ID, out contentEntry))
 					entries.Add(contentEntry);
 			}
 			

@@ -96,11 +96,11 @@ namespace Teldelix.Jalvavia.UI
 				EventDelegate.Remove(task.onChange, OnTaskTextChanged);
 			}
 
-			foreach (var stickerPlot in _stickerSlots)
+			foreach (var stickerSlot in _stickerSlots)
 			{
 				// Slot handlers are added in Initialize, not in OnViewStart, so they are removed
 				// here alongside the others.
-				stickerPlot.StickerRemoved -= OnStickerRemoved;
+				stickerSlot.StickerRemoved -= OnStickerRemoved;
 			}
 		}
 

@@ -43,11 +43,11 @@ namespace Teldelix.Jalvavia.UI
 		public void AddLicense(ContentLicense license)
 		{
 			LicenseWidget licenseWidgetPrefab;
-			string llwPrefabPath;
+			string licenseWidgetPath;
 
 			// Loads the LicenseWidget prefab named after the license from the resources
-			llwPrefabPath = license.Name + "/" + license.Name;
-			licenseWidgetPrefab = Resources.Load<LicenseWidget>(llwPrefabPath);
+			licenseWidgetPath = license.Name + "/" + license.Name;
+			licenseWidgetPrefab = Resources.Load<LicenseWidget>(licenseWidgetPath);
 
 			var licenseWidget = Instantiate(licenseWidgetPrefab) as LicenseWidget;
 			licenseWidget.transform.parent = licenseContainer.transform;
