@@ -27,7 +27,7 @@ namespace Teldelix.Jalvavia.Controllers
 			CLOSE
 		}
 
-		private ChartManager _chartManager = new ChartManager("DailyChart", false, 4, 7);
+		private ChartManager _chartManager = new ChartManager(GameDefines.ChartNames.DAILY_CHART, false, 4, 7);
 
 		private PottyConfirmDialogController _resetDialogController;
 		private ScannerSuccessPopupController _scanPopupController;
@@ -126,7 +126,7 @@ namespace Teldelix.Jalvavia.Controllers
 		}
 
         private void OnResetComplete() {
-            if (_resetDialogController.Result == 0) {
+            if (_resetDialogController.Result == (int)PottyConfirmDialogController.PottyConfirmDialogResult.CONFIRM) {
 				Reset();
 			}
 
@@ -138,7 +138,7 @@ namespace Teldelix.Jalvavia.Controllers
 		private void Reset() {
             // The refresh counter is read and incremented before logging, so each reset reports
             // its own running count.
-            int refresh = Analytics.GetDataAndIncrement("accrn");
+            int refresh = Analytics.GetDataAndIncrement(Analytics.DATA_CUSTOM_CHART_REFRESH_NUM);
 			Dictionary<string, string> paramaters = Analytics.CreateParamDictionary(string.Empty, refresh.ToString(), string.Empty, string.Empty);
 			FlurryAnalyticsManager.LogEvent(Analytics.CUSTOM_CHART_REFRESHED, paramaters, false);
 
@@ -181,7 +181,7 @@ namespace Teldelix.Jalvavia.Controllers
 					// animation callback, so the popup is not shown twice for the last row.
 					if (completion >= 1.0F)
 					{
-						int logCompleted = Analytics.GetData("accln");
+						int logCompleted = Analytics.GetData(Analytics.DATA_CUSTOM_CHART_LAUNCH_NUM);
 						Dictionary<string, string> paramaters2 = Analytics.CreateParamDictionary(string.Empty, logCompleted.ToString(), string.Empty, string.Empty);
 						FlurryAnalyticsManager.LogEvent(Analytics.CUSTOM_CHART_COMPLETED, paramaters2, false);
 					}
@@ -209,7 +209,7 @@ namespace Teldelix.Jalvavia.Controllers
 			// back tomorrow" message. With nothing left to unlock, the scanner's everything-unlocked
 			// message is shown instead, whatever the count.
 			bool hasRemainingUnlocks = Array.Exists(EnumUtils.GetValues<ActivityType>(), AppManager.DoesActivityHaveRemainingUnlocks);
-			if (hasRemainingUnlocks && AppManager.Settings.NumItemsScannedToday < 10) {
+			if (hasRemainingUnlocks && AppManager.Settings.NumItemsScannedToday < AppManager.MAX_SCANS_PER_DAY) {
 				_scanPopupController = new ScannerSuccessPopupController(AppManager.PickRandomRewardType(), Guid.Empty, "OK");
 				_scanPopupController.complete += new System.Action(OnScannerPopupComplete);
 			} else {
@@ -260,7 +260,7 @@ namespace Teldelix.Jalvavia.Controllers
 			DailyChartResult result = DailyChartResult.NONE;
 			// Only a Result of 1 maps to an activity; any other result, or an unmapped reward
 			// type, leaves the result NONE and the chart stays open without saving.
-			if (_scanPopupController.Result == 1) {
+			if (_scanPopupController.Result == (int)ScannerSuccessPopupController.ScanResult.PLAY_NOW) {
 				switch (_scanPopupController.ScannerRewardType) {
 				case ActivityType.PhotoScene:
 					result = DailyChartResult.GOTO_PHOTO_SCENE;

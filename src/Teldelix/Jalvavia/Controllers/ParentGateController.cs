@@ -52,7 +52,7 @@ namespace Teldelix.Jalvavia.Controllers
 		protected void GenerateQuestion() {
 			// Only ADD and MULTIPLY are ever chosen here, so the SUBTRACT and DIVIDE branches are
 			// not reached.
-			operationType = (OperationType)(Random.value < 0.5 ? OperationType.ADD : OperationType.MULTIPLY);
+			operationType = Random.value < 0.5 ? OperationType.ADD : OperationType.MULTIPLY;
 
 			string symbol = string.Empty;
 			answers = new int[3];
@@ -171,7 +171,7 @@ namespace Teldelix.Jalvavia.Controllers
 			if (answers[i] == correctAnswer) 
 			{
 				//FLURRY 
-				int analyticSuccess = Analytics.GetDataAndIncrement("amagcn");
+				int analyticSuccess = Analytics.GetDataAndIncrement(Analytics.DATA_MATH_GATE_CORRECT_NUM);
 				var paramSuccess = Analytics.CreateParamDictionary("", analyticSuccess.ToString(), "", "");
 				FlurryAnalyticsManager.LogEvent(Analytics.MATH_GATE_SUCCESS, paramSuccess);
 				//FLURRY

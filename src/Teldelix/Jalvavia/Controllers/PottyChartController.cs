@@ -39,7 +39,7 @@ namespace Teldelix.Jalvavia.Controllers
         /// The chart is persisted under "PottyChart"; every call in this class works on page 0
         /// only.
         /// </summary>
-        private ChartManager _chartManager = new ChartManager("PottyChart", false, 3, 4);
+        private ChartManager _chartManager = new ChartManager(GameDefines.ChartNames.POTTY_CHART, false, 3, 4);
         private PottyConfirmDialogController resetDialogController;
 		private ScannerSuccessPopupController _scanPopupController;
 		
@@ -295,7 +295,7 @@ namespace Teldelix.Jalvavia.Controllers
             // come-back-tomorrow message. With nothing left to unlock, the scanner's
             // everything-unlocked message is shown instead, whatever the count.
             bool hasRemainingUnlocks = Array.Exists(EnumUtils.GetValues<ActivityType>(), AppManager.DoesActivityHaveRemainingUnlocks);
-            if (hasRemainingUnlocks && AppManager.Settings.NumItemsScannedToday < 10)
+            if (hasRemainingUnlocks && AppManager.Settings.NumItemsScannedToday < AppManager.MAX_SCANS_PER_DAY)
             {
                 _scanPopupController = new ScannerSuccessPopupController(AppManager.PickRandomRewardType(), System.Guid.Empty, "OK");
                 _scanPopupController.complete += OnScannerPopupComplete;
@@ -370,7 +370,7 @@ namespace Teldelix.Jalvavia.Controllers
 			PottyChartResult result = PottyChartResult.NONE;
 			// Result 1 is the popup's accept; any other result stays NONE and the chart remains
 			// open.
-			if (_scanPopupController.Result == 1)
+			if (_scanPopupController.Result == (int)ScannerSuccessPopupController.ScanResult.PLAY_NOW)
 			{
 				switch (_scanPopupController.ScannerRewardType)
 				{
@@ -440,7 +440,7 @@ namespace Teldelix.Jalvavia.Controllers
         private void Reset()
         {
             // Analytics
-            int refreshCount = Analytics.GetDataAndIncrement("apcrn");
+            int refreshCount = Analytics.GetDataAndIncrement(Analytics.DATA_POTTY_CHART_REFRESH_NUM);
             Dictionary<string, string> eventParams = Analytics.CreateParamDictionary(string.Empty,refreshCount.ToString(),string.Empty,string.Empty);
             FlurryAnalyticsManager.LogEvent(Analytics.POTTY_CHART_REFRESHED, eventParams, false);
 

@@ -15,7 +15,7 @@ namespace Teldelix.Jalvavia.Controllers
 	/// </summary>
 	public class ScanMoreController : Controller<ScanMorePopup>
 	{
-		public ScanMoreController () : base ("ScanMorePopup", 11, true)
+		public ScanMoreController () : base ("ScanMorePopup", (int)GameDefines.ViewDepths.POPUPS, true)
 		{
 			AudioController.instance.CacheAudioClip (AudioClips.VO_PRODUCT_SCAN_UI_ScanThese, AudioClips.VO_PRODUCT_SCAN_UI_ScanThese, "VOICE");
 		}
@@ -85,7 +85,7 @@ namespace Teldelix.Jalvavia.Controllers
 			{
 				// The counter is incremented only on an allowed scan; a refused scan leaves it
 				// unchanged.
-				int scanID = Analytics.GetDataAndIncrement("aprsln");
+				int scanID = Analytics.GetDataAndIncrement(Analytics.DATA_PRODUCT_SCAN_LAUNCH_NUM);
 				var arguments = Analytics.CreateParamDictionary(string.Empty, scanID.ToString());
 				FlurryAnalyticsManager.LogEvent(Analytics.PRODUCT_SCAN_SELECTED, arguments);
 				TriggerComplete ((int)ScanMoreResult.SCAN);

@@ -105,9 +105,9 @@ namespace Teldelix.Jalvavia.Controllers
 			_timeOutTimer = TimerManager.CreateCountdownTimer(120d, true);
 			_timeOutTimer.Completed += HandleScannerTimeOut;
 
-			int launcnt = Analytics.GetData("aprsln"); 
+			int launchCount = Analytics.GetData(Analytics.DATA_PRODUCT_SCAN_LAUNCH_NUM); 
 
-			Dictionary<string,string> dict = Analytics.CreateParamDictionary(string.Empty,launcnt.ToString());
+			Dictionary<string,string> dict = Analytics.CreateParamDictionary(string.Empty,launchCount.ToString());
 			FlurryAnalyticsManager.LogEvent(Analytics.PRODUCT_SCAN_ENTERED,dict);
 
 			// The timed scan event starts out marked as a failure.
@@ -362,12 +362,12 @@ namespace Teldelix.Jalvavia.Controllers
 			switch(_updatePopup.Result)
 			{
 				// Result 0 leads to the parent gate; result 1 resumes scanning.
-				case 0:
+				case (int)UpdateRequiredController.UpdateRequiredResult.UPDATE:
 					ParentGateManager.Show(true);
 					ParentGateManager.Complete += OnParentGateComplete;
 					
 					break;
-				case 1:
+				case (int)UpdateRequiredController.UpdateRequiredResult.BACK:
 					TrackerStart();
 					_view.ScanSuccess += HandleOnScanSuccessful;
 					_timeOutTimer.Reset();

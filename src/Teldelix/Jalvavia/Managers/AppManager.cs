@@ -103,8 +103,7 @@ namespace Teldelix.Jalvavia.Managers
 
         public static void SetActiveLicense(Guid licenseId)
         {
-            Guid empty = Guid.Empty;
-            if (empty.Equals(licenseId))
+            if (Guid.Empty.Equals(licenseId))
             {
                 // An empty ID selects a blank license rather than null, because the other members
                 // read _activeLicense.ID directly.
@@ -290,8 +289,7 @@ namespace Teldelix.Jalvavia.Managers
         {
             UnlockableContentEntry entry;
 
-            Guid empty = Guid.Empty;
-            if (empty.Equals(contentId))
+            if (Guid.Empty.Equals(contentId))
             {
                 return false;
             }
@@ -323,8 +321,7 @@ namespace Teldelix.Jalvavia.Managers
         {
             UnlockableContentEntry entry;
 
-            Guid empty = Guid.Empty;
-            if (empty.Equals(contentId))
+            if (Guid.Empty.Equals(contentId))
             {
                 return;
             }
@@ -476,8 +473,7 @@ namespace Teldelix.Jalvavia.Managers
         
         public static ICollection<UnlockableContentEntry> GetUnlockedContentForActiveLicense(ContentDataEntry.EntryType type)
         {
-            Guid empty = Guid.Empty;
-            if (empty.Equals(_activeLicense.ID))
+            if (Guid.Empty.Equals(_activeLicense.ID))
             {
                 return null;
             }
@@ -551,8 +547,7 @@ namespace Teldelix.Jalvavia.Managers
 
         public static IList<UnlockableContentEntry> GetUnlockedContentForActiveLicense()
         {
-            Guid empty = Guid.Empty;
-            if(empty.Equals(_activeLicense.ID))
+            if(Guid.Empty.Equals(_activeLicense.ID))
             {
                 return null;
             }
@@ -583,8 +578,7 @@ namespace Teldelix.Jalvavia.Managers
 
         public static bool IsItemUnlocked(Guid contentId)
         {
-            Guid empty = Guid.Empty;
-            if(empty.Equals(contentId))
+            if(Guid.Empty.Equals(contentId))
             {
                 return false;
             }
@@ -698,7 +692,7 @@ namespace Teldelix.Jalvavia.Managers
             SaveManager.ProjectName = "DWDTR";
             // On first run, or if the settings fail to load, defaults are used and all volumes
             // start at full.
-            if(!SaveManager.Load<ApplicationSettings>("stgs", out _appSettings))
+            if(!SaveManager.Load<ApplicationSettings>(ApplicationSettings.NAME, out _appSettings))
             {
                 _appSettings = new ApplicationSettings()
                 {
@@ -715,7 +709,7 @@ namespace Teldelix.Jalvavia.Managers
             AudioController.instance.BusVolume("SFX", _appSettings.SoundEffectsVolume);
             AudioController.instance.BusVolume("VOICE", _appSettings.VoiceVolume);
 
-            SaveManager.Load<UnlockedContentData>("ucd", out _unlocks);
+            SaveManager.Load<UnlockedContentData>(UnlockedContentData.NAME, out _unlocks);
 
             // Load licensed content
             if (ContentManager.LoadContentEntries(CONTENT_PATH)==false)
@@ -796,12 +790,12 @@ namespace Teldelix.Jalvavia.Managers
                 SaveManager.Save<ApplicationSettings>(_appSettings);
             }
 
-            ActivityType[] versions = EnumUtils.GetValues<ActivityType>();
+            ActivityType[] activityTypes = EnumUtils.GetValues<ActivityType>();
 
             foreach (ContentLicense license in ContentManager.Licenses)
             {
                 List<UnlockTreeModel> treeData = null;
-                foreach (ActivityType type in versions)
+                foreach (ActivityType type in activityTypes)
                 {
                     if(ContentManager.ContentExistsForActivity(license, type))
                     {
