@@ -11,7 +11,7 @@ namespace Teldelix.Core.AssetBundles
     public static class AssetManager
     {
         /// <summary>
-        /// All bundle loads from LoadBundles use this state; nothing shown changes it from
+        /// All bundle loads from LoadBundles use this state; nothing changes it from
         /// NotCached.
         /// </summary>
         private static AssetBundleCacheState _cacheState = AssetBundleCacheState.NotCached;

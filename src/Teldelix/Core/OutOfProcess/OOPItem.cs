@@ -37,7 +37,7 @@ namespace Teldelix.Core.OutOfProcess
 
         public void Update()
         {
-            // OnUpdate runs only until it first returns true, so the shown overrides raise
+            // OnUpdate runs only until it first returns true, so the overrides raise
             // Completed once per item.
             if (!_disposable && OnUpdate())
                 _disposable = true;

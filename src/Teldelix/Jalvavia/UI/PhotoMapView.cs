@@ -41,7 +41,7 @@ namespace Teldelix.Jalvavia.UI
     }
 
     /// <summary>
-    /// Nothing shown here calls this handler or subscribes it.
+    /// Nothing calls this handler or subscribes it.
     /// </summary>
     private void OnBackgroundSelected(int pageIndex, Guid backgroundId)
     {
